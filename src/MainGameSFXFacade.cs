@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty; it has no members.
+/// </summary>
+public class MainGameSFXFacade 
+{
+}
