@@ -31,6 +31,15 @@ namespace UnityEngine
 		public float GetFloat(string n) { return Get(n, 0f); }
 		public void SetTexture(string n, Texture t) { props[n] = t; }
 		public Texture GetTexture(string n) { return Get<Texture>(n, null); }
+		public void Lerp(Material start, Material end, float t)
+		{
+			foreach (var k in start.props.Keys.Intersect(end.props.Keys).ToList())
+			{
+				object a = start.props[k], b = end.props[k];
+				if (a is Color) props[k] = Color.Lerp((Color)a, (Color)b, t);
+				else if (a is float) props[k] = Mathf.Lerp((float)a, (float)b, t);
+			}
+		}
 	}
 
 	public enum FilterMode { Point, Bilinear, Trilinear }
@@ -195,6 +204,7 @@ namespace UnityEngine
 
 	public class AnimationState
 	{
+		public static implicit operator bool(AnimationState s) { return s != null; }
 		public AnimationClip clip { get; internal set; }
 		public string name { get; internal set; }
 		public bool enabled { get; set; }
@@ -247,6 +257,8 @@ namespace UnityEngine
 	public class Animator : Behaviour
 	{
 		readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
+		public static int StringToHash(string name) { int h = 0; foreach (char c in name) h = h * 31 + c; return h; }
+		public void SetTrigger(int id) { parameters[id.ToString()] = true; }
 		public float speed { get; set; }
 		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 		public void Play(string stateName, int layer = -1, float normalizedTime = 0f) { }
@@ -291,6 +303,16 @@ namespace UnityEngine
 		public void Simulate(float t) { }
 		public bool IsAlive() { return false; }
 		public bool IsAlive(bool withChildren) { return false; }
+	}
+
+	public enum FogMode { Linear = 1, Exponential, ExponentialSquared }
+	public static class RenderSettings
+	{
+		public static bool fog { get; set; }
+		public static Color fogColor { get; set; }
+		public static float fogDensity { get; set; }
+		public static FogMode fogMode { get; set; }
+		public static Color ambientLight { get; set; }
 	}
 
 	public sealed class GUILayoutOption { }
