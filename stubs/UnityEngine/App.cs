@@ -83,19 +83,22 @@ namespace UnityEngine
 	public static class Input
 	{
 		internal static readonly HashSet<KeyCode> pressed = new HashSet<KeyCode>(), held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
-		static Touch? fed, current;
+		static readonly Queue<Touch> fed = new Queue<Touch>();
+		static Touch? current, last;
 		public static bool multiTouchEnabled { get; set; }
 		public static bool simulateMouseWithTouches { get; set; }
 		public static Vector3 mousePosition { get; private set; }
 
-		internal static void Reset() { pressed.Clear(); held.Clear(); down.Clear(); up.Clear(); fed = current = null; mousePosition = Vector3.zero; }
+		internal static void Reset() { pressed.Clear(); held.Clear(); down.Clear(); up.Clear(); fed.Clear(); current = last = null; mousePosition = Vector3.zero; }
 		internal static void Feed(Vector2 pos, TouchPhase phase)
 		{
-			var last = current.HasValue ? current.Value.position : pos;
-			fed = new Touch { position = pos, phase = phase, deltaPosition = pos - last };
+			var from = last.HasValue ? last.Value.position : pos;
+			var t = new Touch { position = pos, phase = phase, deltaPosition = pos - from };
+			fed.Enqueue(t);
+			last = t;
 		}
 
-		/// <summary>At the start of a frame: keys fed since the last frame go down, held keys from the last frame come up.</summary>
+		/// <summary>At the start of a frame: keys fed since the last frame go down, held keys from the last frame come up; the next fed touch applies.</summary>
 		internal static void NextFrame()
 		{
 			down.Clear(); up.Clear();
@@ -103,7 +106,7 @@ namespace UnityEngine
 			held.Clear();
 			foreach (var k in pressed) { down.Add(k); held.Add(k); }
 			pressed.Clear();
-			if (fed.HasValue) { current = fed; fed = null; }
+			if (fed.Count > 0) current = fed.Dequeue();
 			else if (current.HasValue)
 			{
 				var p = current.Value.phase;

@@ -227,7 +227,15 @@ namespace UnityEngine
 		public WrapMode wrapMode { get; set; }
 		public bool isPlaying { get { return false; } }
 		public bool IsPlaying(string name) { return false; }
-		public AnimationState this[string name] { get { return states.FirstOrDefault(s => s.name == name); } }
+		public AnimationState this[string name]
+		{
+			get
+			{
+				var s = states.FirstOrDefault(x => x.name == name);
+				if (s == null && clip != null && clip.name == name) states.Add(s = new AnimationState { clip = clip, name = name, speed = 1f, weight = 1f });
+				return s;
+			}
+		}
 		public int GetClipCount() { return states.Count; }
 		public void AddClip(AnimationClip c, string newName) { RemoveClip(newName); states.Add(new AnimationState { clip = c, name = newName, speed = 1f, weight = 1f }); }
 		public void RemoveClip(string name) { states.RemoveAll(s => s.name == name); }
@@ -236,8 +244,8 @@ namespace UnityEngine
 		public bool Play(string animation) { return this[animation] != null; }
 		public bool Play(PlayMode mode) { return Play(); }
 		public bool Play(string animation, PlayMode mode) { return Play(animation); }
-		public void CrossFade(string animation) { }
-		public void CrossFade(string animation, float fadeLength) { }
+		public void CrossFade(string animation) { Play(animation); }
+		public void CrossFade(string animation, float fadeLength) { Play(animation); }
 		public AnimationState PlayQueued(string animation) { return this[animation]; }
 		public void Stop() { }
 		public void Stop(string name) { }

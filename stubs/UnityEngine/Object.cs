@@ -21,14 +21,14 @@ namespace UnityEngine
 
 		public string name
 		{
-			get { var c = this as Component; return c != null ? (c.go != null ? c.go.objName : null) : objName; }
-			set { var c = this as Component; if (c != null) c.go.objName = value; else objName = value; }
+			get { var c = this as Component; return (object)c != null ? ((object)c.go != null ? c.go.objName : null) : objName; }
+			set { var c = this as Component; if ((object)c != null) c.go.objName = value; else objName = value; }
 		}
 
 		public int GetInstanceID() { return id; }
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 		public override int GetHashCode() { return id; }
-		public override bool Equals(object other) { var o = other as Object; return (other == null || o != null) && this == o; }
+		public override bool Equals(object other) { return ReferenceEquals(this, other) || (other == null && destroyed) || (other is Object && this == (Object)other); }
 
 		static bool Dead(Object o) { return (object)o == null || o.destroyed; }
 		public static implicit operator bool(Object o) { return !Dead(o); }
@@ -103,7 +103,7 @@ namespace UnityEngine
 		public bool isStatic { get; set; }
 		public string tag { get { return objTag; } set { objTag = value; } }
 		public bool activeSelf { get { return selfActive; } }
-		public bool activeInHierarchy { get { return selfActive && (tf.parentTf == null || tf.parentTf.go.activeInHierarchy); } }
+		public bool activeInHierarchy { get { return selfActive && ((object)tf.parentTf == null || tf.parentTf.go.activeInHierarchy); } }
 		public bool CompareTag(string t) { return objTag == t; }
 
 		internal void Attach(Component c) { c.go = this; components.Add(c); }
@@ -144,7 +144,7 @@ namespace UnityEngine
 		public Component[] GetComponentsInParent(Type type, bool includeInactive = false)
 		{
 			var list = new List<Component>();
-			for (var t = tf; t != null; t = t.parentTf)
+			for (var t = tf; (object)t != null; t = t.parentTf)
 				if (includeInactive || t.go.activeInHierarchy) list.AddRange(t.go.GetComponents(type));
 			return list.ToArray();
 		}
@@ -172,7 +172,7 @@ namespace UnityEngine
 		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
 		{
 			var list = new List<GameObject>();
-			for (var t = tf; t != null; t = t.parentTf) list.Add(t.go);
+			for (var t = tf; (object)t != null; t = t.parentTf) list.Add(t.go);
 			Send(list, methodName, value, options);
 		}
 		static void Send(IEnumerable<GameObject> targets, string methodName, object value, SendMessageOptions options)
@@ -196,7 +196,7 @@ namespace UnityEngine
 			string rest = string.Join("/", parts.SkipWhile(p => p.Length == 0).Skip(1).ToArray());
 			foreach (var g in EngineHost.Loop.objects)
 			{
-				if (g.destroyed || g.name != first || !g.activeInHierarchy || (rooted && g.tf.parentTf != null)) continue;
+				if (g.destroyed || g.name != first || !g.activeInHierarchy || (rooted && (object)g.tf.parentTf != null)) continue;
 				if (rest.Length == 0) return g;
 				var t = g.tf.Find(rest);
 				if (t != null && t.go.activeInHierarchy) return t.go;
@@ -224,7 +224,7 @@ namespace UnityEngine
 	{
 		internal GameObject go;
 		public GameObject gameObject { get { return go; } }
-		public Transform transform { get { return go != null ? go.tf : null; } }
+		public Transform transform { get { return (object)go != null ? go.tf : null; } }
 		public string tag { get { return go.tag; } set { go.tag = value; } }
 		public bool CompareTag(string t) { return go.CompareTag(t); }
 
@@ -276,10 +276,10 @@ namespace UnityEngine
 				if (isEnabled == value) return;
 				isEnabled = value;
 				var mb = this as MonoBehaviour;
-				if (mb != null && go != null && go.activeInHierarchy && mb.awoken) EngineHost.Loop.Call(mb, value ? "OnEnable" : "OnDisable", null, false);
+				if ((object)mb != null && (object)go != null && go.activeInHierarchy && mb.awoken) EngineHost.Loop.Call(mb, value ? "OnEnable" : "OnDisable", null, false);
 			}
 		}
-		public bool isActiveAndEnabled { get { return isEnabled && go != null && go.activeInHierarchy; } }
+		public bool isActiveAndEnabled { get { return isEnabled && (object)go != null && go.activeInHierarchy; } }
 	}
 
 	public class MonoBehaviour : Behaviour
@@ -316,7 +316,17 @@ namespace UnityEngine
 
 	public class ScriptableObject : Object
 	{
-		public static ScriptableObject CreateInstance(Type type) { var s = (ScriptableObject)Activator.CreateInstance(type, true); s.name = ""; EngineHost.Loop.Call(s, "Awake", null, false); EngineHost.Loop.Call(s, "OnEnable", null, false); return s; }
+		public static ScriptableObject CreateInstance(Type type) { return Create(type, null); }
+		/// <summary>Creates the asset, fills its serialized fields, then sends Awake and OnEnable.</summary>
+		internal static ScriptableObject Create(Type type, Action<ScriptableObject> fill)
+		{
+			var s = (ScriptableObject)Activator.CreateInstance(type, true);
+			s.name = "";
+			if (fill != null) fill(s);
+			EngineHost.Loop.Call(s, "Awake", null, false);
+			EngineHost.Loop.Call(s, "OnEnable", null, false);
+			return s;
+		}
 		public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
 	}
 
@@ -344,7 +354,7 @@ namespace UnityEngine
 				foreach (var pair in map.ToList())
 				{
 					var c = pair.Value as Component;
-					if (c != null && !(c is Transform)) CopyFields(pair.Key, c, map, 0);
+					if ((object)c != null && !(c is Transform)) CopyFields(pair.Key, c, map, 0);
 				}
 				if (parent != null) clone.tf.SetParent(parent, false);
 				if (pos.HasValue) clone.tf.position = pos.Value;
@@ -385,11 +395,14 @@ namespace UnityEngine
 			if (b != null) ((Behaviour)dst).isEnabled = b.isEnabled;
 			for (var t = src.GetType(); t != null && Array.IndexOf(core, t) < 0; t = t.BaseType)
 			{
-				bool engine = t.Assembly == typeof(Object).Assembly;
+				// The game's own scripts follow the engine's serialization rules; engine and plug-in
+				// stand-ins keep their state in plain fields, so all of those are copied.
+				bool script = t.Assembly.GetName().Name == "Assembly-CSharp";
 				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (!engine && (f.IsNotSerialized || f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || !Serialized(f.FieldType))) continue;
-					f.SetValue(dst, engine ? Remap(f.GetValue(src), map) : Copy(f.GetValue(src), map, depth));
+					if (typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
+					if (script && (f.IsNotSerialized || f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || !Serialized(f.FieldType))) continue;
+					f.SetValue(dst, Copy(f.GetValue(src), map, depth));
 				}
 			}
 		}
@@ -420,10 +433,16 @@ namespace UnityEngine
 				for (int i = 0; i < arr.Length; i++) a.SetValue(Copy(arr.GetValue(i), map, depth + 1), i);
 				return a;
 			}
-			var list = v as IList;
-			var copy = list != null ? Activator.CreateInstance(v.GetType()) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(v.GetType());
-			if (list != null) foreach (var e in list) ((IList)copy).Add(Copy(e, map, depth + 1));
-			else CopyFields(v, copy, map, depth + 1);
+			var type = v.GetType();
+			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+			{
+				var l = (IList)Activator.CreateInstance(type);
+				foreach (var e in (IList)v) l.Add(Copy(e, map, depth + 1));
+				return l;
+			}
+			if (!type.IsDefined(typeof(SerializableAttribute), false) || type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null) return v;
+			var copy = Activator.CreateInstance(type, true);
+			CopyFields(v, copy, map, depth + 1);
 			return copy;
 		}
 	}

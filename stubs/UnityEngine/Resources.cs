@@ -58,9 +58,7 @@ namespace UnityEngine
 			if (typeof(ScriptableObject).IsAssignableFrom(type))
 			{
 				if (file == null) return null;
-				var so = ScriptableObject.CreateInstance(type);
-				JsonConvert.PopulateObject(File.ReadAllText(file), so, new JsonSerializerSettings { ContractResolver = new FieldResolver() });
-				return so;
+				return ScriptableObject.Create(type, so => JsonConvert.PopulateObject(File.ReadAllText(file), so, new JsonSerializerSettings { ContractResolver = new FieldResolver() }));
 			}
 			if (type == typeof(TextAsset) || (type == typeof(Object) && file != null))
 				return file == null ? null : new TextAsset { data = File.ReadAllBytes(file) };

@@ -21,16 +21,16 @@ namespace UnityEngine
 
 		public Vector3 position
 		{
-			get { return parentTf == null ? localPos : parentTf.TransformPoint(localPos); }
-			set { localPosition = parentTf == null ? value : parentTf.InverseTransformPoint(value); }
+			get { return (object)parentTf == null ? localPos : parentTf.TransformPoint(localPos); }
+			set { localPosition = (object)parentTf == null ? value : parentTf.InverseTransformPoint(value); }
 		}
 		public Quaternion rotation
 		{
-			get { return parentTf == null ? localRot : parentTf.rotation * localRot; }
-			set { localRotation = parentTf == null ? value : Quaternion.Inverse(parentTf.rotation) * value; }
+			get { return (object)parentTf == null ? localRot : parentTf.rotation * localRot; }
+			set { localRotation = (object)parentTf == null ? value : Quaternion.Inverse(parentTf.rotation) * value; }
 		}
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-		public Vector3 lossyScale { get { return parentTf == null ? localScl : Vector3.Scale(parentTf.lossyScale, localScl); } }
+		public Vector3 lossyScale { get { return (object)parentTf == null ? localScl : Vector3.Scale(parentTf.lossyScale, localScl); } }
 		public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
 		public Vector3 up { get { return rotation * Vector3.up; } }
 		public Vector3 right { get { return rotation * Vector3.right; } }
@@ -66,11 +66,11 @@ namespace UnityEngine
 		public void LookAt(Transform target) { LookAt(target.position); }
 
 		public Transform parent { get { return parentTf; } set { SetParent(value, true); } }
-		public Transform root { get { var t = this; while (t.parentTf != null) t = t.parentTf; return t; } }
+		public Transform root { get { var t = this; while ((object)t.parentTf != null) t = t.parentTf; return t; } }
 		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int index) { return children[index]; }
 		public IEnumerator GetEnumerator() { return new List<Transform>(children).GetEnumerator(); }
-		public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.parentTf) if (t == p) return true; return false; }
+		public bool IsChildOf(Transform p) { for (var t = this; (object)t != null; t = t.parentTf) if (t == p) return true; return false; }
 
 		public void SetParent(Transform p) { SetParent(p, true); }
 		public void SetParent(Transform p, bool worldPositionStays)
@@ -79,14 +79,14 @@ namespace UnityEngine
 			Vector3 pos = position, scl = lossyScale;
 			Quaternion rot = rotation;
 			bool was = go.activeInHierarchy;
-			if (parentTf != null) parentTf.children.Remove(this);
+			if ((object)parentTf != null) parentTf.children.Remove(this);
 			parentTf = p;
-			if (p != null) p.children.Add(this);
+			if ((object)p != null) p.children.Add(this);
 			if (worldPositionStays)
 			{
 				position = pos;
 				rotation = rot;
-				var ps = p == null ? Vector3.one : p.lossyScale;
+				var ps = (object)p == null ? Vector3.one : p.lossyScale;
 				localScale = new Vector3(ps.x == 0 ? 0 : scl.x / ps.x, ps.y == 0 ? 0 : scl.y / ps.y, ps.z == 0 ? 0 : scl.z / ps.z);
 			}
 			if (was != go.activeInHierarchy) EngineHost.Loop.ActivationChanged(go, !was);
@@ -106,8 +106,8 @@ namespace UnityEngine
 			return t;
 		}
 		public Transform FindChild(string name) { return Find(name); }
-		public int GetSiblingIndex() { return parentTf == null ? 0 : parentTf.children.IndexOf(this); }
-		public void SetSiblingIndex(int index) { if (parentTf == null) return; parentTf.children.Remove(this); parentTf.children.Insert(Mathf.Clamp(index, 0, parentTf.children.Count), this); }
+		public int GetSiblingIndex() { return (object)parentTf == null ? 0 : parentTf.children.IndexOf(this); }
+		public void SetSiblingIndex(int index) { if ((object)parentTf == null) return; parentTf.children.Remove(this); parentTf.children.Insert(Mathf.Clamp(index, 0, parentTf.children.Count), this); }
 		public void SetAsFirstSibling() { SetSiblingIndex(0); }
 		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
 	}

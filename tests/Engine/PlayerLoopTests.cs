@@ -1,0 +1,166 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+namespace Tests.Engine
+{
+	/// <summary>A script that records the messages the engine sends it.</summary>
+	public class Probe : MonoBehaviour
+	{
+		public Probe Other;
+		public Transform Child;
+		public readonly List<string> Log = new List<string>();
+		void Awake() { Log.Add("Awake:" + (Other != null)); }
+		void OnEnable() { Log.Add("OnEnable"); }
+		void Start() { Log.Add("Start@" + Time.frameCount); }
+		void OnDisable() { Log.Add("OnDisable"); }
+		void OnDestroy() { Log.Add("OnDestroy"); }
+		void OnLevelWasLoaded(int level) { Log.Add("Loaded:" + Application.loadedLevelName); }
+		public IEnumerator Wait(float seconds, List<int> frames)
+		{
+			yield return new WaitForSeconds(seconds);
+			frames.Add(Time.frameCount);
+			yield return Inner(frames);
+			frames.Add(Time.frameCount);
+		}
+		IEnumerator Inner(List<int> frames) { yield return null; frames.Add(Time.frameCount); }
+		void Ping() { Log.Add("Ping@" + Time.frameCount); }
+	}
+
+	public class PlayerLoopTests
+	{
+		[Fact]
+		public void UnityAnimationPlayHidesTheEffectOnceTheClipHasRun()
+		{
+			EngineHost.Reset();
+			var host = new GameObject("host").AddComponent<Probe>();
+			var effect = new GameObject("effect");
+			effect.SetActive(false);
+			var anim = new GameObject("visual").AddComponent<Animation>();
+			anim.transform.parent = effect.transform;
+			anim.AddClip(new AnimationClip { length = 0.5f }, "Explode");
+
+			Assert.Same(anim, UnityAnimationPlay.Play(effect, "Explode", host));
+			Assert.True(effect.activeSelf);
+			EngineHost.RunFrames(14);
+			Assert.True(effect.activeSelf);
+			EngineHost.RunFrames(2);
+			Assert.False(effect.activeSelf);
+		}
+
+		[Fact]
+		public void SceneLoadKeepsOnlyDontDestroyOnLoadObjects()
+		{
+			EngineHost.Reset();
+			Probe a = null, b = null;
+			EngineHost.RegisterScene("Menu", () =>
+			{
+				a = new GameObject("A").AddComponent<Probe>();
+				b = new GameObject("B").AddComponent<Probe>();
+				a.Other = b; // set as the scene file would, before any Awake
+			});
+			EngineHost.RegisterScene("Game", () => new GameObject("G"));
+			Application.LoadLevel("Menu");
+			Assert.True(Application.isLoadingLevel);
+			EngineHost.Frame();
+			Assert.Equal(new[] { "Awake:True", "OnEnable", "Loaded:Menu" }, a.Log);
+			Object.DontDestroyOnLoad(b);
+
+			Application.LoadLevel("Game");
+			EngineHost.Frame();
+			Assert.True(a == null);
+			Assert.Contains("OnDestroy", a.Log);
+			Assert.NotNull(GameObject.Find("B"));
+			Assert.NotNull(GameObject.Find("G"));
+			Assert.Equal("Loaded:Game", b.Log[b.Log.Count - 1]);
+			Assert.Equal(1, Application.loadedLevel);
+		}
+
+		[Fact]
+		public void InstantiateClonesThePrefabAndRemapsItsReferences()
+		{
+			EngineHost.Reset();
+			var outside = new GameObject("outside").AddComponent<Probe>();
+			var prefab = EngineHost.CreatePrefab(() =>
+			{
+				var p = new GameObject("Item").AddComponent<Probe>();
+				p.Child = new GameObject("Icon").transform;
+				p.Child.parent = p.transform;
+				p.Other = outside;
+				return p.gameObject;
+			});
+			var prefabProbe = prefab.GetComponent<Probe>();
+			Assert.Empty(prefabProbe.Log);
+			Assert.Null(GameObject.Find("Item"));
+
+			var clone = (GameObject)Object.Instantiate(prefab);
+			var probe = clone.GetComponent<Probe>();
+			Assert.Equal("Item(Clone)", clone.name);
+			Assert.Same(clone.transform.Find("Icon"), probe.Child);
+			Assert.Same(outside, probe.Other);
+			Assert.Equal(new[] { "Awake:True", "OnEnable" }, probe.Log);
+			EngineHost.Frame();
+			Assert.Empty(prefabProbe.Log);
+		}
+
+		[Fact]
+		public void CoroutinesWaitScaledSecondsAndNestedRoutines()
+		{
+			EngineHost.Reset();
+			var p = new GameObject("p").AddComponent<Probe>();
+			var frames = new List<int>();
+			p.StartCoroutine(p.Wait(1f, frames));
+			p.Invoke("Ping", 0.5f);
+			EngineHost.RunFrames(29);
+			Assert.Empty(frames);
+			EngineHost.Frame();
+			Assert.Equal(new[] { 30 }, frames);
+			Assert.Contains("Ping@15", p.Log);
+			EngineHost.RunFrames(2);
+			Assert.Equal(new[] { 30, 31, 31 }, frames);
+
+			Time.timeScale = 0f;
+			p.StartCoroutine(p.Wait(0.1f, frames));
+			EngineHost.RunFrames(10);
+			Assert.Equal(3, frames.Count);
+		}
+
+		[Fact]
+		public void DestroyedObjectEqualsNullAfterTheFrameAndStopsItsCoroutines()
+		{
+			EngineHost.Reset();
+			var p = new GameObject("p").AddComponent<Probe>();
+			var frames = new List<int>();
+			p.StartCoroutine(p.Wait(0.2f, frames));
+			Object.Destroy(p.gameObject);
+			Assert.False(p == null);
+			EngineHost.Frame();
+			Assert.True(p == null);
+			Assert.False(p);
+			Assert.Equal(new[] { "Awake:False", "OnEnable", "Start@1", "OnDisable", "OnDestroy" }, p.Log);
+			EngineHost.RunFrames(10);
+			Assert.Empty(frames);
+			Assert.Null(Object.FindObjectOfType<Probe>());
+		}
+
+		[Fact]
+		public void KeysAndPlayerPrefsFollowTheHost()
+		{
+			EngineHost.Reset();
+			EngineHost.PersistentDataPath = Path.Combine(Path.GetTempPath(), "engine-test-" + System.Guid.NewGuid());
+			EngineHost.PressKey(KeyCode.Escape);
+			EngineHost.Frame();
+			Assert.True(Input.GetKeyDown(KeyCode.Escape));
+			EngineHost.Frame();
+			Assert.False(Input.GetKey(KeyCode.Escape));
+			Assert.True(Input.GetKeyUp(KeyCode.Escape));
+
+			PlayerPrefs.SetInt("level", 7);
+			EngineHost.Reset();
+			Assert.Equal(7, PlayerPrefs.GetInt("level"));
+			Assert.Equal("x", PlayerPrefs.GetString("level", "x"));
+		}
+	}
+}
