@@ -47,23 +47,26 @@ namespace UnityEngine
 
 		static Object LoadAsset(string path, Type type)
 		{
-			Func<GameObject> build;
-			bool prefabType = type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type);
-			if ((prefabType || type == typeof(Object)) && EngineHost.prefabs.TryGetValue(path, out build))
-			{
-				var prefab = (GameObject)Load(path, typeof(GameObject), () => EngineHost.CreatePrefab(build));
-				return type == typeof(GameObject) || type == typeof(Object) ? (Object)prefab : prefab.GetComponent(type);
-			}
 			string file = FileFor(path);
 			if (typeof(ScriptableObject).IsAssignableFrom(type))
 			{
 				if (file == null) return null;
 				return ScriptableObject.Create(type, so => JsonConvert.PopulateObject(File.ReadAllText(file), so, new JsonSerializerSettings { ContractResolver = new FieldResolver() }));
 			}
-			if (type == typeof(TextAsset) || (type == typeof(Object) && file != null))
+			Func<GameObject> build;
+			bool registered = EngineHost.prefabs.TryGetValue(path, out build);
+			if (type == typeof(TextAsset) || (type == typeof(Object) && file != null && !registered))
 				return file == null ? null : new TextAsset { data = File.ReadAllBytes(file) };
-			if (type == typeof(GameObject) || type == typeof(Object)) return EngineHost.CreatePrefab(() => new GameObject(Path.GetFileName(path)));
-			if (prefabType) return null;
+			if (type == typeof(GameObject) || type == typeof(Object) || typeof(Component).IsAssignableFrom(type))
+			{
+				var prefab = (GameObject)Load(path, typeof(GameObject), () =>
+				{
+					if (registered) return EngineHost.CreatePrefab(build);
+					Debug.LogWarning("Resources.Load: no prefab registered for '" + path + "', a blank one stands in.");
+					return EngineHost.CreatePrefab(() => new GameObject(Path.GetFileName(path)));
+				});
+				return type == typeof(GameObject) || type == typeof(Object) ? (Object)prefab : prefab.GetComponent(type);
+			}
 			return (Object)Activator.CreateInstance(type, true);
 		}
 
@@ -119,6 +122,15 @@ namespace UnityEngine
 	public class WWW : IDisposable
 	{
 		static readonly HttpClient client = new HttpClient();
+		static readonly List<Task> inFlight = new List<Task>();
+
+		/// <summary>A frame lasts a time step: while requests are under way, it waits up to that long for them.</summary>
+		internal static void AwaitFrame()
+		{
+			Task[] tasks;
+			lock (inFlight) { inFlight.RemoveAll(x => x.IsCompleted); tasks = inFlight.ToArray(); }
+			if (tasks.Length > 0) Task.WaitAll(tasks, (int)(EngineHost.Step * 1000));
+		}
 		volatile bool done;
 		string err;
 		byte[] data;
@@ -132,7 +144,8 @@ namespace UnityEngine
 		{
 			this.url = url;
 			responseHeaders = new Dictionary<string, string>();
-			Task.Run(() => Fetch(postData, headers));
+			var task = Task.Run(() => Fetch(postData, headers));
+			lock (inFlight) inFlight.Add(task);
 		}
 
 		async Task Fetch(byte[] postData, Dictionary<string, string> headers)

@@ -27,6 +27,12 @@ namespace Tests.Engine
 		}
 		IEnumerator Inner(List<int> frames) { yield return null; frames.Add(Time.frameCount); }
 		void Ping() { Log.Add("Ping@" + Time.frameCount); }
+		public IEnumerator Fetch(string url)
+		{
+			var www = new WWW(url);
+			yield return www;
+			Log.Add(www.error ?? www.text);
+		}
 	}
 
 	public class PlayerLoopTests
@@ -161,6 +167,20 @@ namespace Tests.Engine
 			EngineHost.Reset();
 			Assert.Equal(7, PlayerPrefs.GetInt("level"));
 			Assert.Equal("x", PlayerPrefs.GetString("level", "x"));
+		}
+	
+		[Fact]
+		public void WwwFetchesFilesAndReportsFailedConnections()
+		{
+			EngineHost.Reset();
+			string file = Path.GetTempFileName();
+			File.WriteAllText(file, "hello");
+			var p = new GameObject("p").AddComponent<Probe>();
+			p.StartCoroutine(p.Fetch(new System.Uri(file).AbsoluteUri));
+			p.StartCoroutine(p.Fetch("http://127.0.0.1:1/"));
+			Assert.True(EngineHost.RunUntil(() => p.Log.Count == 5, 3000));
+			Assert.Contains("hello", p.Log);
+			Assert.DoesNotContain(null, p.Log);
 		}
 	}
 }
