@@ -68,7 +68,7 @@ public class AvatarHitTextEffect : MonoBehaviour {
 		if ( pointsOfDamage <= 0 )
 			return;
 
-		if ( damageType != CombatHandler.DamageType.DirectDamage )
+		if ( damageType != CombatHandler.DamageType.DefaultDamage )
 			return;
 
 		resetEffect( );

@@ -134,8 +134,8 @@ public partial class BlockDismantler
     /// <summary>
     /// Blocks ignoring dismantle or already queued are skipped, so one block is never queued twice.
     /// </summary>
-    public void DismantleBlock(Block block, BlockBehaviour source, int blockNumber, int maxSelectionNumber,
-                               float timeToNextDismantle, IAdditionalInformation info = null, bool instant = false)
+    public void DismantleBlock(Block block, BlockBehaviour source, int blockNumber = 0, int maxSelectionNumber = -1,
+                               float timeToNextDismantle = 0f, IAdditionalInformation info = null, bool instant = false)
     {
         if (block != null)
         {

@@ -180,7 +180,7 @@ public class BlockSelection
             return;
         }
 
-        if (m_logic.IsPossibleToSelect(block))
+        if (!m_logic.IsPossibleToSelect(block))
         {
             return;
         }

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Items;
+using static Items;
 
 /// <summary>
 /// Keeps one crit tile on the board's inner area and moves it to a new random spot after each use.

@@ -1,4 +1,4 @@
-using Items;
+using static Items;
 
 /// <summary>
 /// Takes effect at construction: the avatar's dodges are set right away. An unlisted quality sets

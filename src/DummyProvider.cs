@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using Behaviours;
+using static Behaviours;
 
 public class DummyProvider: MonoBehaviour
 {

@@ -1,6 +1,6 @@
 using UnityEngine;
 using Newtonsoft.Json;
-using Behaviours;
+using static Behaviours;
 
 /// <summary>
 /// Reads the synced balancing JSON and copies its values into the gameplay data providers held by

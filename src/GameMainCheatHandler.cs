@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Galvomex;
+using Debug = Galvomex.Debug;
 using UnityEngine;
 
 

@@ -1,7 +1,5 @@
 using UnityEngine;
 
-using Block = Block;
-using GridElementContainer = GridElementContainer;
 
 /// <summary>
 /// Central events for grid containers and elements; each Notify method does nothing without

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using System.Collections.Generic;
 
-using Block = Block;
 
 /// <summary>
 /// One board cell: its block plus a stack of grid elements at different z depths.

@@ -1,4 +1,4 @@
-using Items;
+using static Items;
 
 /// <summary>
 /// Keeps a joker on the board until its uses run out; a new joker is placed after the grid resorts.

@@ -87,7 +87,7 @@ public class ScoreHandler : MonoBehaviour {
     AddScore(sidekick.SidekickScoreValue, sidekick.GetPosition());
   }
 
-  public void AddScore (int points, Vector3 source) {
+  public void AddScore (int points, Vector3 source = default(Vector3)) {
     m_iScore += points;
     Events.NotifyScoreChange(points, m_iScore, source);
   }

@@ -66,7 +66,7 @@ public class TutorialFirstJokerMaingame : TutorialBaseHook
 					3
 				}
 			};
-			MaingameForceChain.Use(array2, chainMade, testWillFlush: false);
+			MaingameForceChain.Use(array2, chainMade, makeSureSameColor: false);
 			m_highlight = TutorialHighlightOnlyChain.Show(array2);
 			handler.EffectHandler.SwipeFingerAnimation(array2);
 			CoreGameplay.Instance.Logic.Events.SelectionVisualFlushEvent += onSelectionVisualFlushEvent;
@@ -119,7 +119,7 @@ public class TutorialFirstJokerMaingame : TutorialBaseHook
 					3
 				}
 			};
-			MaingameForceChain.Use(array, chainMade, testWillFlush: true);
+			MaingameForceChain.Use(array, chainMade, makeSureSameColor: true);
 			m_highlight = TutorialHighlightOnlyChain.Show(array);
 			Handler.EffectHandler.SwipeFingerAnimation(array);
 		}
