@@ -397,6 +397,7 @@ namespace GameServerStub
 		{
 			Player p = c.P;
 			var done = new JArray();
+			var batch = new HashSet<string>();
 			JContainer queue = c.Data["offline_data"] as JContainer ?? c.Data;
 			foreach (JObject request in queue.DescendantsAndSelf().OfType<JObject>().Where(o => o["requestID"] != null && o["action"] != null).ToList())
 			{
@@ -406,18 +407,24 @@ namespace GameServerStub
 				{
 					continue;
 				}
-				if (p.SyncedRequestIds.Add(id) && Replayable.Contains((string)request["action"]))
+				// Requests of one action in one second share an id (OfflineDataCache): all of a batch count, a later batch repeats none.
+				if ((batch.Contains(id) || p.SyncedRequestIds.Add(id)) && Replayable.Contains((string)request["action"]))
 				{
+					batch.Add(id);
+					long at = (long?)request["timestamp"] ?? 0;
 					try
 					{
-						Dispatch((string)request["action"], new Call { Player = p, Session = c.Session, Data = request["requestData"] as JObject ?? new JObject(), Now = c.Now });
+						Dispatch((string)request["action"], new Call { Player = p, Session = c.Session, Data = request["requestData"] as JObject ?? new JObject(), Now = at > 0 && at < c.Now ? at : c.Now });
 					}
 					catch (Fail)
 					{
 						// a request the state no longer allows is dropped, as the online answer would have refused it
 					}
 				}
-				done.Add(id);
+				if (!done.Any(x => (string)x == id))
+				{
+					done.Add(id);
+				}
 			}
 			JObject parts = LoginParts(p, null, c.Now);
 			parts["getClientData"]["ChangedDirectories"] = new JObject();

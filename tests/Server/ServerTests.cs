@@ -163,6 +163,22 @@ public class ServerTests : IDisposable
 	}
 
 	[Fact]
+	public void SyncReplaysTheOfflineQueueOnce()
+	{
+		string session = (string)Login()["Session"];
+		var queue = new { offline_data = new { elements = new object[] {
+			new { requestID = "beginGame_1", action = "beginGame", requestData = new { SelectedSlots = new int[0] }, timestamp = 1 },
+			new { requestID = "finishGame_2", action = "finishGame", requestData = new { Level = 1, Ducks = 1, Score = 50 }, timestamp = 2 } } } };
+		JObject synced = Post("sync", session, queue);
+		Assert.Equal(new[] { "beginGame_1", "finishGame_2" }, synced["Data"]["offline_data"]["requestIds"].Select(x => (string)x));
+		Assert.Equal(2, (int)synced["Data"]["GameData"]["loadGame"]["HighestLevel"]);
+		// the win gave back the energy the game took
+		Assert.Equal(5, Energy((JObject)synced["Data"]["GameData"]["currencies"]));
+		int soft = (int)synced["Data"]["GameData"]["currencies"]["SoftCurrency"];
+		Assert.Equal(soft, (int)Post("sync", session, queue)["Data"]["GameData"]["currencies"]["SoftCurrency"]);
+	}
+
+	[Fact]
 	public void LoginSendsTheGameDataDirectoriesThatChanged()
 	{
 		string resources = Path.Combine(Path.GetTempPath(), "server-test-" + Guid.NewGuid().ToString("N"));
