@@ -22,6 +22,8 @@ namespace GameServerStub
 		const int NO_SESSION = 1, CLIENT_ERROR = 2, TRADE_CURRENCY_INSUFFICIENT = 128, COOLDOWN = 132, NOT_CONNECTED = 41;
 		const int ForRecipient = 0, ForSender = 1, Specified = 2;
 
+		/// <summary>Actions answered without a session; every other one needs a known session.</summary>
+		static readonly HashSet<string> WithoutSession = new HashSet<string> { "pmf_create_guest_account", "loginGame", "pmf_account_login", "getSaveInfo" };
 		/// <summary>Actions the client queues offline and "sync" replays.</summary>
 		static readonly HashSet<string> Replayable = new HashSet<string> { "beginGame", "finishGame", "trade", "buyPlayEnergy",
 			"unlockArea", "setLocale", "acceptOffer", "buySidekick", "activateSidekick", "deactivateSidekick", "wakeUpFriendSidekick", "respondMessage" };
@@ -150,6 +152,10 @@ namespace GameServerStub
 				call.Player = session != null && sessions.ContainsKey(session) ? players[sessions[session]] : null;
 				try
 				{
+					if (call.Player == null && !WithoutSession.Contains((string)request["Action"]))
+					{
+						throw new Fail(NO_SESSION);
+					}
 					if (call.Player != null)
 					{
 						Tick(call.Player, call.Now);
@@ -191,21 +197,17 @@ namespace GameServerStub
 					return new JObject { ["UserId"] = owner == null ? "0" : owner.UserId.ToString() };
 				case "pmf_connect_account":
 					// No sign-in service can vouch for a foreign account here: the connection fails.
-					c.P.ToString();
 					throw new Fail(CLIENT_ERROR);
 				case "pmf_disconnect_account":
 					// The player has no connection to remove.
-					c.P.ToString();
 					throw new Fail(NOT_CONNECTED);
 				case "pmf_get_friends":
-					c.P.ToString();
 					return new JObject { ["AccountList"] = new JArray() };
 				case "pmf_push_registration":
 					c.P.PushToken = c.Text;
 					return new JObject();
 				case "pmf_verify_purchase":
 					// Billing stays unpaid: no purchase can be verified.
-					c.P.ToString();
 					throw new Fail(CLIENT_ERROR);
 				case "syncGame": return SyncGame(c);
 				case "sync": return Sync(c);
@@ -312,18 +314,15 @@ namespace GameServerStub
 				c.Player = byCredentials;
 				c.Session = NewSession(byCredentials);
 			}
-			else if (credentials)
+			else if (c.Player == null && (credentials || c.Session != null))
 			{
-				// An unknown guest token asks for a new login; another account type can't be signed in here.
+				// An unknown session or guest token asks for a new login; another account type can't be signed in here.
 				string type = (string)c.Data["AccountType"];
-				throw new Fail(string.IsNullOrEmpty(type) || type == "Guest" ? NO_SESSION : CLIENT_ERROR);
+				throw new Fail(!credentials || string.IsNullOrEmpty(type) || type == "Guest" ? NO_SESSION : CLIENT_ERROR);
 			}
 			else if (c.Player == null)
 			{
-				if (c.Session != null)
-				{
-					throw new Fail(NO_SESSION);
-				}
+				// no session and no credentials: a new guest account
 				c.Player = NewPlayer();
 				c.Session = NewSession(c.Player);
 			}
@@ -720,7 +719,6 @@ namespace GameServerStub
 		JToken ShopInfo(Call c)
 		{
 			JObject shop = b["Shops"][c.Text ?? ""] as JObject;
-			c.P.ToString();
 			if (shop == null)
 			{
 				throw new Fail(CLIENT_ERROR);
@@ -733,7 +731,6 @@ namespace GameServerStub
 
 		JToken ExchangeRate(Call c)
 		{
-			c.P.ToString();
 			JToken from = b["ExchangeRatesToEUR"][((string)c.Data["CurrencyFrom"] ?? "").ToUpperInvariant()];
 			JToken to = b["ExchangeRatesToEUR"][((string)c.Data["CurrencyTo"] ?? "").ToUpperInvariant()];
 			if (from == null || to == null)
