@@ -425,14 +425,14 @@ namespace GameServerStub
 					done.Add(id);
 				}
 			}
-			JObject parts = LoginParts(p, null, c.Now);
+			JObject parts = LoginParts(p, new JObject(), c.Now);
 			parts["getClientData"]["ChangedDirectories"] = new JObject();
 			var data = new JObject
 			{
 				["session"] = c.Session, ["currencies"] = parts["getCurrency"], ["gotItemOffers"] = parts["itemOffersData"]["gotItemOffers"],
 				["consecutiveGamesWithoutItems"] = p.GamesWithoutItems, ["gamesWithoutItemOfferMade"] = p.GamesWithoutOffer,
 				["timesWonPerLevel"] = parts["levelData"]["timesWonPerLevel"], ["activeSidekick"] = p.ActiveSidekick,
-				["sidekicks"] = new JArray(p.Sidekicks), ["messages"] = parts["getMessages"]["Messages"],
+				["sidekicks"] = new JArray(p.Sidekicks), ["messages"] = new JArray(p.Inbox),
 				["itemOfferBalancing"] = parts["itemOffersData"]["balancing"]
 			};
 			foreach (string key in new[] { "pmf_account_login", "loadGame", "pmf_push_get_enabled", "getEvents", "trades", "getUserInfo", "getTournamentTime",
@@ -568,10 +568,11 @@ namespace GameServerStub
 			record[1] = Math.Max(record[1], score);
 			RaiseHighestLevel(p);
 			p.Add("SoftCurrency", bonus);
-			var metrics = c.Data.DescendantsAndSelf().OfType<JProperty>().Where(x => x.Name == "Metrics").Select(x => x.Value as JObject).Where(x => x != null);
-			foreach (JObject m in metrics.ToList())
+			// the metrics come in the request's own Metrics or in its challenge progress (RequestChallengeProgress.Metrics)
+			JObject metrics = c.Data.DescendantsAndSelf().OfType<JProperty>().Where(x => x.Name == "Metrics").Select(x => x.Value as JObject).FirstOrDefault(x => x != null && x.HasValues);
+			if (metrics != null)
 			{
-				ReportChallengeProgress(p, m, c.Now);
+				ReportChallengeProgress(p, metrics, c.Now);
 			}
 			return new JObject
 			{
