@@ -284,7 +284,7 @@ namespace GameServerStub
 			return Convert.ToHexString(RandomNumberGenerator.GetBytes(16)).ToLowerInvariant();
 		}
 
-		/// <summary>The guest account whose token the authentication data holds, or null.</summary>
+		/// <summary>The guest account of the authentication data (the guest token "user x token" as User and Token), or null.</summary>
 		Player ByCredentials(JObject auth)
 		{
 			var info = auth["AuthenticationInfo"] as JObject;
@@ -292,16 +292,8 @@ namespace GameServerStub
 			{
 				return null;
 			}
-			foreach (var prop in info.Properties())
-			{
-				string value = prop.Value.Type == JTokenType.String ? (string)prop.Value : null;
-				Player p = players.Values.FirstOrDefault(x => x.GuestToken == value);
-				if (p != null)
-				{
-					return p;
-				}
-			}
-			return null;
+			string token = (string)info["User"] + "x" + (string)info["Token"];
+			return players.Values.FirstOrDefault(x => x.GuestToken == token || info.Properties().Any(v => v.Value.Type == JTokenType.String && (string)v.Value == x.GuestToken));
 		}
 
 		JToken LoginGame(Call c)

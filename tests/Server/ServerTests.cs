@@ -52,7 +52,8 @@ public class ServerTests : IDisposable
 		Assert.Equal(user, (long)Login((string)first["Session"])["Data"]["pmf_account_login"]["UserId"]);
 
 		JObject guest = Post("pmf_create_guest_account", null);
-		JObject byToken = Post("loginGame", null, new { AccountType = "Guest", AuthenticationInfo = new { Token = (string)guest["Data"]["Text"] } });
+		string[] token = ((string)guest["Data"]["Text"]).Split('x');
+		JObject byToken = Post("loginGame", null, new { AccountType = "Guest", AuthenticationInfo = new { User = token[0], Token = token[1] } });
 		Assert.True((bool)byToken["Success"]);
 		Assert.NotEqual(user, (long)byToken["Data"]["pmf_account_login"]["UserId"]);
 	}
