@@ -477,8 +477,9 @@ namespace GameServerStub
 		JToken BeginGame(Call c)
 		{
 			Player p = c.P;
-			int level = (int?)c.Data["Level"] ?? p.HighestLevel;
-			if (level < 1 || level > p.HighestLevel || p.Energy <= 0)
+			// no level (0) is the highest one
+			int level = (int?)c.Data["Level"] ?? 0;
+			if (level > p.HighestLevel || p.Energy <= 0)
 			{
 				throw new Fail(CLIENT_ERROR);
 			}
@@ -885,7 +886,7 @@ namespace GameServerStub
 					}
 				}
 				string category = (string)msg["Category"];
-				bool sendBack = c.Data.Properties().Any(x => x.Value.Type == JTokenType.String && (string)x.Value == "answer_gift");
+				bool sendBack = (string)c.Data["Info"] == "answer_gift";
 				if (category == "gift_request" || (category == "gift" && sendBack))
 				{
 					try
