@@ -23,12 +23,15 @@ namespace GameServerStub
 		/// <summary>MD5 of the gzip bytes, the checksum the client sends back for a directory.</summary>
 		public readonly Dictionary<string, string> Hashes = new Dictionary<string, string>();
 		public readonly int MaxLevel;
+		/// <summary>The sidekicks of the game's SidekickData file, with their shop terms from the balancing.</summary>
+		public readonly JArray ShopSidekicks;
 
 		public Content(string resourcesPath)
 		{
 			B = JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "ServerBalancing.json")));
 			var levels = new HashSet<int>();
 			int clientMaxLevel = 0;
+			List<string> sidekicks = null;
 			string fallback = resourcesPath == null ? null : Path.Combine(resourcesPath, "Fallback");
 			if (fallback != null && Directory.Exists(fallback))
 			{
@@ -50,6 +53,10 @@ namespace GameServerStub
 					{
 						clientMaxLevel = (int?)JObject.Parse(files["ClientData"])["MaxLevel"] ?? 0;
 					}
+					if (name == "balancing" && files.ContainsKey("SidekickData") && !string.IsNullOrEmpty(files["SidekickData"]))
+					{
+						sidekicks = ((JObject)JObject.Parse(files["SidekickData"])["Sidekicks"]).Properties().Select(x => x.Name).ToList();
+					}
 				}
 			}
 			if (resourcesPath != null && Directory.Exists(resourcesPath))
@@ -60,6 +67,9 @@ namespace GameServerStub
 				}
 			}
 			// The level count the game's files give; the balancing's MaxLevel only when they give none.
+			var terms = B["Sidekicks"]["Shop"];
+			ShopSidekicks = sidekicks == null ? (JArray)terms : new JArray(sidekicks.Select(id => terms.FirstOrDefault(t => (string)t["SidekickId"] == id)
+				?? new JObject { ["SidekickId"] = id, ["Chance"] = 10, ["UnlockLevel"] = 0, ["Rarity"] = "Common" }));
 			MaxLevel = clientMaxLevel > 0 ? clientMaxLevel : levels.Count > 0 ? levels.Max() : (int)B["levelBalancing"]["MaxLevel"];
 		}
 

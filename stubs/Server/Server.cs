@@ -546,7 +546,7 @@ namespace GameServerStub
 					AddEnergy(p, 1);
 				}
 				p.TimesWon[level] = p.Wins(level) + 1;
-				JToken unlock = b["Sidekicks"]["Shop"].FirstOrDefault(s => (int)s["UnlockLevel"] == level);
+				JToken unlock = content.ShopSidekicks.FirstOrDefault(s => (int)s["UnlockLevel"] == level);
 				if (unlock != null && !p.Owns((string)unlock["SidekickId"]))
 				{
 					p.Sidekicks.Add(Sidekick(unlock));
@@ -751,7 +751,7 @@ namespace GameServerStub
 		{
 			Player p = c.P;
 			string id = (string)c.Data["boughtSidekick"];
-			var shop = b["Sidekicks"]["Shop"];
+			var shop = content.ShopSidekicks;
 			if (string.IsNullOrEmpty(id))
 			{
 				// the server draws one by chance among those that can be bought
@@ -821,7 +821,7 @@ namespace GameServerStub
 			{
 				["ActiveSidekick"] = p.ActiveSidekick, ["ActiveFriend"] = ActiveFriend(p), ["CooldownTime"] = b["Sidekicks"]["CooldownTime"],
 				["Sidekicks"] = new JArray(p.Sidekicks),
-				["ShopSidekicks"] = new JArray(b["Sidekicks"]["Shop"].Select(s => new JObject { ["SidekickId"] = s["SidekickId"], ["Chance"] = s["Chance"],
+				["ShopSidekicks"] = new JArray(content.ShopSidekicks.Select(s => new JObject { ["SidekickId"] = s["SidekickId"], ["Chance"] = s["Chance"],
 					["UnlockLevel"] = s["UnlockLevel"], ["Prerequisite"] = s["Prerequisite"] })),
 				["FriendSidekicks"] = friends,
 				["HireTrade"] = content.Trade("HireSidekick"), ["WakeupTrade"] = content.Trade("WakeupSidekick")

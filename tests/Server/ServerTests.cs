@@ -25,7 +25,27 @@ public class ServerTests : IDisposable
 
 	public ServerTests() { Run(); }
 
-	public void Dispose() { server.Stop(); }
+	public void Dispose()
+	{
+		server.Stop();
+		if (resources != null)
+		{
+			Directory.Delete(resources, true);
+		}
+	}
+
+	string resources;
+
+	/// <summary>Runs the server on a Resources folder of its own whose balancing directory holds these files.</summary>
+	string RunOnData(JObject files)
+	{
+		resources = Path.Combine(Path.GetTempPath(), "server-test-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(Path.Combine(resources, "Fallback"));
+		string content = files.ToString();
+		File.WriteAllText(Path.Combine(resources, "Fallback", "balancing.json"), new JObject { ["Directory"] = "balancing", ["Hash"] = "", ["Content"] = content }.ToString());
+		Run(resources);
+		return content;
+	}
 
 	JObject Post(string action, string session, object data = null)
 	{
@@ -129,6 +149,7 @@ public class ServerTests : IDisposable
 	[Fact]
 	public void LevelUpMessageMakesOneSidekickFree()
 	{
+		RunOnData(new JObject { ["ClientData"] = "{\"MaxLevel\": 10}", ["SidekickData"] = "{\"Sidekicks\": {\"SK_ape_00\": {}, \"SK_cat_00\": {}, \"SK_dog_00\": {}}}" });
 		string session = (string)Login()["Session"];
 		for (int level = 1; level <= 4; level++)
 		{
@@ -182,11 +203,7 @@ public class ServerTests : IDisposable
 	[Fact]
 	public void LoginSendsTheGameDataDirectoriesThatChanged()
 	{
-		string resources = Path.Combine(Path.GetTempPath(), "server-test-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(Path.Combine(resources, "Fallback"));
-		string content = new JObject { ["Level1"] = "{}", ["Level2"] = "{}", ["Level3"] = "{}" }.ToString();
-		File.WriteAllText(Path.Combine(resources, "Fallback", "balancing.json"), new JObject { ["Directory"] = "balancing", ["Hash"] = "", ["Content"] = content }.ToString());
-		Run(resources);
+		string content = RunOnData(new JObject { ["Level1"] = "{}", ["Level2"] = "{}", ["Level3"] = "{}" });
 
 		JObject login = Login();
 		Assert.Equal(3, (int)login["Data"]["levelData"]["levelBalancing"]["MaxLevel"]);
@@ -197,6 +214,5 @@ public class ServerTests : IDisposable
 		}
 		string hash = Convert.ToHexString(MD5.HashData(gzip)).ToLowerInvariant();
 		Assert.Empty((JObject)Login((string)login["Session"], new { balancing = hash })["Data"]["getClientData"]["ChangedDirectories"]);
-		Directory.Delete(resources, true);
 	}
 }
