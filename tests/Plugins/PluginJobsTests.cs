@@ -63,4 +63,25 @@ public class PluginJobsTests
 		Assert.Same(label, again);
 		Assert.True(again.gameObject.activeSelf);
 	}
+
+	// A GoKit tween moves its target over frames, reaches the end position, then calls onComplete with its target.
+	[Fact]
+	public void GoTweenMovesOverFramesThenCompletes()
+	{
+		EngineHost.Reset();
+		Transform cloud = new GameObject("Cloud").transform;
+		AbstractGoTween finished = null;
+		GoTweenConfig config = new GoTweenConfig();
+		config.addTweenProperty(new PositionTweenProperty(new Vector3(3f, 0f, 0f), false, true));
+		config.onComplete(t => finished = t);
+		Go.to(cloud, 1f, config);
+
+		EngineHost.RunFrames(15);
+		Assert.Null(finished);
+		Assert.InRange(cloud.localPosition.x, 1f, 2f);
+
+		Assert.True(EngineHost.RunUntil(() => finished != null, 30));
+		Assert.Equal(3f, cloud.localPosition.x);
+		Assert.Same(cloud, Go.targetFromTween(finished));
+	}
 }
