@@ -85,9 +85,11 @@ public class tk2dSpriteAnimator : MonoBehaviour
 
 	public void Play()
 	{
+		// As 2D Toolkit does, playing without a clip logs and completes at once.
 		if (DefaultClip == null)
 		{
 			Debug.LogWarning("tk2dSpriteAnimator: no clip to play on " + name);
+			if (AnimationCompleted != null) AnimationCompleted(this, null);
 			return;
 		}
 		mClip = DefaultClip;
