@@ -59,7 +59,7 @@ public class ClientDataSyncHandler : UnityEngine.MonoBehaviour
     {
         if (m_wokenUp)
         {
-            ClientErrorHandler.Instance.ThrowCriticalError("duplicated sync handler!", ExceptionType.CLIENT_SCRIPT_ERROR);
+            ClientErrorHandler.Instance.ThrowCriticalError("duplicated sync handler!", (int)ExceptionType.CLIENT_SCRIPT_ERROR, false);
             UnityEngine.Debug.LogError("Synchandler is in the scene already!");
             return;
         }
@@ -185,7 +185,7 @@ public class ClientDataSyncHandler : UnityEngine.MonoBehaviour
         UnityEngine.Debug.LogError("The '" + directory + "'-directory isn't in the client data");
         if (depend)
         {
-            ClientErrorHandler.Instance.ThrowCriticalError(directory + " client data", ExceptionType.CLIENT_SCRIPT_ERROR);
+            ClientErrorHandler.Instance.ThrowCriticalError(directory + " client data", (int)ExceptionType.CLIENT_SCRIPT_ERROR, false);
             return PersistentClientData.CreateNull(directory);
         }
         return null;

@@ -129,7 +129,7 @@ public class CurrencyHandler
             {
                 // The request is queued for a later send and a sync is started at once; the
                 // purchase is reported as successful without waiting for the server.
-                OfflineDataCache.Instance.AddRequest(TradeRequest, tradeRequestData, applyOptimistic: false, overrideTTL: 0);
+                OfflineDataCache.Instance.AddRequest(TradeRequest, tradeRequestData, false, 0);
                 new GameDataSync();
 
                 BufferTrade(tradeID, trade);

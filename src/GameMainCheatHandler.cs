@@ -600,7 +600,7 @@ public class GameMainCheatHandler : MonoBehaviour
         }
 
         // Reports a finished game with 3 ducks and a score of 1 for the level just begun.
-        RqGameData rqGameData = new RqGameData()
+        FinishGameRequestData rqGameData = new FinishGameRequestData()
         {
             Combos = new int[0][],
             Ducks = 3,

@@ -1,0 +1,65 @@
+using System;
+using Priberen.MobileFramework;
+using UnityEngine;
+
+/// <summary>
+/// A friend who plays the game, or the player (Self), as the world map and the debrief show them.
+/// </summary>
+public class ClientFriend
+{
+	readonly AccountFriendsResponse m_data;
+
+	public ClientFriend(AccountFriendsResponse data, bool self)
+	{
+		m_data = data;
+		Self = self;
+	}
+
+	public long UserId { get { return m_data.UserId; } }
+
+	public bool Self { get; private set; }
+
+	public int HighestLevel { get { return m_data.HighestLevel; } }
+
+	public bool IsPlayingThisGame { get { return m_data.UserId != 0; } }
+
+	public int TournamentScore { get { return m_data.TournamentScore; } }
+
+	/// <summary>
+	/// 1 for the best score among the friends and the player; 0 without a score.
+	/// </summary>
+	public int TournamentRanking { get; set; }
+
+	public void GetAvatar(Action<Texture2D> callback)
+	{
+		ClientHandler.Instance.AvatarHandler.GetFriendAvatar(FindAccount(), callback);
+	}
+
+	/// <summary>
+	/// The sidekick this friend lends, or null.
+	/// </summary>
+	public SidekickClientHandler.Sidekick GetSidekick()
+	{
+		return SidekickClientHandler.Instance.GetSidekickOfUser(UserId);
+	}
+
+	PMFFriend FindAccount()
+	{
+		foreach (string type in new string[] { "HeroZero", "Facebook" })
+		{
+			PMFConnection connection = PMF.Instance.ActiveUser.Connection.GetCached(type);
+			if (connection == null)
+			{
+				continue;
+			}
+			foreach (PMFFriend friend in connection.GetFriends())
+			{
+				if (friend.UserId == UserId)
+				{
+					return friend;
+				}
+			}
+		}
+		return null;
+	}
+}
