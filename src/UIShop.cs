@@ -30,4 +30,11 @@ public class UIShop : AdditiveUI
     {
         Close(this, false);
     }
+
+    // The play step: starts the chosen level as StageRestarter does.
+    public void Play()
+    {
+        Galvomex.LoadSceneHelper.Instance.PreLoadDelegate += ClientHandler.Instance.MainGameClient.PrepareMainGame;
+        Galvomex.LoadSceneHelper.Load("GameMain");
+    }
 }
