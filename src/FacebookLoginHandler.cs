@@ -1,16 +1,18 @@
 /// <summary>
-/// Whether the player is in through a Facebook login.
+/// Whether the game is logged in through Facebook.
 /// </summary>
 public class FacebookLoginHandler
 {
-	private static FacebookLoginHandler m_instance;
+	static FacebookLoginHandler m_instance;
 
 	public static FacebookLoginHandler Instance
 	{
 		get
 		{
 			if (m_instance == null)
+			{
 				m_instance = new FacebookLoginHandler();
+			}
 			return m_instance;
 		}
 	}
