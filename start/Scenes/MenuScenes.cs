@@ -1,0 +1,103 @@
+// The menu scenes and prefabs as the engine's scene files would give them: the objects with the
+// game's components and their serialized fields set. Art stays blank.
+using System;
+using UnityEngine;
+
+public static class MenuScenes
+{
+	// World map layout: level i (from 1) sits at column (i-1)%5, row ((i-1)/5)%4 of the screen and
+	// (i-1)*LevelSpacingZ along the map; 5 levels make a tile, 4 tiles an area (WorldmapFXController).
+	// With the orthographic camera at 1280x720 that puts level i at screen pixel
+	// (640 + ((i-1)%5 - 2) * 216, 90 + ((i-1)/5%4) * 180): level 1 at (208, 90), level 2 at (424, 90).
+	public const int WorldmapLevels = 40;
+	private const float LevelSpacingZ = 8f;
+
+	public static void Register()
+	{
+		EngineHost.RegisterScene(HP.Scenes.Popup, BuildPopup);
+	}
+
+	#region Helpers
+
+	private static GameObject Go(string name, GameObject parent = null)
+	{
+		GameObject go = new GameObject(name);
+		if (parent != null)
+			go.transform.parent = parent.transform;
+		return go;
+	}
+
+	private static T Add<T>(string name, GameObject parent) where T : Component
+	{
+		return Go(name, parent).AddComponent<T>();
+	}
+
+	private static void Set(object target, string field, object value)
+	{
+		EngineHost.SetPrivateField(target, field, value);
+	}
+
+	private static UILabel Label(string name, GameObject parent)
+	{
+		return Add<UILabel>(name, parent);
+	}
+
+	private static UIButton Button(string name, GameObject parent, EventDelegate.Callback click = null)
+	{
+		UIButton button = Add<UIButton>(name, parent);
+		button.gameObject.AddComponent<BoxCollider>();
+		Label("Label", button.gameObject);
+		if (click != null)
+			button.onClick.Add(new EventDelegate(click));
+		return button;
+	}
+
+	private static UISprite Sprite(string name, GameObject parent)
+	{
+		return Add<UISprite>(name, parent);
+	}
+
+	private static UIOpenAdditiveUIButton OpenButton(string name, GameObject parent, string scene)
+	{
+		UIOpenAdditiveUIButton open = Button(name, parent).gameObject.AddComponent<UIOpenAdditiveUIButton>();
+		Set(open, "m_sceneName", scene);
+		return open;
+	}
+
+	/// <summary>
+	/// The root of an additive UI scene: its script and the root panel, hidden until opened.
+	/// </summary>
+	private static T AdditiveRoot<T>(string name, bool returning, bool overlay, out GameObject panel) where T : AdditiveUI
+	{
+		T ui = Go(name).AddComponent<T>();
+		UIPanel rootPanel = Add<UIPanel>(name + "Panel", ui.gameObject);
+		Set(ui, "m_rootPanel", rootPanel);
+		Set(ui, "m_bReturningPanel", returning);
+		Set(ui, "m_bIsOverlay", overlay);
+		rootPanel.gameObject.SetActive(false);
+		panel = rootPanel.gameObject;
+		return ui;
+	}
+
+	#endregion
+
+	#region MenuPopup
+
+	private static void BuildPopup()
+	{
+		GameObject panel;
+		UIPopup popup = AdditiveRoot<UIPopup>("Popup", false, true, out panel);
+		Set(popup, "m_labelTitle", Label("Title", panel));
+		Set(popup, "m_labelText", Label("Text", panel));
+		Set(popup, "m_labelPrice", Label("Price", panel));
+		Set(popup, "m_spriteIcon", Sprite("Icon", panel));
+		UIButton confirm = Button("ButtonConfirm", panel);
+		Set(popup, "m_buttonConfirm", confirm);
+		Set(popup, "m_labelButton", confirm.transform.Find("Label").GetComponent<UILabel>());
+		Set(popup, "m_buttonCancel", Button("ButtonCancel", panel));
+		GameObject equip = Go("SidekickEquip", panel);
+		Set(popup, "m_contents", new GameObject[] { Go("BuySidekick", panel), equip, Go("ItemOffer", panel) });
+	}
+
+	#endregion
+}
