@@ -1,3 +1,4 @@
+using Priberen.MobileFramework;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
