@@ -19,6 +19,8 @@ public class ClientFriend
 
 	public bool Self { get; private set; }
 
+	public string Name { get { return m_data.Name; } }
+
 	public int HighestLevel { get { return m_data.HighestLevel; } }
 
 	public bool IsPlayingThisGame { get { return m_data.UserId != 0; } }
@@ -30,9 +32,12 @@ public class ClientFriend
 	/// </summary>
 	public int TournamentRanking { get; set; }
 
+	/// <summary>
+	/// The friend data names no picture, so every friend shows the default portrait.
+	/// </summary>
 	public void GetAvatar(Action<Texture2D> callback)
 	{
-		ClientHandler.Instance.AvatarHandler.GetFriendAvatar(FindAccount(), callback);
+		ClientHandler.Instance.AvatarHandler.GetFriendAvatar((PMFFriend)null, callback);
 	}
 
 	/// <summary>
@@ -41,25 +46,5 @@ public class ClientFriend
 	public SidekickClientHandler.Sidekick GetSidekick()
 	{
 		return SidekickClientHandler.Instance.GetSidekickOfUser(UserId);
-	}
-
-	PMFFriend FindAccount()
-	{
-		foreach (string type in new string[] { "HeroZero", "Facebook" })
-		{
-			PMFConnection connection = PMF.Instance.ActiveUser.Connection.GetCached(type);
-			if (connection == null)
-			{
-				continue;
-			}
-			foreach (PMFFriend friend in connection.GetFriends())
-			{
-				if (friend.UserId == UserId)
-				{
-					return friend;
-				}
-			}
-		}
-		return null;
 	}
 }

@@ -34,27 +34,17 @@ public class ResponseMessage : PMFNetResponseData
 	public ResponseAttachment[] Attachments = new ResponseAttachment[0];
 
 	/// <summary>
-	/// Reads a property (e.g. "Name") of the sender's account among the friends of the active user.
+	/// The sender's name among the player's friends; other properties are not known.
 	/// </summary>
 	public string GetSenderInfo(string key, string defaultValue)
 	{
-		if (From == 0 || PMF.Instance == null || PMF.Instance.ActiveUser == null)
+		if (key == "Name" && ClientHandler.Instance != null)
 		{
-			return defaultValue;
-		}
-
-		foreach (string type in new string[] { "HeroZero", "Facebook" })
-		{
-			PMFConnection connection = PMF.Instance.ActiveUser.Connection.GetCached(type);
-			if (connection == null)
-			{
-				continue;
-			}
-			foreach (PMFFriend friend in connection.GetFriends())
+			foreach (ClientFriend friend in ClientHandler.Instance.FriendsClient.Friends)
 			{
 				if (friend.UserId == From)
 				{
-					return friend.AccountData.GetProperty(key, defaultValue);
+					return friend.Name;
 				}
 			}
 		}

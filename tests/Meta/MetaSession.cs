@@ -26,6 +26,7 @@ public sealed class MetaSession : IDisposable
 		// the handlers are created once per run of the game; each test is a new run
 		ResetStatics(typeof(ClientHandler), "m_created", "m_instance", "m_allowedToInit", "m_functionalError");
 		ResetStatics(typeof(ClientErrorHandler), "m_created", "m_instance");
+		ResetStatics(typeof(ClientDataSyncHandler), "m_created", "m_instance", "m_wokenUp");
 		PMF.ServerAddress = "http://127.0.0.1:" + Server.Start(0) + "/";
 		new GameObject("OnlineRequestSwitch").AddComponent<OnlineRequestSwitch>();
 		new GameObject("PMF").AddComponent<PMF>();
