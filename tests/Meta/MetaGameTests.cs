@@ -134,4 +134,31 @@ public class MetaGameTests
 			Assert.Equal(2, changes);
 		}
 	}
+
+	[Fact]
+	public void FinishLostOnTheWayIsSentAgainOnRequest()
+	{
+		using (MetaSession session = new MetaSession())
+		{
+			MainGameClient game = session.Client.MainGameClient;
+			game.LevelToLoad = 1;
+			var begin = game.PrepareMainGame();
+			MetaSession.Wait(() => !begin.MoveNext());
+			int ended = -1;
+			game.OnGameEnded += softCurrency => ended = softCurrency;
+			string server = PMF.ServerAddress;
+			PMF.ServerAddress = "http://127.0.0.1:1/";
+
+			game.SendDebriefData(MetaSession.Debrief(1, 2, 300), null);
+			MetaSession.Wait(() => PMF.Instance.IsRequestPending(FinishGameRequest.FinishGameAction) == 0);
+			Assert.Equal(-1, ended);
+
+			PMF.ServerAddress = server;
+			session.Client.LoadSavegame();
+			game.TrySendDebriefDataAgain();
+			MetaSession.Wait(() => ended >= 0);
+			Assert.True(ended > 0);
+			Assert.Equal(2, session.Client.CurrentSavegame.Levels.Single(l => l.LevelID == 1).Ducks);
+		}
+	}
 }

@@ -65,17 +65,24 @@ public sealed class MetaSession : IDisposable
 		var begin = game.PrepareMainGame();
 		Wait(() => !begin.MoveNext());
 
-		// MainGameDebriefData reads the finished board; here it is filled as the board left it
+		int earned = -1;
+		game.SendDebriefData(Debrief(level, ducks, score), softCurrency => earned = softCurrency);
+		Client.LoadSavegame();
+		Wait(() => earned >= 0);
+		return earned;
+	}
+
+	/// <summary>
+	/// MainGameDebriefData reads the finished board; here it is filled as the board left it.
+	/// </summary>
+	public static MainGameDebriefData Debrief(int level, int ducks, int score)
+	{
 		var debrief = (MainGameDebriefData)RuntimeHelpers.GetUninitializedObject(typeof(MainGameDebriefData));
 		typeof(MainGameDebriefData).GetProperty("Level").SetValue(debrief, level);
 		typeof(MainGameDebriefData).GetProperty("DucksGained").SetValue(debrief, ducks);
 		typeof(MainGameDebriefData).GetProperty("Score").SetValue(debrief, score);
 		typeof(MainGameDebriefData).GetProperty("Combos").SetValue(debrief, new[] { new[] { 3, 2 } });
-		int earned = -1;
-		game.SendDebriefData(debrief, softCurrency => earned = softCurrency);
-		Client.LoadSavegame();
-		Wait(() => earned >= 0);
-		return earned;
+		return debrief;
 	}
 
 	/// <summary>
