@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using Galvomex;
 using UnityEngine;
+using Debug = Galvomex.Debug;
 
 public interface IBaseAdProvider
 {

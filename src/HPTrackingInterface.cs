@@ -9,6 +9,9 @@ public class HPTrackingInterface : TrackingInterface
 
     public HPTrackingInterface()
     {
+        ServicesIO servicesIO = new ServicesIO();
+        TrackingManager.Register(new AdjustService(servicesIO.Data.Adjust.Token, servicesIO));
+        TrackingManager.Register(new MixPanelService(servicesIO.Data.MixPanel.Token));
     }
 
     public TrackingClient Client

@@ -1,0 +1,9 @@
+namespace Galvomex
+{
+	/// <summary>
+	/// Marks a scene action of GalvomexAction's kind.
+	/// </summary>
+	public interface IGalvomexAction
+	{
+	}
+}

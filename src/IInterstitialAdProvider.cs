@@ -1,0 +1,5 @@
+public interface IInterstitialAdProvider : IBaseAdProvider
+{
+	void RequestInterstitialAd();
+	bool ShowInsterstitialAd(bool showOnlyIfPreloaded);
+}

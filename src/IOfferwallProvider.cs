@@ -1,0 +1,5 @@
+public interface IOfferwallProvider : IBaseAdProvider
+{
+	void RequestOfferWall();
+	bool ShowOfferWall(bool showOnlyIfPreloaded);
+}

@@ -1,0 +1,5 @@
+public interface IVideoAdProvider : IBaseAdProvider
+{
+	void RequestVideoAd();
+	bool ShowVideoAd(bool showOnlyIfPreloaded);
+}

@@ -1,0 +1,5 @@
+public enum SharePlatform
+{
+	Facebook,
+	Twitter
+}
