@@ -7,12 +7,12 @@ using System.Linq;
 /// </summary>
 public class AdData
 {
-	private readonly Dictionary<string, string> values;
+	private readonly Dictionary<string, int> values;
 
-	public AdData(string[] providerPriority, Dictionary<string, string> values)
+	public AdData(string[] providerPriority, Dictionary<string, int> values)
 	{
 		this.ProviderPriority = providerPriority ?? new string[0];
-		this.values = values ?? new Dictionary<string, string>();
+		this.values = values ?? new Dictionary<string, int>();
 	}
 
 	public string[] ProviderPriority
@@ -22,13 +22,12 @@ public class AdData
 	}
 
 	/// <summary>
-	/// 0 when the key is missing or not a whole number, which turns the setting off.
+	/// 0 when the key is missing, which turns the setting off.
 	/// </summary>
 	public int GetInt32(string key)
 	{
-		string value;
-		int result;
-		return this.values.TryGetValue(key, out value) && int.TryParse(value, out result) ? result : 0;
+		int value;
+		return this.values.TryGetValue(key, out value) ? value : 0;
 	}
 
 	public override string ToString()

@@ -292,6 +292,7 @@ public class WorldMapPreLoader : MonoBehaviour
 
         Ads.Initialize( gameData.AdData );
         ClientDataSyncHandler.Instance.UpdateClientFiles( gameData.ClientFilesData );
+        if ( ch.Tracking == null ) ch.InitTracking( );
 
         OfflineDataObjectChanges.Instance.Init();
     }
