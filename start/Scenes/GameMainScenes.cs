@@ -1,0 +1,179 @@
+using System;
+using PathologicalGames;
+using UnityEngine;
+
+/// <summary>
+/// The main game scene "GameMain" as its scene file would hold it, and the prefabs the main game
+/// loads by path. Art is blank: prefabs are empty objects carrying the components the code needs.
+/// </summary>
+public static class GameMainScenes
+{
+	public static void Register()
+	{
+		EngineHost.RegisterScene("GameMain", BuildGameMain);
+		foreach (Enemies.Type type in Enum.GetValues(typeof(Enemies.Type)))
+		{
+			if (type != Enemies.Type.Unknown)
+			{
+				Enemies.Type t = type;
+				EngineHost.RegisterPrefab(Enemies.PathFor(t), () => Enemy(t));
+			}
+		}
+		foreach (Sidekicks.Type type in Enum.GetValues(typeof(Sidekicks.Type)))
+		{
+			if (type != Sidekicks.Type.Unknown && type != Sidekicks.Type.SK_test)
+			{
+				string path = Sidekicks.PathFor(type);
+				EngineHost.RegisterPrefab(path, () => new GameObject(path.Substring(path.LastIndexOf('/') + 1)));
+			}
+		}
+	}
+
+	private static GameObject Enemy(Enemies.Type type)
+	{
+		GameObject enemy = new GameObject("Enemy" + type);
+		enemy.transform.position = new Vector3(0f, 0.5f, 0f);
+		enemy.AddComponent<EnemyPrefabIdentifier>().Specification = (EnemyPrefabIdentifier.Gender)(int)type;
+		return enemy;
+	}
+
+	private static GameObject Blank(string name)
+	{
+		return EngineHost.CreatePrefab(() => new GameObject(name));
+	}
+
+	private static GameObject Child(GameObject parent, string name)
+	{
+		GameObject child = new GameObject(name);
+		child.transform.parent = parent.transform;
+		return child;
+	}
+
+	private static T Add<T>(GameObject go) where T : Component
+	{
+		T existing = go.GetComponent<T>();
+		return existing != null ? existing : go.AddComponent<T>();
+	}
+
+	private static void BuildGameMain()
+	{
+		// Pools the main game spawns visuals and effects from.
+		foreach (string pool in new[] { "Blocks", "Grids", "FX", "CombatText" })
+		{
+			new GameObject(pool + "Pool").AddComponent<SpawnPool>().poolName = pool;
+		}
+
+		GameObject anchor = new GameObject("Anchor");
+		GameObject spawnSource = new GameObject("BubbleSpawnSource");
+		spawnSource.transform.position = new Vector3(0f, 1.2f, 0f);
+
+		// CoreGameplay wakes first and fetches its providers from its own object.
+		GameObject game = new GameObject("Game");
+		CoreGameplay core = Add<CoreGameplay>(game);
+		core.Anchor = anchor;
+		core.BlockType = EngineHost.CreatePrefab(BlockPrefab);
+		core.GridType = EngineHost.CreatePrefab(() =>
+		{
+			GameObject grid = new GameObject("GridElement");
+			grid.AddComponent<GridElement>();
+			return grid;
+		});
+		core.BoardHeight = new float[] { 1.3f, 1.3f };
+		core.BoardY = new float[] { -0.95f, -0.95f };
+		core.BlockScale = new float[] { 0.12f, 0.12f };
+		core.BlockInputRadius = new float[] { 1f, 1f };
+		core.BoardWidthScale = new float[] { 1f, 1f };
+
+		DummyProvider dummy = Add<DummyProvider>(game);
+		dummy.LoadLevel = "0";
+		dummy.RowsOfBubbles = 6;
+		dummy.ColumnsOfBubbles = 7;
+		dummy.UseWorldMapData = true;
+		dummy.LoadGUI = false;
+		dummy.ActiveItems = new Items.Type[0];
+		dummy.QualityOfTheItems = new Items.Quality[0];
+
+		VisualDataProvider visual = Add<VisualDataProvider>(game);
+		visual.BlockRed = Blank("BlockRed");
+		visual.BlockGreen = Blank("BlockGreen");
+		visual.BlockBlue = Blank("BlockBlue");
+		visual.BlockPurple = Blank("BlockPurple");
+		visual.BlockYellow = Blank("BlockYellow");
+		visual.BlockBurn = Blank("BlockBurn");
+		visual.BlockKiller = EngineHost.CreatePrefab(() =>
+		{
+			GameObject killer = new GameObject("BlockKiller");
+			GameObject overlay = Child(Child(killer, "Visual"), "Block");
+			overlay.AddComponent<tk2dSprite>();
+			overlay.SetActive(false);
+			return killer;
+		});
+		visual.BlockDeathstar = Blank("BlockDeathstar");
+		visual.BlockDarts = Blank("BlockDarts");
+		visual.BlockCleaner = Blank("BlockCleaner");
+		visual.BlockEditorRandom = Blank("BlockEditorRandom");
+		visual.BlockJokerCommon = Blank("BlockJokerCommon");
+		visual.BlockJokerRare = Blank("BlockJokerRare");
+		visual.BlockJokerLegend = Blank("BlockJokerLegend");
+		visual.GridBackground = Blank("GridBackground");
+		visual.GridPlating = Blank("GridPlating");
+		visual.GridBurn = Blank("GridBurn");
+		visual.GridIce = Blank("GridIce");
+		visual.GridCritCommon = Blank("GridCritCommon");
+		visual.GridCritRare = Blank("GridCritRare");
+		visual.GridCritLegend = Blank("GridCritLegend");
+		visual.BubbleSpawnSource = spawnSource;
+		visual.SidekickPowerupCommon = Blank("SidekickPowerupCommon");
+		visual.SidekickPowerupRare = Blank("SidekickPowerupRare");
+		visual.SidekickPowerupLegend = Blank("SidekickPowerupLegend");
+
+		Add<VisualEffectDataProvider>(game).Shark = Blank("Shark");
+
+		// The game's handlers: state and combat first, the rest after them.
+		GameObject state = new GameObject("GameState");
+		state.AddComponent<GameStateHandler>();
+		GameObject combat = new GameObject("Combat");
+		combat.AddComponent<CombatHandler>();
+		combat.AddComponent<ScoreHandler>();
+		combat.AddComponent<SidekicksHandler>();
+		combat.AddComponent<SidekickAttackEffectHandler>().SidekickAttack = Blank("SidekickAttack");
+		GameObject items = new GameObject("Items");
+		items.AddComponent<ItemEvents>();
+		items.AddComponent<ItemsHandler>();
+		new GameObject("ComboBlocks").AddComponent<ComboBlockHandler>();
+		GameObject pause = new GameObject("Pause");
+		pause.AddComponent<MainGamePauseHandler>();
+		pause.AddComponent<LazyImplementedPause>();
+
+		GameObject effects = Child(game, "Effects");
+		GameObject enemyAnchor = new GameObject("EnemyAnchor");
+		enemyAnchor.transform.position = new Vector3(0f, 0.5f, 0f);
+		FishBubbleAttackEffect fish = effects.AddComponent<FishBubbleAttackEffect>();
+		fish.FishPrefab = Blank("Fish");
+		fish.PositionDst = enemyAnchor;
+		effects.AddComponent<BlockSelectWobbleHandler>();
+		effects.AddComponent<CleanerBubbleEffect>().CleanerPlug = Blank("CleanerPlug");
+		effects.AddComponent<BlockFadeoutManager>();
+		effects.AddComponent<VisualSelect>().SelectEffect = Blank("SelectEffect");
+
+		new GameObject("FeedbackEffects").AddComponent<SharkDiveEffectHandler>();
+	}
+
+	/// <summary>
+	/// The block prefab: the block, its events, falling, spawning and selection visuals.
+	/// </summary>
+	private static GameObject BlockPrefab()
+	{
+		GameObject block = new GameObject("Block");
+		Add<BlockEvents>(block);
+		Add<Block>(block);
+		block.AddComponent<BlockFalling>();
+		BlockSpawningEffect spawning = block.AddComponent<BlockSpawningEffect>();
+		spawning.Gravity = 0.002f;
+		spawning.SpawnDelay = 0.05f;
+		block.AddComponent<BlockFadeoutHandler>();
+		block.AddComponent<BlockSelectionFadeout>();
+		block.AddComponent<VisualBlockSelection>().GlowType = Blank("Glow");
+		return block;
+	}
+}

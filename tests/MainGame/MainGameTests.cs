@@ -1,0 +1,152 @@
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// The main game scene as the start builds it, played frame by frame through touches on the board.
+public class MainGameTests
+{
+	private static CoreGameplay Game { get { return CoreGameplay.Instance; } }
+
+	// Loads GameMain on a fresh engine. Singletons that create their object only once per process
+	// (client sync, tutorial framework) are let to create it again, as in a freshly started game.
+	private static void LoadGameMain()
+	{
+		EngineHost.Reset();
+		foreach (var type in typeof(CoreGameplay).Assembly.GetTypes())
+		{
+			if (type.ContainsGenericParameters) continue;
+			foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic))
+			{
+				if ((field.Name == "m_created" || field.Name == "m_wokenUp") && field.FieldType == typeof(bool)) field.SetValue(null, false);
+				else if (field.Name == "m_instance" && !field.FieldType.IsValueType) field.SetValue(null, null);
+			}
+		}
+		GameMainScenes.Register();
+		Application.LoadLevel("GameMain");
+		Assert.True(EngineHost.RunUntil(() => Game != null && Game.Grid.Initialized, 10));
+		Game.SendServerData = false;
+		Assert.True(EngineHost.RunUntil(() => Game.Grid.GridFinder.AreAllBlocksOnTheirPosition(), 300));
+	}
+
+	private static Vector2 ScreenOf(int x, int y)
+	{
+		GridElementContainer c = Game.Grid.GetContainer(x, y);
+		return new Vector2(c.VisualX * Screen.height / 2f + Screen.width / 2f, c.VisualY * Screen.height / 2f + Screen.height / 2f);
+	}
+
+	// Drags the finger over the given cells and lifts it, one frame per step.
+	private static void Drag(params int[][] cells)
+	{
+		for (int i = 0; i < cells.Length; i++)
+		{
+			EngineHost.Touch(ScreenOf(cells[i][0], cells[i][1]), i == 0 ? TouchPhase.Began : TouchPhase.Moved);
+			EngineHost.Frame();
+		}
+		int[] last = cells[cells.Length - 1];
+		EngineHost.Touch(ScreenOf(last[0], last[1]), TouchPhase.Ended);
+		EngineHost.Frame();
+	}
+
+	private static void Paint(string color, params int[][] cells)
+	{
+		foreach (int[] c in cells) ColoredBlockBehaviour.ApplyColor(c[0], c[1], color);
+	}
+
+	private static readonly int[][] BottomRow = { new[] { 0, 0 }, new[] { 1, 0 }, new[] { 2, 0 } };
+
+	[Fact]
+	public void ChainOfThreeNeighboursIsFlushedAndDamagesTheEnemy()
+	{
+		LoadGameMain();
+		Paint("Red", BottomRow);
+		Block[] chain = { Game.Grid.GetBlock(0, 0), Game.Grid.GetBlock(1, 0), Game.Grid.GetBlock(2, 0) };
+		Block above = Game.Grid.GetBlock(0, 1);
+		Enemy enemy = CombatHandler.Instance.Enemies.Current;
+		var flushed = new List<Block>();
+		Game.Logic.Events.SelectionFlushEvent += s => flushed.AddRange(s);
+
+		Drag(BottomRow);
+
+		Assert.Equal(chain, flushed);
+		Assert.True(EngineHost.RunUntil(() => !chain[0] && !chain[1] && !chain[2], 60));
+		Assert.Same(above, Game.Grid.GetBlock(0, 0));
+		Assert.True(EngineHost.RunUntil(() => enemy.HitPoints < enemy.MaxHitPoints, 60));
+		Assert.True(ScoreHandler.Instance.Score > 0);
+		Assert.True(EngineHost.RunUntil(() => Game.Grid.GridFinder.AreAllBlocksOnTheirPosition(), 300));
+		Assert.All(GridFinder.AllGridContainer(), c => Assert.NotNull(c.Block));
+	}
+
+	[Fact]
+	public void ChainOfBlocksThatAreNotNeighboursIsRefused()
+	{
+		LoadGameMain();
+		Paint("Blue", new[] { 0, 0 }, new[] { 2, 0 });
+		Block first = Game.Grid.GetBlock(0, 0), far = Game.Grid.GetBlock(2, 0);
+
+		EngineHost.Touch(ScreenOf(0, 0), TouchPhase.Began);
+		EngineHost.Frame();
+		EngineHost.Touch(ScreenOf(2, 0), TouchPhase.Moved);
+		EngineHost.Frame();
+
+		Assert.Equal(new[] { first }, Game.Logic.BlockSelection.CurrentlySelected);
+		EngineHost.Touch(ScreenOf(2, 0), TouchPhase.Ended);
+		EngineHost.RunFrames(30);
+		Assert.True(first && far);
+		Assert.Same(far, Game.Grid.GetBlock(2, 0));
+	}
+
+	[Fact]
+	public void EnemyAttacksTheAvatarAfterItsInterval()
+	{
+		LoadGameMain();
+		Avatar avatar = CombatHandler.Instance.Avatar;
+		Enemy enemy = CombatHandler.Instance.Enemies.Current;
+		int attacks = 0;
+		CombatHandler.Instance.Events.EnemyStartsAttackEvent += e => attacks++;
+		Paint("Green", BottomRow);
+
+		Drag(BottomRow);
+
+		Assert.True(EngineHost.RunUntil(() => avatar.HitPoints < avatar.MaxHitPoints, 200));
+		Assert.Equal(1, attacks);
+		Assert.Equal(avatar.MaxHitPoints - (int)enemy.AttackStrength, avatar.HitPoints);
+	}
+
+	[Fact]
+	public void KillingTheLastEnemyWinsOnceAfterTheSplashes()
+	{
+		LoadGameMain();
+		var finished = new List<bool>();
+		Game.Logic.Events.OnGameFinished += finished.Add;
+		CombatHandler.Instance.Enemies.Current.HitPoints = 1;
+		Paint("Yellow", BottomRow);
+
+		Drag(BottomRow);
+
+		Assert.True(EngineHost.RunUntil(() => finished.Count > 0, 1500));
+		EngineHost.RunFrames(60);
+		Assert.Equal(new[] { true }, finished);
+		Assert.True(Game.Logic.Events.DebriefData.Score > 0);
+	}
+
+	[Fact]
+	public void LethalEnemyAttackLosesOnce()
+	{
+		LoadGameMain();
+		var finished = new List<bool>();
+		Game.Logic.Events.OnGameFinished += finished.Add;
+		// The extra-moves offer was already used in this game, so the hit is lethal.
+		EngineHost.SetPrivateField(CombatHandler.Instance.MoreMoves, "m_consumed", true);
+		CombatHandler.Instance.Avatar.HitPoints = 1;
+		Paint("Purple", BottomRow);
+
+		Drag(BottomRow);
+
+		Assert.True(EngineHost.RunUntil(() => finished.Count > 0, 300));
+		EngineHost.RunFrames(60);
+		Assert.Equal(new[] { false }, finished);
+		Assert.True(Game.Logic.Events.GameFinished);
+		Assert.Equal(-1, Game.Logic.Events.DebriefData.Score);
+	}
+}
