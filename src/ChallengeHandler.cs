@@ -1,3 +1,4 @@
+using HeroPuzzle.TutorialChallenge;
 using UnityEngine;
 using System.Collections.Generic;
 

@@ -15,6 +15,10 @@ public static class MenuScenes
 	public static void Register()
 	{
 		EngineHost.RegisterScene(HP.Scenes.Popup, BuildPopup);
+		EngineHost.RegisterScene("MenuTutorial", BuildTutorial);
+		foreach (string tooltip in Tooltips)
+			EngineHost.RegisterPrefab("MenuTutorial/Tutorial/" + tooltip, () => BuildTooltip(tooltip));
+		EngineHost.RegisterPrefab("MenuTutorial/Tutorial/Tutorial_Pointer", BuildPointer);
 	}
 
 	#region Helpers
@@ -97,6 +101,47 @@ public static class MenuScenes
 		Set(popup, "m_buttonCancel", Button("ButtonCancel", panel));
 		GameObject equip = Go("SidekickEquip", panel);
 		Set(popup, "m_contents", new GameObject[] { Go("BuySidekick", panel), equip, Go("ItemOffer", panel) });
+	}
+
+	#endregion
+
+	#region MenuTutorial
+
+	private static readonly string[] Tooltips =
+	{
+		"FLExplain_Tooltip", "FreeSidekick_Tooltip", "FriendList_Tooltip", "FriendSidekickActivate_Tooltip",
+		"FriendSidekickHelp_Tooltip", "FriendSidekickOpen_Tooltip", "SidekickBuy_Tooltip", "SidekickOpen_Tooltip"
+	};
+
+	private static void BuildTutorial()
+	{
+		GameObject root = Go("TutorialUI");
+		TutorialUIHandler handler = root.AddComponent<TutorialUIHandler>();
+		GameObject tooltip = Go("Tooltip", Go("TooltipAnchor", root));
+		Animation animation = tooltip.AddComponent<Animation>();
+		animation.AddClip(new AnimationClip { length = 0.3f }, "TooltipAnimationFadeIn");
+		animation.AddClip(new AnimationClip { length = 0.3f }, "TooltipAnimationFadeOut");
+		handler.TutorialTooltip = tooltip;
+		GameObject blocker = Go("InputBlocker", root);
+		blocker.SetActive(false);
+		Set(handler, "InputBlocker", blocker);
+	}
+
+	/// <summary>
+	/// A tooltip; its label shows the tooltip's name in place of its art.
+	/// </summary>
+	private static GameObject BuildTooltip(string name)
+	{
+		GameObject tooltip = Go(name);
+		Label("Text", tooltip).text = name;
+		return tooltip;
+	}
+
+	private static GameObject BuildPointer()
+	{
+		GameObject pointer = Go("Tutorial_Pointer");
+		pointer.AddComponent<TutorialPointer>();
+		return pointer;
 	}
 
 	#endregion
