@@ -8,6 +8,11 @@ public class UIRealmoneyShop : AdditiveUI
 		return HP.Scenes.RealMoneyShop;
 	}
 
+	public static void Open()
+	{
+		AdditiveUI.Open(HP.Scenes.RealMoneyShop);
+	}
+
 	/// <summary>
 	/// Opened when a trade lacked currency, so the player can buy more.
 	/// </summary>
