@@ -16,6 +16,8 @@ public static class MenuScenes
 	{
 		EngineHost.RegisterScene(HP.Scenes.Popup, BuildPopup);
 		EngineHost.RegisterScene("MenuTutorial", BuildTutorial);
+		EngineHost.RegisterScene(HP.Scenes.SidekickShop, BuildSidekickShop);
+		EngineHost.RegisterScene(HP.Scenes.RealMoneyShop, BuildRealmoneyShop);
 		foreach (string tooltip in Tooltips)
 			EngineHost.RegisterPrefab("MenuTutorial/Tutorial/" + tooltip, () => BuildTooltip(tooltip));
 		EngineHost.RegisterPrefab("MenuTutorial/Tutorial/Tutorial_Pointer", BuildPointer);
@@ -66,6 +68,11 @@ public static class MenuScenes
 		UIOpenAdditiveUIButton open = Button(name, parent).gameObject.AddComponent<UIOpenAdditiveUIButton>();
 		Set(open, "m_sceneName", scene);
 		return open;
+	}
+
+	private static void Notify(Component element, TutorialUIHandler.UIElement key)
+	{
+		element.gameObject.AddComponent<TutorialUIElementNotifier>().Element = key;
 	}
 
 	/// <summary>
@@ -142,6 +149,31 @@ public static class MenuScenes
 		GameObject pointer = Go("Tutorial_Pointer");
 		pointer.AddComponent<TutorialPointer>();
 		return pointer;
+	}
+
+	#endregion
+
+	#region Shops
+
+	private static void BuildSidekickShop()
+	{
+		GameObject panel;
+		UISidekickShop shop = AdditiveRoot<UISidekickShop>("SidekickShop", true, false, out panel);
+		TutorialUIElementNotifier opened = panel.AddComponent<TutorialUIElementNotifier>();
+		opened.Element = TutorialUIHandler.UIElement.SidekickSelectArea;
+		opened.SendsEvent = true;
+		opened.Event = TutorialUIHandler.UIEvent.SidekickShopOpen;
+		GameObject sidekicks = Go("Sidekicks", panel);
+		sidekicks.SetActive(false);
+		Set(shop, "sidekicksContainer", sidekicks);
+		Button("ButtonClose", panel, shop.CloseThis);
+	}
+
+	private static void BuildRealmoneyShop()
+	{
+		GameObject panel;
+		UIRealmoneyShop shop = AdditiveRoot<UIRealmoneyShop>("RealmoneyShop", true, false, out panel);
+		Button("ButtonClose", panel, shop.CloseThis);
 	}
 
 	#endregion
