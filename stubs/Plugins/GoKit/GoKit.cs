@@ -1,4 +1,4 @@
-// Stands in for GoKit (prime31): Go.to, GoTweenConfig, PositionTweenProperty, AbstractGoTween/GoTween. A tween moves
+// Stands in for GoKit (prime31): Go.to, the Transform.positionTo extension, GoTweenConfig, PositionTweenProperty, AbstractGoTween/GoTween. A tween moves
 // its target linearly over frames for its duration (run by the Go object's Update), then calls onComplete and is
 // removed.
 using System;
@@ -150,5 +150,14 @@ public class Go : MonoBehaviour
 		{
 			if (m_tweens.Contains(tween) && tween.update(Time.deltaTime)) m_tweens.Remove(tween);
 		}
+	}
+}
+
+public static class GoKitTweenExtensions
+{
+	// Tweens the transform's world position to endValue (or by it, when relative).
+	public static GoTween positionTo(this Transform self, float duration, Vector3 endValue, bool isRelative = false)
+	{
+		return Go.to(self, duration, new GoTweenConfig().addTweenProperty(new PositionTweenProperty(endValue, isRelative)));
 	}
 }
