@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using PathologicalGames;
 using UnityEngine;
 using Xunit;
@@ -64,24 +65,35 @@ public class PluginJobsTests
 		Assert.True(again.gameObject.activeSelf);
 	}
 
-	// A GoKit tween moves its target over frames, reaches the end position, then calls onComplete with its target.
+	// World-map sky: a cloud's GoKit tween carries it across the sky over frames; on completion the controller sends it
+	// round again from the left edge.
 	[Fact]
-	public void GoTweenMovesOverFramesThenCompletes()
+	public void CloudCrossesTheSkyThenStartsAgainFromTheLeft()
 	{
 		EngineHost.Reset();
-		Transform cloud = new GameObject("Cloud").transform;
-		AbstractGoTween finished = null;
-		GoTweenConfig config = new GoTweenConfig();
-		config.addTweenProperty(new PositionTweenProperty(new Vector3(3f, 0f, 0f), false, true));
-		config.onComplete(t => finished = t);
-		Go.to(cloud, 1f, config);
+		GameObject cloudPrefab = EngineHost.CreatePrefab(() =>
+		{
+			GameObject c = new GameObject("Cloud");
+			c.AddComponent<MeshRenderer>();
+			c.AddComponent<tk2dSprite>();
+			return c;
+		});
+		Transform sky = new GameObject("Sky").transform;
+		WorldmapCloudsController clouds = new GameObject("Clouds").AddComponent<WorldmapCloudsController>();
+		clouds.CloudsPrefabs = new List<GameObject> { cloudPrefab };
+		clouds.SkyPlane = sky;
+		clouds.CloudsSettings = new CloudSettings(Color.white, Color.gray, Color.black) { MinimalSpeed = 100f, MaximalSpeed = 100f, MaximalAmount = 1 };
+		clouds.IsInitilized = true;
 
-		EngineHost.RunFrames(15);
-		Assert.Null(finished);
-		Assert.InRange(cloud.localPosition.x, 1f, 2f);
+		EngineHost.Frame();
+		Transform cloud = sky.GetChild(0);
+		float start = cloud.localPosition.x;
+		EngineHost.RunFrames(30);
+		Assert.InRange(cloud.localPosition.x, start + 0.05f, 0.7f);
 
-		Assert.True(EngineHost.RunUntil(() => finished != null, 30));
-		Assert.Equal(3f, cloud.localPosition.x);
-		Assert.Same(cloud, Go.targetFromTween(finished));
+		Assert.True(EngineHost.RunUntil(() => cloud.localPosition.x < -0.7f, 90));
+		Assert.Equal(1, sky.childCount);
+		EngineHost.RunFrames(10);
+		Assert.True(cloud.localPosition.x > -0.75f);
 	}
 }
