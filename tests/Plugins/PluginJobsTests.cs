@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using PathologicalGames;
 using UnityEngine;
 using Xunit;
@@ -95,5 +97,27 @@ public class PluginJobsTests
 		Assert.Equal(1, sky.childCount);
 		EngineHost.RunFrames(10);
 		Assert.True(cloud.localPosition.x > -0.75f);
+	}
+
+	// Android OBB: with no expansion file the downloader fetches and waits on the loader scene; once the main expansion
+	// file is there it goes on to "MenuWelcome".
+	[Fact]
+	public void ObbDownloaderWaitsForTheExpansionFileThenOpensWelcome()
+	{
+		EngineHost.Reset();
+		string saved = EngineHost.PersistentDataPath;
+		EngineHost.PersistentDataPath = Path.Combine(Path.GetTempPath(), "obb-test-" + Guid.NewGuid().ToString("N"));
+		EngineHost.RegisterScene("MenuWelcome", () => new GameObject("Welcome"));
+		new GameObject("Obb").AddComponent<AndroidObbDownloader>();
+		EngineHost.RunFrames(30);
+		Assert.Null(GameObject.Find("Welcome"));
+
+		string folder = GooglePlayDownloader.GetExpansionFilePath();
+		Directory.CreateDirectory(folder);
+		File.WriteAllBytes(Path.Combine(folder, "main.1.game.obb"), new byte[] { 1 });
+		Assert.True(EngineHost.RunUntil(() => Application.loadedLevelName == "MenuWelcome", 120));
+		Assert.NotNull(GameObject.Find("Welcome"));
+		Directory.Delete(EngineHost.PersistentDataPath, true);
+		EngineHost.PersistentDataPath = saved;
 	}
 }
