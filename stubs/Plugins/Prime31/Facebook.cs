@@ -49,6 +49,11 @@ public static class FacebookCombo
 		FacebookManager.OnLoginFailed("not logged in: Facebook is not available");
 	}
 
+	public static void logout()
+	{
+		Debug.Log("Facebook: logout (no session was open)");
+	}
+
 	public static void showFacebookShareDialog(Dictionary<string, object> parameters)
 	{
 		Debug.Log("Facebook: share dialog not shown: Facebook is not available");
