@@ -1,0 +1,10 @@
+namespace Galvomex
+{
+	/// <summary>
+	/// The dfGUI control events that dfControlEventWrapper forwards.
+	/// </summary>
+	public enum EDFControlEvent
+	{
+		Click
+	}
+}
