@@ -1,6 +1,7 @@
 /// <summary>
-/// Shows the ads of one type through the selector that Ads holds for it. ShowAd only notes that an
-/// ad is wanted, if the display allows one now; AdRequested then asks the selector for it.
+/// Shows the ads of one type through the selector that Ads holds for it. ShowAd says that ads of
+/// this type are wanted; each AdRequested then asks the selector for one, if the display allows it
+/// at that moment.
 /// </summary>
 public class AdDisplay
 {
@@ -27,7 +28,7 @@ public class AdDisplay
 
 	public void ShowAd(bool showOnlyIfPreloaded)
 	{
-		this.adWanted = this.IsAllowedToDisplayAd();
+		this.adWanted = true;
 		this.showOnlyIfPreloaded = showOnlyIfPreloaded;
 	}
 
@@ -37,17 +38,15 @@ public class AdDisplay
 	}
 
 	/// <summary>
-	/// Asks the selector for the ad that ShowAd noted; does nothing if none is wanted.
+	/// Asks the selector for an ad, as ShowAd said; does nothing before ShowAd or while the display
+	/// allows none.
 	/// </summary>
 	protected void AdRequested()
 	{
-		if(!this.adWanted)
+		if(this.adWanted && this.IsAllowedToDisplayAd())
 		{
-			return;
+			this.Listen().ShowAd(this.showOnlyIfPreloaded);
 		}
-
-		this.adWanted = false;
-		this.Listen().ShowAd(this.showOnlyIfPreloaded);
 	}
 
 	protected virtual bool IsAllowedToDisplayAd()

@@ -291,6 +291,7 @@ public class WorldMapPreLoader : MonoBehaviour
         ch.SetServers( gameData.HZServers );
 
         Ads.Initialize( gameData.AdData );
+        HeroPuzzleAdDisplay.ShowAdStartingGame( );
         ClientDataSyncHandler.Instance.UpdateClientFiles( gameData.ClientFilesData );
         if ( ch.Tracking == null ) ch.InitTracking( );
 
