@@ -40,6 +40,7 @@ public class MainGameClient
 
 	List<ItemInfo> m_activeItems = new List<ItemInfo>();
 	FinishGameRequestData m_lastGameData;
+	Action<int> m_lastCallback;
 	bool m_countsPurchases;
 	int m_boughtMoves;
 
@@ -134,6 +135,8 @@ public class MainGameClient
 		{
 			friendSidekick.StartCooldownAt(client.DataSync.CurrentTime + sidekicks.CooldownTime);
 		}
+		// once, also when an earlier begun game never loaded
+		WorldMapDataLoader.OnPostLoad -= MainGame_OnPostLoad;
 		WorldMapDataLoader.OnPostLoad += MainGame_OnPostLoad;
 	}
 
@@ -185,8 +188,6 @@ public class MainGameClient
 		m_lastCallback = softCurrencyEarned;
 		SendLastGame();
 	}
-
-	Action<int> m_lastCallback;
 
 	public void TrySendDebriefDataAgain()
 	{
