@@ -161,4 +161,26 @@ public class MetaGameTests
 			Assert.Equal(2, session.Client.CurrentSavegame.Levels.Single(l => l.LevelID == 1).Ducks);
 		}
 	}
+
+	[Fact]
+	public void LevelBegunWithABoughtSlotPaysItAndBringsItsItem()
+	{
+		using (MetaSession session = new MetaSession())
+		{
+			ClientHandler client = session.Client;
+			ShopClientData.SlotData slot = client.ShopClient.CurrentShopData.GetSlot(0);
+			int soft = client.Currency.CurrentCurrency.SoftCurrency;
+			client.ShopClient.ActivateSlot(0);
+
+			client.MainGameClient.LevelToLoad = 1;
+			var begin = client.MainGameClient.PrepareMainGame();
+			MetaSession.Wait(() => !begin.MoveNext());
+
+			MainGameClient.ItemInfo item = client.MainGameClient.CurrentlyActiveItems.Single();
+			Assert.Equal(slot.ItemType, item.Type);
+			Assert.Equal(slot.ItemQuality, item.Quality);
+			Assert.False(slot.Active);
+			Assert.Equal(soft - slot.Price, client.Currency.CurrentCurrency.CurrentSoftCurrency);
+		}
+	}
 }
