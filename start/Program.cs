@@ -1,8 +1,29 @@
-// The start: plays the engine's part (see README).
+// The start: plays the engine's part. It registers the scenes and prefabs the game loads by name,
+// points the client at the server of its settings (or --server URL), loads the first scene, runs
+// frames and reads a player's commands from standard input (see Commands) until quit or end of input.
+using System;
+using UnityEngine;
+
 public static class Program
 {
 	public static int Main(string[] args)
 	{
+		for(int i = 0; i + 1 < args.Length; i++)
+			if(args[i] == "--server")
+				Priberen.MobileFramework.PMF.ServerAddress = args[i + 1];
+		Boot();
+		string line;
+		while((line = Console.ReadLine()) != null && Commands.Execute(line, Console.Out))
+		{
+		}
 		return 0;
+	}
+
+	/// <summary>What the host does before the player's first command: the scenes, then the first one.</summary>
+	public static void Boot()
+	{
+		Scenes.RegisterAll();
+		Application.LoadLevel(Scenes.First);
+		EngineHost.RunFrames(1);
 	}
 }

@@ -1,0 +1,101 @@
+// The start's commands: what a player does and sees, typed one per line.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+
+public static class Commands
+{
+	/// <summary>Runs one command line; false ends the program.</summary>
+	public static bool Execute(string line, TextWriter output)
+	{
+		string[] words = line.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+		if(words.Length == 0 || words[0].StartsWith("#"))
+			return true;
+		switch(words[0])
+		{
+		case "quit":
+			return false;
+		case "frames":
+			EngineHost.RunFrames(words.Length > 1 ? int.Parse(words[1]) : 1);
+			break;
+		case "click":
+			Click(string.Join(" ", words.Skip(1)), output);
+			break;
+		case "key":
+			EngineHost.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));
+			EngineHost.RunFrames(2);
+			break;
+		case "touch":
+			Drag(new List<Vector2> { new Vector2(float.Parse(words[1]), float.Parse(words[2])) });
+			break;
+		case "tap":
+			Tap(words.Skip(1).Select(int.Parse).ToArray(), output);
+			break;
+		case "show":
+			Show(output);
+			break;
+		default:
+			output.WriteLine("unknown command: " + words[0]);
+			break;
+		}
+		return true;
+	}
+
+	static void Click(string name, TextWriter output)
+	{
+		GameObject button = UnityEngine.Object.FindObjectsOfType<GameObject>().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
+		if(button == null)
+		{
+			output.WriteLine("no active object named " + name);
+			return;
+		}
+		button.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+		EngineHost.RunFrames(2);
+	}
+
+	/// <summary>Board input: the finger goes down on the first cell, moves over the others and lifts on the last.</summary>
+	static void Tap(int[] cells, TextWriter output)
+	{
+		if(CoreGameplay.Instance == null || cells.Length < 2 || cells.Length % 2 != 0)
+		{
+			output.WriteLine("tap needs the board and COLUMN ROW pairs");
+			return;
+		}
+		var points = new List<Vector2>();
+		for(int i = 0; i < cells.Length; i += 2)
+		{
+			GridElementContainer container = CoreGameplay.Instance.Grid.GetContainer(cells[i], cells[i + 1]);
+			if(container == null)
+			{
+				output.WriteLine("no cell " + cells[i] + " " + cells[i + 1]);
+				return;
+			}
+			// inverse of GridElementContainer.IsInVisual: the screen height spans 2 units, centred on the screen
+			points.Add(new Vector2(container.VisualX * Screen.height / 2f + Screen.width / 2f, container.VisualY * Screen.height / 2f + Screen.height / 2f));
+		}
+		Drag(points);
+	}
+
+	static void Drag(List<Vector2> points)
+	{
+		EngineHost.Touch(points[0], TouchPhase.Began);
+		EngineHost.RunFrames(2);
+		for(int i = 1; i < points.Count; i++)
+		{
+			EngineHost.Touch(points[i], TouchPhase.Moved);
+			EngineHost.RunFrames(2);
+		}
+		EngineHost.Touch(points[points.Count - 1], TouchPhase.Ended);
+		EngineHost.RunFrames(2);
+	}
+
+	static void Show(TextWriter output)
+	{
+		output.WriteLine("scene: " + Application.loadedLevelName);
+		foreach(UILabel label in UnityEngine.Object.FindObjectsOfType<UILabel>())
+			if(label.gameObject.activeInHierarchy && !string.IsNullOrEmpty(label.text))
+				output.WriteLine("  " + label.name + ": " + label.text);
+	}
+}

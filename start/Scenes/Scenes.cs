@@ -1,0 +1,12 @@
+// Every scene and prefab the game loads by name, registered with the engine stand-in.
+public static class Scenes
+{
+	/// <summary>The scene the game starts with.</summary>
+	public const string First = "MenuWelcome";
+
+	public static void RegisterAll()
+	{
+		MenuScenes.Register();
+		GameMainScenes.Register();
+	}
+}
