@@ -51,7 +51,11 @@ public static class Commands
 			output.WriteLine("no active object named " + name);
 			return;
 		}
-		button.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+		// as a touch on it: NGUI buttons run their onClick, dfGUI controls raise Click
+		foreach(UIButton nguiButton in button.GetComponents<UIButton>())
+			nguiButton.Click();
+		foreach(dfControl control in button.GetComponents<dfControl>())
+			control.DoClick();
 		EngineHost.RunFrames(2);
 	}
 
@@ -95,7 +99,18 @@ public static class Commands
 	{
 		output.WriteLine("scene: " + Application.loadedLevelName);
 		foreach(UILabel label in UnityEngine.Object.FindObjectsOfType<UILabel>())
-			if(label.gameObject.activeInHierarchy && !string.IsNullOrEmpty(label.text))
-				output.WriteLine("  " + label.name + ": " + label.text);
+			ShowText(label, label.text, output);
+		foreach(dfLabel label in UnityEngine.Object.FindObjectsOfType<dfLabel>())
+			ShowText(label, label.Text, output);
+		foreach(dfButton button in UnityEngine.Object.FindObjectsOfType<dfButton>())
+			ShowText(button, button.Text, output);
+		foreach(tk2dTextMesh mesh in UnityEngine.Object.FindObjectsOfType<tk2dTextMesh>())
+			ShowText(mesh, mesh.text, output);
+	}
+
+	static void ShowText(Component widget, string text, TextWriter output)
+	{
+		if(widget.gameObject.activeInHierarchy && !string.IsNullOrEmpty(text))
+			output.WriteLine("  " + widget.name + ": " + text);
 	}
 }
