@@ -21,7 +21,17 @@ public class ClientFriend
 
 	public string Name { get { return m_data.Name; } }
 
-	public int HighestLevel { get { return m_data.HighestLevel; } }
+	/// <summary>
+	/// The player's own level is read from the savegame held at the moment.
+	/// </summary>
+	public int HighestLevel
+	{
+		get
+		{
+			RsSaveGame savegame = Self ? ClientHandler.Instance.CurrentSavegame : null;
+			return savegame != null ? savegame.HighestUnlockedLevel : m_data.HighestLevel;
+		}
+	}
 
 	public bool IsPlayingThisGame { get { return m_data.UserId != 0; } }
 

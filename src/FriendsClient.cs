@@ -54,11 +54,7 @@ public class FriendsClient : IUpdateInjection
 			{
 				friends.Add(new ClientFriend(data, false));
 			}
-			friends.Add(new ClientFriend(new AccountFriendsResponse
-			{
-				UserId = long.Parse(PMF.Instance.ActiveUser.UserId),
-				HighestLevel = ClientHandler.Instance.CurrentSavegame != null ? ClientHandler.Instance.CurrentSavegame.HighestUnlockedLevel : 1
-			}, true));
+			friends.Add(new ClientFriend(new AccountFriendsResponse { UserId = long.Parse(PMF.Instance.ActiveUser.UserId), HighestLevel = 1 }, true));
 		}
 
 		int rank = 0;
