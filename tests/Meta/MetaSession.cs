@@ -26,6 +26,7 @@ public sealed class MetaSession : IDisposable
 		// the handlers are created once per run of the game; each test is a new run
 		ResetStatics(typeof(ClientHandler), "m_created", "m_instance", "m_allowedToInit", "m_functionalError");
 		ResetStatics(typeof(ClientErrorHandler), "m_created", "m_instance");
+		ResetStatics(typeof(ClientDataSyncHandler), "m_created", "m_instance", "m_wokenUp");
 		PMF.ServerAddress = "http://127.0.0.1:" + Server.Start(0) + "/";
 		new GameObject("OnlineRequestSwitch").AddComponent<OnlineRequestSwitch>();
 		new GameObject("PMF").AddComponent<PMF>();
@@ -64,17 +65,24 @@ public sealed class MetaSession : IDisposable
 		var begin = game.PrepareMainGame();
 		Wait(() => !begin.MoveNext());
 
-		// MainGameDebriefData reads the finished board; here it is filled as the board left it
+		int earned = -1;
+		game.SendDebriefData(Debrief(level, ducks, score), softCurrency => earned = softCurrency);
+		Client.LoadSavegame();
+		Wait(() => earned >= 0);
+		return earned;
+	}
+
+	/// <summary>
+	/// MainGameDebriefData reads the finished board; here it is filled as the board left it.
+	/// </summary>
+	public static MainGameDebriefData Debrief(int level, int ducks, int score)
+	{
 		var debrief = (MainGameDebriefData)RuntimeHelpers.GetUninitializedObject(typeof(MainGameDebriefData));
 		typeof(MainGameDebriefData).GetProperty("Level").SetValue(debrief, level);
 		typeof(MainGameDebriefData).GetProperty("DucksGained").SetValue(debrief, ducks);
 		typeof(MainGameDebriefData).GetProperty("Score").SetValue(debrief, score);
 		typeof(MainGameDebriefData).GetProperty("Combos").SetValue(debrief, new[] { new[] { 3, 2 } });
-		int earned = -1;
-		game.SendDebriefData(debrief, softCurrency => earned = softCurrency);
-		Client.LoadSavegame();
-		Wait(() => earned >= 0);
-		return earned;
+		return debrief;
 	}
 
 	/// <summary>
