@@ -18,7 +18,6 @@ public class ServicesTests
 	[Fact]
 	public void LevelStartInterstitialIsAskedForAndTheGameGoesOnWithoutAd()
 	{
-		SharingTests.NewClientData();
 		using (MetaSession session = new MetaSession())
 		{
 			// as the world map's preloader does after the login
@@ -40,7 +39,6 @@ public class ServicesTests
 	[Fact]
 	public void PreloadTriesEachProviderInTurnBeforeTellingNoAd()
 	{
-		SharingTests.NewClientData();
 		using (MetaSession session = new MetaSession())
 		{
 			Ads.Initialize(InterstitialsFrom("fyber", "admob"));
@@ -63,7 +61,6 @@ public class ServicesTests
 	[Fact]
 	public void TrackingEventFromTrackingClientReachesTheRegisteredServices()
 	{
-		SharingTests.NewClientData();
 		using (MetaSession session = new MetaSession())
 		{
 			MixPanel.Events.Clear();
