@@ -13,11 +13,6 @@ public static class TrackingManager
 		m_services.Add(service);
 	}
 
-	public static void Unregister(TrackingService service)
-	{
-		m_services.Remove(service);
-	}
-
 	public static void TrackEvent(string eventId, Dictionary<string, string> payload)
 	{
 		foreach (TrackingService service in m_services)
