@@ -15,25 +15,43 @@ public class ServicesTests
 		return data;
 	}
 
-	[Fact]
-	public void LevelStartInterstitialIsAskedForAndTheGameGoesOnWithoutAd()
+	/// <summary>
+	/// Ads set up as the world map's preloader does after the login, then level 1 played; gives the
+	/// number of "no ad" answers of the interstitial selector.
+	/// </summary>
+	static int NoAdAnswersAtLevelStart(bool payingUser)
 	{
 		using (MetaSession session = new MetaSession())
 		{
-			// as the world map's preloader does after the login
+			session.Login.getUserInfo.PayingUser = payingUser;
 			session.Client.User.Prepare(session.Login.getUserInfo);
 			Ads.Initialize(InterstitialsFrom("fyber", "admob"));
 			HeroPuzzleAdDisplay.ShowAdStartingGame();
 			int noAd = 0;
 			Ads.GetSelector(AdTypes.Interstitial).NoAdAvailable += () => noAd++;
-
-			int earned = session.Play(1, 3, 1000);
-
-			Assert.Equal(1, noAd);
-			Assert.True(earned > 0);
-			// the next run of the game starts without this run's listener
-			typeof(BeginGameRequest).GetField("m_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+			try
+			{
+				Assert.True(session.Play(1, 3, 1000) > 0);
+			}
+			finally
+			{
+				// the next run of the game starts without this run's listener
+				typeof(BeginGameRequest).GetField("m_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+			}
+			return noAd;
 		}
+	}
+
+	[Fact]
+	public void LevelStartInterstitialIsAskedForAndTheGameGoesOnWithoutAd()
+	{
+		Assert.Equal(1, NoAdAnswersAtLevelStart(false));
+	}
+
+	[Fact]
+	public void PayingPlayerIsNotShownTheLevelStartInterstitial()
+	{
+		Assert.Equal(0, NoAdAnswersAtLevelStart(true));
 	}
 
 	[Fact]
