@@ -120,4 +120,22 @@ public class PluginJobsTests
 		Directory.Delete(EngineHost.PersistentDataPath, true);
 		EngineHost.PersistentDataPath = saved;
 	}
+
+	// Facebook connect: with no Facebook session the login attempt fails, so the connection reports failure once and links nothing.
+	[Fact]
+	public void FacebookConnectEndsInFailureWithoutASession()
+	{
+		EngineHost.Reset();
+		FacebookConnection connection = new FacebookConnection();
+		connection.Init();
+		int calls = 0;
+		bool? connected = null;
+
+		connection.Add(null, ok => { calls++; connected = ok; });
+		connection.Add(null, ok => { });
+
+		Assert.Equal(1, calls);
+		Assert.False(connected);
+		Assert.Null(connection.LastConnectedAccesToken);
+	}
 }
