@@ -30,19 +30,11 @@ namespace UnityEngine
 		public static int levelCount { get { return EngineHost.sceneOrder.Count; } }
 		public static bool isPlaying { get { return true; } }
 		public static bool isEditor { get { return false; } }
-		public static bool isMobilePlatform { get { return false; } }
 		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
 		public static SystemLanguage systemLanguage { get; set; }
 		public static NetworkReachability internetReachability { get; set; }
 		public static string persistentDataPath { get { return EngineHost.PersistentDataPath; } }
-		public static string temporaryCachePath { get { return EngineHost.PersistentDataPath; } }
-		public static string dataPath { get { return AppContext.BaseDirectory; } }
-		public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
 		public static string version { get { return "1.0"; } }
-		public static string unityVersion { get { return "4.6.0"; } }
-		public static string bundleIdentifier { get { return "com.example.game"; } }
-		public static int targetFrameRate { get; set; }
-		public static bool runInBackground { get; set; }
 		/// <summary>Set once Quit was called; the host ends its loop.</summary>
 		public static bool quitRequested { get; private set; }
 
@@ -56,8 +48,6 @@ namespace UnityEngine
 		public static void LoadLevel(string name) { EngineHost.Loop.RequestLoad(name, false); }
 		public static void LoadLevel(int index) { LoadLevel(EngineHost.sceneOrder[index]); }
 		public static void LoadLevelAdditive(string name) { EngineHost.Loop.RequestLoad(name, true); }
-		public static AsyncOperation LoadLevelAsync(string name) { return EngineHost.Loop.RequestLoad(name, false); }
-		public static AsyncOperation LoadLevelAdditiveAsync(string name) { return EngineHost.Loop.RequestLoad(name, true); }
 		public static void Quit() { quitRequested = true; Debug.Log("Application.Quit"); }
 		public static void OpenURL(string url) { Debug.Log("Application.OpenURL: " + url); }
 	}
@@ -66,18 +56,14 @@ namespace UnityEngine
 	{
 		public static int width { get; set; }
 		public static int height { get; set; }
-		public static float dpi { get { return 160f; } }
-		public static int sleepTimeout { get; set; }
 		static Screen() { width = 1280; height = 720; }
 	}
 
 	public struct Touch
 	{
-		public int fingerId { get; internal set; }
 		public Vector2 position { get; internal set; }
 		public Vector2 deltaPosition { get; internal set; }
 		public TouchPhase phase { get; internal set; }
-		public int tapCount { get { return 1; } }
 	}
 
 	public static class Input
@@ -119,7 +105,6 @@ namespace UnityEngine
 		public static bool GetKey(KeyCode key) { return held.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
-		public static bool anyKeyDown { get { return down.Count > 0 || GetMouseButtonDown(0); } }
 
 		public static bool GetMouseButton(int button) { return button == 0 && current.HasValue && current.Value.phase != TouchPhase.Ended && current.Value.phase != TouchPhase.Canceled; }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && current.HasValue && current.Value.phase == TouchPhase.Began; }
@@ -161,20 +146,15 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		public static bool isDebugBuild { get { return true; } }
 		public static void Log(object message) { Console.WriteLine(message); }
 		public static void Log(object message, Object context) { Log(message); }
-		public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
 		public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
 		public static void LogWarning(object message, Object context) { LogWarning(message); }
 		public static void LogError(object message) { Console.WriteLine("Error: " + message); }
 		public static void LogError(object message, Object context) { LogError(message); }
-		public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
 		public static void LogException(Exception exception) { Console.WriteLine("Exception: " + exception); }
 		public static void LogException(Exception exception, Object context) { LogException(exception); }
 		public static void Break() { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color = default(Color), float duration = 0f) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color = default(Color), float duration = 0f) { }
 	}
 
 	public static class SystemInfo

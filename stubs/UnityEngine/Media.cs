@@ -18,13 +18,9 @@ namespace UnityEngine
 		public Material(Shader shader) { this.shader = shader; }
 		public Material(Material source) { shader = source.shader; foreach (var p in source.props) props[p.Key] = p.Value; name = source.name; }
 		public Shader shader { get; set; }
-		public int renderQueue { get; set; }
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-		public Vector2 mainTextureOffset { get; set; }
-		public Vector2 mainTextureScale { get; set; }
 		T Get<T>(string n, T d) { object v; return props.TryGetValue(n, out v) ? (T)v : d; }
-		public bool HasProperty(string n) { return props.ContainsKey(n); }
 		public void SetColor(string n, Color c) { props[n] = c; }
 		public Color GetColor(string n) { return Get(n, Color.white); }
 		public void SetFloat(string n, float f) { props[n] = f; }
@@ -42,50 +38,29 @@ namespace UnityEngine
 		}
 	}
 
-	public enum FilterMode { Point, Bilinear, Trilinear }
-	public enum TextureWrapMode { Repeat, Clamp }
-	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
 
 	public class Texture : Object
 	{
 		public virtual int width { get; set; }
 		public virtual int height { get; set; }
-		public FilterMode filterMode { get; set; }
-		public TextureWrapMode wrapMode { get; set; }
 	}
 
 	public class Texture2D : Texture
 	{
-		Color[] pixels;
-		public Texture2D() : this(2, 2) { }
-		public Texture2D(int width, int height) { Resize(width, height); }
-		public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { this.format = format; }
-		public TextureFormat format { get; private set; }
-		public bool Resize(int w, int h) { width = w; height = h; pixels = new Color[w * h]; return true; }
-		public Color GetPixel(int x, int y) { return pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)]; }
-		public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = c; }
-		public Color[] GetPixels() { return (Color[])pixels.Clone(); }
-		public void SetPixels(Color[] colors) { pixels = (Color[])colors.Clone(); }
+		Texture2D() : this(2, 2) { }
+		public Texture2D(int width, int height) { this.width = width; this.height = height; }
 		public void Apply() { }
-		public bool LoadImage(byte[] data) { return data != null && data.Length > 0; }
 		public byte[] EncodeToPNG() { return new byte[0]; }
 	}
 
 	public class RenderTexture : Texture
 	{
 		public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
-		public static RenderTexture active { get; set; }
 		public bool isCubemap { get; set; }
-		public bool Create() { return true; }
 		public void Release() { }
 	}
 
-	public class Sprite : Object
-	{
-		public Texture2D texture { get; internal set; }
-		public Rect rect { get; internal set; }
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { texture = texture, rect = rect }; }
-	}
+	public class Sprite : Object { }
 
 	public class Renderer : Component
 	{
@@ -98,35 +73,23 @@ namespace UnityEngine
 		public Material[] sharedMaterials { get { return materials; } set { materials = value; } }
 		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
 		public int sortingOrder { get; set; }
-		public string sortingLayerName { get; set; }
 		public Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 	}
 	public class MeshRenderer : Renderer { }
-	public class SpriteRenderer : Renderer { public Sprite sprite { get; set; } public Color color { get; set; } }
 
-	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
 
 	/// <summary>Maps screen to world orthographically: the screen's height spans 2 * orthographicSize world units around the camera.</summary>
 	public class Camera : Behaviour
 	{
-		public Camera() { orthographic = true; orthographicSize = 5f; fieldOfView = 60f; nearClipPlane = 0.3f; farClipPlane = 1000f; }
 		public static Camera main { get { return allCameras.FirstOrDefault(c => c.CompareTag("MainCamera")); } }
 		public static Camera current { get { return main; } }
 		public static Camera[] allCameras { get { return Object.FindObjectsOfType<Camera>().Where(c => c.enabled).ToArray(); } }
 		public bool orthographic { get; set; }
 		public float orthographicSize { get; set; }
-		public float fieldOfView { get; set; }
-		public float nearClipPlane { get; set; }
-		public float farClipPlane { get; set; }
 		public float depth { get; set; }
 		public int cullingMask { get; set; }
-		public Color backgroundColor { get; set; }
-		public CameraClearFlags clearFlags { get; set; }
 		public Rect rect { get; set; }
 		public float aspect { get { return (float)Screen.width / Screen.height; } }
-		public int pixelWidth { get { return Screen.width; } }
-		public int pixelHeight { get { return Screen.height; } }
-		public RenderTexture targetTexture { get; set; }
 		float Unit { get { return Screen.height / (2f * orthographicSize); } }
 		public Vector3 ScreenToWorldPoint(Vector3 p)
 		{
@@ -138,34 +101,21 @@ namespace UnityEngine
 			var c = transform.position;
 			return new Vector3((p.x - c.x) * Unit + Screen.width / 2f, (p.y - c.y) * Unit + Screen.height / 2f, p.z - c.z);
 		}
-		public Vector3 ViewportToWorldPoint(Vector3 p) { return ScreenToWorldPoint(new Vector3(p.x * Screen.width, p.y * Screen.height, p.z)); }
-		public Vector3 WorldToViewportPoint(Vector3 p) { var s = WorldToScreenPoint(p); return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z); }
-		public Ray ScreenPointToRay(Vector3 p) { return new Ray(ScreenToWorldPoint(new Vector3(p.x, p.y, nearClipPlane)), transform.forward); }
 		public void Render() { }
 		public bool RenderToCubemap(RenderTexture cubemap, int faceMask) { return true; }
-	}
-
-	public struct Ray
-	{
-		public Vector3 origin, direction;
-		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
-		public Vector3 GetPoint(float d) { return origin + direction * d; }
 	}
 
 	public class Collider : Component
 	{
 		public bool enabled { get; set; }
 		public Collider() { enabled = true; }
-		public bool isTrigger { get; set; }
 		public Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 	}
 	public class BoxCollider : Collider { public Vector3 center { get; set; } public Vector3 size { get; set; } }
-	public class Rigidbody : Component { public Vector3 velocity { get; set; } public bool isKinematic { get; set; } public bool useGravity { get; set; } }
 
 	public class AudioClip : Object
 	{
 		public float length { get { return 0f; } }
-		public int samples { get { return 0; } }
 	}
 
 	/// <summary>Records what it is told to play; nothing sounds, so it is never playing.</summary>
@@ -177,29 +127,17 @@ namespace UnityEngine
 		public float volume { get; set; }
 		public float pitch { get; set; }
 		public bool loop { get; set; }
-		public bool mute { get; set; }
-		public bool playOnAwake { get; set; }
 		public float time { get; set; }
 		public bool isPlaying { get { return false; } }
 		public void Play() { lastPlayed = clip; }
 		public void Play(ulong delay) { Play(); }
-		public void PlayOneShot(AudioClip c) { lastPlayed = c; }
-		public void PlayOneShot(AudioClip c, float volumeScale) { lastPlayed = c; }
 		public void Stop() { }
 		public void Pause() { }
-	}
-
-	public class AudioListener : Behaviour
-	{
-		public static float volume { get; set; }
-		public static bool pause { get; set; }
 	}
 
 	public class AnimationClip : Object
 	{
 		public float length { get; set; }
-		public float frameRate { get; set; }
-		public WrapMode wrapMode { get; set; }
 	}
 
 	public class AnimationState
@@ -207,24 +145,18 @@ namespace UnityEngine
 		public static implicit operator bool(AnimationState s) { return s != null; }
 		public AnimationClip clip { get; internal set; }
 		public string name { get; internal set; }
-		public bool enabled { get; set; }
-		public float weight { get; set; }
 		public float speed { get; set; }
 		public float time { get; set; }
-		public float normalizedTime { get; set; }
 		public float length { get { return clip != null ? clip.length : 0f; } }
-		public WrapMode wrapMode { get; set; }
 	}
 
 	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
 
 	/// <summary>Plays each clip to its end at once: Play returns true and isPlaying is false afterwards.</summary>
-	public class Animation : Behaviour, IEnumerable
+	public class Animation : Behaviour
 	{
 		readonly List<AnimationState> states = new List<AnimationState>();
 		public AnimationClip clip { get; set; }
-		public bool playAutomatically { get; set; }
-		public WrapMode wrapMode { get; set; }
 		public bool isPlaying { get { return false; } }
 		public bool IsPlaying(string name) { return false; }
 		public AnimationState this[string name]
@@ -232,13 +164,11 @@ namespace UnityEngine
 			get
 			{
 				var s = states.FirstOrDefault(x => x.name == name);
-				if (s == null && clip != null && clip.name == name) states.Add(s = new AnimationState { clip = clip, name = name, speed = 1f, weight = 1f });
+				if (s == null && clip != null && clip.name == name) states.Add(s = new AnimationState { clip = clip, name = name, speed = 1f });
 				return s;
 			}
 		}
-		public int GetClipCount() { return states.Count; }
-		public void AddClip(AnimationClip c, string newName) { RemoveClip(newName); states.Add(new AnimationState { clip = c, name = newName, speed = 1f, weight = 1f }); }
-		public void RemoveClip(string name) { states.RemoveAll(s => s.name == name); }
+		public void AddClip(AnimationClip c, string newName) { states.RemoveAll(s => s.name == newName); states.Add(new AnimationState { clip = c, name = newName, speed = 1f }); }
 		public AnimationClip GetClip(string name) { var s = this[name]; return s != null ? s.clip : null; }
 		public bool Play() { return clip != null || states.Count > 0; }
 		public bool Play(string animation) { return this[animation] != null; }
@@ -246,59 +176,37 @@ namespace UnityEngine
 		public bool Play(string animation, PlayMode mode) { return Play(animation); }
 		public void CrossFade(string animation) { Play(animation); }
 		public void CrossFade(string animation, float fadeLength) { Play(animation); }
-		public AnimationState PlayQueued(string animation) { return this[animation]; }
 		public void Stop() { }
 		public void Stop(string name) { }
 		public void Rewind() { }
 		public void Rewind(string name) { }
-		public void Sample() { }
-		public IEnumerator GetEnumerator() { return states.GetEnumerator(); }
 	}
 
-	public class RuntimeAnimatorController : Object { }
-	public struct AnimatorStateInfo
-	{
-		public float normalizedTime { get { return 1f; } }
-		public float length { get { return 0f; } }
-		public bool IsName(string name) { return false; }
-	}
 	public class Animator : Behaviour
 	{
 		readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
 		public static int StringToHash(string name) { int h = 0; foreach (char c in name) h = h * 31 + c; return h; }
 		public void SetTrigger(int id) { parameters[id.ToString()] = true; }
 		public float speed { get; set; }
-		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 		public void Play(string stateName, int layer = -1, float normalizedTime = 0f) { }
 		public void SetTrigger(string name) { parameters[name] = true; }
 		public void ResetTrigger(string name) { parameters.Remove(name); }
-		public void SetBool(string name, bool value) { parameters[name] = value; }
-		public bool GetBool(string name) { object v; return parameters.TryGetValue(name, out v) && (bool)v; }
-		public void SetInteger(string name, int value) { parameters[name] = value; }
 		public void SetFloat(string name, float value) { parameters[name] = value; }
-		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(); }
 	}
 
 	/// <summary>Emits nothing: it is never playing and never alive.</summary>
 	public class ParticleSystem : Component
 	{
-		public ParticleSystem() { enableEmission = true; playbackSpeed = 1f; }
 		public bool enableEmission { get; set; }
 		public float emissionRate { get; set; }
 		public float startLifetime { get; set; }
 		public float startSpeed { get; set; }
 		public float startSize { get; set; }
 		public Color startColor { get; set; }
-		public float startDelay { get; set; }
 		public float duration { get; set; }
 		public bool loop { get; set; }
-		public bool playOnAwake { get; set; }
-		public float playbackSpeed { get; set; }
 		public float time { get; set; }
-		public int particleCount { get { return 0; } }
 		public bool isPlaying { get { return false; } }
-		public bool isStopped { get { return true; } }
-		public bool isPaused { get { return false; } }
 		public void Play() { }
 		public void Play(bool withChildren) { }
 		public void Stop() { }
@@ -307,20 +215,13 @@ namespace UnityEngine
 		public void Pause(bool withChildren) { }
 		public void Clear() { }
 		public void Clear(bool withChildren) { }
-		public void Emit(int count) { }
-		public void Simulate(float t) { }
-		public bool IsAlive() { return false; }
-		public bool IsAlive(bool withChildren) { return false; }
 	}
 
-	public enum FogMode { Linear = 1, Exponential, ExponentialSquared }
 	public static class RenderSettings
 	{
 		public static bool fog { get; set; }
 		public static Color fogColor { get; set; }
 		public static float fogDensity { get; set; }
-		public static FogMode fogMode { get; set; }
-		public static Color ambientLight { get; set; }
 	}
 
 	public sealed class GUILayoutOption { }

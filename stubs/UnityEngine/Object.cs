@@ -9,7 +9,6 @@ namespace UnityEngine
 {
 	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 52, HideAndDontSave = 61 }
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-	public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
 
 	public class Object
 	{
@@ -56,7 +55,6 @@ namespace UnityEngine
 		}
 		public static void DestroyImmediate(Object obj) { EngineHost.Loop.DestroyNow(obj); }
 		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { EngineHost.Loop.DestroyNow(obj); }
-		public static void DestroyObject(Object obj) { Destroy(obj); }
 		public static void DontDestroyOnLoad(Object target)
 		{
 			var go = target as GameObject ?? (target as Component != null ? ((Component)target).gameObject : null);
@@ -100,7 +98,6 @@ namespace UnityEngine
 		public GameObject gameObject { get { return this; } }
 		public Transform transform { get { return tf; } }
 		public int layer { get; set; }
-		public bool isStatic { get; set; }
 		public string tag { get { return objTag; } set { objTag = value; } }
 		public bool activeSelf { get { return selfActive; } }
 		public bool activeInHierarchy { get { return selfActive && ((object)tf.parentTf == null || tf.parentTf.go.activeInHierarchy); } }
@@ -159,7 +156,6 @@ namespace UnityEngine
 			selfActive = value;
 			if (was != activeInHierarchy) EngineHost.Loop.ActivationChanged(this, !was);
 		}
-		public void SetActiveRecursively(bool state) { foreach (var g in Tree(true)) g.SetActive(state); }
 
 		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
@@ -209,7 +205,6 @@ namespace UnityEngine
 		{
 			return EngineHost.Loop.objects.Where(g => !g.destroyed && g.activeInHierarchy && g.objTag == tag).ToArray();
 		}
-		public static GameObject CreatePrimitive(PrimitiveType type) { var g = new GameObject(type.ToString()); g.AddComponent<MeshRenderer>(); return g; }
 
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Collider collider { get { return GetComponent<Collider>(); } }
@@ -217,7 +212,6 @@ namespace UnityEngine
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
 		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
-		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
 	}
 
 	public class Component : Object
@@ -262,7 +256,6 @@ namespace UnityEngine
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
 		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
-		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
 	}
 
 	public class Behaviour : Component
@@ -285,7 +278,6 @@ namespace UnityEngine
 	public class MonoBehaviour : Behaviour
 	{
 		internal bool awoken, started;
-		public bool useGUILayout { get; set; }
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return EngineHost.Loop.StartCoroutine(this, routine, null); }
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
@@ -295,7 +287,6 @@ namespace UnityEngine
 			if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
 			return EngineHost.Loop.StartCoroutine(this, (IEnumerator)m.Invoke(this, value == null ? null : new[] { value }), methodName);
 		}
-		public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
 		public void StopCoroutine(IEnumerator routine) { EngineHost.Loop.StopCoroutines(this, c => c.routine == routine); }
 		public void StopCoroutine(Coroutine routine) { EngineHost.Loop.StopCoroutines(this, c => c == routine); }
 		public void StopCoroutine(string methodName) { EngineHost.Loop.StopCoroutines(this, c => c.method == methodName); }
@@ -311,7 +302,6 @@ namespace UnityEngine
 		public bool IsInvoking() { return EngineHost.Loop.invokes.Any(i => i.target == (object)this); }
 		public bool IsInvoking(string methodName) { return EngineHost.Loop.invokes.Any(i => i.target == (object)this && i.method == methodName); }
 
-		public static void print(object message) { Debug.Log(message); }
 	}
 
 	public class ScriptableObject : Object

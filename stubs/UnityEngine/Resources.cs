@@ -86,8 +86,6 @@ namespace UnityEngine
 			return Directory.GetFiles(dir).OrderBy(f => f)
 				.Select(f => Load(Path.Combine(path, Path.GetFileNameWithoutExtension(f)), type)).Where(o => o != null).ToArray();
 		}
-		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { finished = true }; }
-		public static void UnloadAsset(Object assetToUnload) { }
 
 		/// <summary>Serialized fields of a ScriptableObject: public fields and [SerializeField] private ones.</summary>
 		class FieldResolver : DefaultContractResolver
@@ -135,7 +133,6 @@ namespace UnityEngine
 		string err;
 		byte[] data;
 		public string url { get; private set; }
-		public Dictionary<string, string> responseHeaders { get; private set; }
 
 		public WWW(string url) : this(url, (byte[])null, null) { }
 		public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
@@ -143,7 +140,6 @@ namespace UnityEngine
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
 			this.url = url;
-			responseHeaders = new Dictionary<string, string>();
 			var task = Task.Run(() => Fetch(postData, headers));
 			lock (inFlight) inFlight.Add(task);
 		}
@@ -162,7 +158,6 @@ namespace UnityEngine
 				using (var resp = await client.SendAsync(req))
 				{
 					data = await resp.Content.ReadAsByteArrayAsync();
-					foreach (var h in resp.Headers.Concat(resp.Content.Headers)) responseHeaders[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
 					if (!resp.IsSuccessStatusCode) err = (int)resp.StatusCode + " " + resp.ReasonPhrase;
 				}
 			}
@@ -177,10 +172,8 @@ namespace UnityEngine
 		public string text { get { return done ? Encoding.UTF8.GetString(data) : ""; } }
 		public Texture2D texture { get { return new Texture2D(2, 2); } }
 		public AssetBundle assetBundle { get { return done && err == null ? new AssetBundle() : null; } }
-		public void LoadImageIntoTexture(Texture2D tex) { }
 		public void Dispose() { }
 		public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
-		public static string EscapeURL(string s) { return Uri.EscapeDataString(s); }
 	}
 
 	public class AssetBundle : Object
