@@ -82,6 +82,16 @@ namespace Tests.Engine
 			Assert.NotNull(GameObject.Find("G"));
 			Assert.Equal("Loaded:Game", b.Log[b.Log.Count - 1]);
 			Assert.Equal(1, Application.loadedLevel);
+
+			EngineHost.RegisterScene("Popup", () => new GameObject("P"));
+			EngineHost.RegisterScene("Hud", () => new GameObject("H"));
+			Application.LoadLevelAdditive("Popup");
+			Application.LoadLevelAdditive("Hud");
+			EngineHost.Frame();
+			Assert.NotNull(GameObject.Find("G"));
+			Assert.NotNull(GameObject.Find("P"));
+			Assert.NotNull(GameObject.Find("H"));
+			Assert.Equal("Game", Application.loadedLevelName);
 		}
 
 		[Fact]
