@@ -15,6 +15,12 @@ public static class MenuScenes
 	public static void Register()
 	{
 		EngineHost.RegisterScene(HP.Scenes.Popup, BuildPopup);
+		EngineHost.RegisterScene("MenuTutorial", BuildTutorial);
+		EngineHost.RegisterScene(HP.Scenes.SidekickShop, BuildSidekickShop);
+		EngineHost.RegisterScene(HP.Scenes.RealMoneyShop, BuildRealmoneyShop);
+		foreach (string tooltip in Tooltips)
+			EngineHost.RegisterPrefab("MenuTutorial/Tutorial/" + tooltip, () => BuildTooltip(tooltip));
+		EngineHost.RegisterPrefab("MenuTutorial/Tutorial/Tutorial_Pointer", BuildPointer);
 	}
 
 	#region Helpers
@@ -64,6 +70,11 @@ public static class MenuScenes
 		return open;
 	}
 
+	private static void Notify(Component element, TutorialUIHandler.UIElement key)
+	{
+		element.gameObject.AddComponent<TutorialUIElementNotifier>().Element = key;
+	}
+
 	/// <summary>
 	/// The root of an additive UI scene: its script and the root panel, hidden until opened.
 	/// </summary>
@@ -97,6 +108,72 @@ public static class MenuScenes
 		Set(popup, "m_buttonCancel", Button("ButtonCancel", panel));
 		GameObject equip = Go("SidekickEquip", panel);
 		Set(popup, "m_contents", new GameObject[] { Go("BuySidekick", panel), equip, Go("ItemOffer", panel) });
+	}
+
+	#endregion
+
+	#region MenuTutorial
+
+	private static readonly string[] Tooltips =
+	{
+		"FLExplain_Tooltip", "FreeSidekick_Tooltip", "FriendList_Tooltip", "FriendSidekickActivate_Tooltip",
+		"FriendSidekickHelp_Tooltip", "FriendSidekickOpen_Tooltip", "SidekickBuy_Tooltip", "SidekickOpen_Tooltip"
+	};
+
+	private static void BuildTutorial()
+	{
+		GameObject root = Go("TutorialUI");
+		TutorialUIHandler handler = root.AddComponent<TutorialUIHandler>();
+		GameObject tooltip = Go("Tooltip", Go("TooltipAnchor", root));
+		Animation animation = tooltip.AddComponent<Animation>();
+		animation.AddClip(new AnimationClip { length = 0.3f }, "TooltipAnimationFadeIn");
+		animation.AddClip(new AnimationClip { length = 0.3f }, "TooltipAnimationFadeOut");
+		handler.TutorialTooltip = tooltip;
+		GameObject blocker = Go("InputBlocker", root);
+		blocker.SetActive(false);
+		Set(handler, "InputBlocker", blocker);
+	}
+
+	/// <summary>
+	/// A tooltip; its label shows the tooltip's name in place of its art.
+	/// </summary>
+	private static GameObject BuildTooltip(string name)
+	{
+		GameObject tooltip = Go(name);
+		Label("Text", tooltip).text = name;
+		return tooltip;
+	}
+
+	private static GameObject BuildPointer()
+	{
+		GameObject pointer = Go("Tutorial_Pointer");
+		pointer.AddComponent<TutorialPointer>();
+		return pointer;
+	}
+
+	#endregion
+
+	#region Shops
+
+	private static void BuildSidekickShop()
+	{
+		GameObject panel;
+		UISidekickShop shop = AdditiveRoot<UISidekickShop>("SidekickShop", true, false, out panel);
+		TutorialUIElementNotifier opened = panel.AddComponent<TutorialUIElementNotifier>();
+		opened.Element = TutorialUIHandler.UIElement.SidekickSelectArea;
+		opened.SendsEvent = true;
+		opened.Event = TutorialUIHandler.UIEvent.SidekickShopOpen;
+		GameObject sidekicks = Go("Sidekicks", panel);
+		sidekicks.SetActive(false);
+		Set(shop, "sidekicksContainer", sidekicks);
+		Button("ButtonClose", panel, shop.CloseThis);
+	}
+
+	private static void BuildRealmoneyShop()
+	{
+		GameObject panel;
+		UIRealmoneyShop shop = AdditiveRoot<UIRealmoneyShop>("RealmoneyShop", true, false, out panel);
+		Button("ButtonClose", panel, shop.CloseThis);
 	}
 
 	#endregion
