@@ -379,19 +379,21 @@ namespace UnityEngine
 
 		static readonly Type[] core = { typeof(Object), typeof(Component), typeof(Behaviour), typeof(MonoBehaviour), typeof(ScriptableObject) };
 
+		/// <summary>Engine and plug-in stand-ins keep their state in plain fields; the scripts follow the engine's serialization rules.</summary>
+		static bool StandIn(Type t) { var n = t.Assembly.GetName().Name; return n == "UnityEngine" || n == "Plugins"; }
+
 		static void CopyFields(object src, object dst, Dictionary<object, object> map, int depth)
 		{
 			var b = src as Behaviour;
 			if (b != null) ((Behaviour)dst).isEnabled = b.isEnabled;
 			for (var t = src.GetType(); t != null && Array.IndexOf(core, t) < 0; t = t.BaseType)
 			{
-				// The game's own scripts follow the engine's serialization rules; engine and plug-in
-				// stand-ins keep their state in plain fields, so all of those are copied.
-				bool script = t.Assembly.GetName().Name == "Assembly-CSharp";
+				bool standIn = StandIn(t);
 				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
-					if (script && (f.IsNotSerialized || f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || !Serialized(f.FieldType))) continue;
+					var ft = f.FieldType;
+					if (standIn ? ft.IsGenericType && !ft.IsValueType && ft.GetGenericTypeDefinition() != typeof(List<>) && !typeof(Delegate).IsAssignableFrom(ft)
+						: f.IsNotSerialized || f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || !Serialized(ft)) continue;
 					f.SetValue(dst, Copy(f.GetValue(src), map, depth));
 				}
 			}
@@ -405,16 +407,20 @@ namespace UnityEngine
 				|| (t.IsClass && !t.IsAbstract && t.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(t) && !t.IsGenericType);
 		}
 
-		static object Remap(object v, Dictionary<object, object> map)
-		{
-			object m;
-			return v is Object && map.TryGetValue(v, out m) ? m : v;
-		}
-
+		/// <summary>References to objects of the cloned hierarchy (delegate targets included) point into the clone.</summary>
 		static object Copy(object v, Dictionary<object, object> map, int depth)
 		{
+			object m;
 			if (v == null || v is string || v.GetType().IsValueType) return v;
-			if (v is Object) return Remap(v, map);
+			if (v is Object) return map.TryGetValue(v, out m) ? m : v;
+			var d = v as Delegate;
+			if (d != null)
+			{
+				Delegate r = null;
+				foreach (var x in d.GetInvocationList())
+					r = Delegate.Combine(r, x.Target != null && map.TryGetValue(x.Target, out m) ? Delegate.CreateDelegate(x.GetType(), m, x.Method) : x);
+				return r;
+			}
 			if (depth > 7) return null;
 			var arr = v as Array;
 			if (arr != null)
@@ -430,8 +436,10 @@ namespace UnityEngine
 				foreach (var e in (IList)v) l.Add(Copy(e, map, depth + 1));
 				return l;
 			}
-			if (!type.IsDefined(typeof(SerializableAttribute), false) || type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null) return v;
-			var copy = Activator.CreateInstance(type, true);
+			object copy;
+			if (StandIn(type)) copy = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
+			else if (type.IsDefined(typeof(SerializableAttribute), false) && type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null) copy = Activator.CreateInstance(type, true);
+			else return v;
 			CopyFields(v, copy, map, depth + 1);
 			return copy;
 		}

@@ -26,7 +26,7 @@ namespace Tests.Engine
 			frames.Add(Time.frameCount);
 		}
 		IEnumerator Inner(List<int> frames) { yield return null; frames.Add(Time.frameCount); }
-		void Ping() { Log.Add("Ping@" + Time.frameCount); }
+		public void Ping() { Log.Add("Ping@" + Time.frameCount); }
 		public IEnumerator Fetch(string url)
 		{
 			var www = new WWW(url);
@@ -105,6 +105,9 @@ namespace Tests.Engine
 				p.Child = new GameObject("Icon").transform;
 				p.Child.parent = p.transform;
 				p.Other = outside;
+				var button = new GameObject("Button").AddComponent<UIButton>();
+				button.transform.parent = p.transform;
+				button.onClick.Add(new EventDelegate(p.Ping));
 				return p.gameObject;
 			});
 			var prefabProbe = prefab.GetComponent<Probe>();
@@ -118,6 +121,8 @@ namespace Tests.Engine
 			Assert.Same(outside, probe.Other);
 			Assert.Equal(new[] { "Awake:True", "OnEnable" }, probe.Log);
 			EngineHost.Frame();
+			Assert.True(clone.GetComponentInChildren<UIButton>().Click());
+			Assert.Equal("Ping@1", probe.Log[probe.Log.Count - 1]);
 			Assert.Empty(prefabProbe.Log);
 		}
 
