@@ -37,12 +37,15 @@ namespace UnityEngine
 			return o;
 		}
 
+		/// <summary>The file for a resource path, any extension; names match without regard to case, as the engine's do.</summary>
 		static string FileFor(string path)
 		{
-			string full = Path.Combine(EngineHost.ResourcesPath, path);
-			string dir = Path.GetDirectoryName(full);
-			if (!Directory.Exists(dir)) return null;
-			return Directory.GetFiles(dir, Path.GetFileName(full) + ".*").OrderBy(f => f).FirstOrDefault(f => Path.GetFileNameWithoutExtension(f) == Path.GetFileName(full));
+			string dir = EngineHost.ResourcesPath;
+			var parts = path.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
+			for (int i = 0; i < parts.Length - 1 && dir != null; i++)
+				dir = Directory.Exists(dir) ? Directory.GetDirectories(dir).FirstOrDefault(d => string.Equals(Path.GetFileName(d), parts[i], StringComparison.OrdinalIgnoreCase)) : null;
+			if (dir == null || parts.Length == 0 || !Directory.Exists(dir)) return null;
+			return Directory.GetFiles(dir).OrderBy(f => f).FirstOrDefault(f => string.Equals(Path.GetFileNameWithoutExtension(f), parts[parts.Length - 1], StringComparison.OrdinalIgnoreCase));
 		}
 
 		static Object LoadAsset(string path, Type type)

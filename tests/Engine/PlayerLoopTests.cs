@@ -35,6 +35,13 @@ namespace Tests.Engine
 		}
 	}
 
+	public class Settings : ScriptableObject
+	{
+		[SerializeField] private int count;
+		public string Title;
+		public int Count { get { return count; } }
+	}
+
 	public class PlayerLoopTests
 	{
 		[Fact]
@@ -196,6 +203,29 @@ namespace Tests.Engine
 			Assert.True(EngineHost.RunUntil(() => p.Log.Count == 5, 3000));
 			Assert.Contains("hello", p.Log);
 			Assert.DoesNotContain(null, p.Log);
+		}
+	
+		[Fact]
+		public void ResourcesLoadFilesByAnyExtensionAndPrefabsOnce()
+		{
+			EngineHost.Reset();
+			EngineHost.ResourcesPath = Directory.CreateTempSubdirectory().FullName;
+			Directory.CreateDirectory(Path.Combine(EngineHost.ResourcesPath, "Languages"));
+			File.WriteAllText(Path.Combine(EngineHost.ResourcesPath, "Languages", "en_US.po"), "msgid");
+			File.WriteAllText(Path.Combine(EngineHost.ResourcesPath, "Settings.json"), "{\"count\":3,\"Title\":\"T\"}");
+			int built = 0;
+			EngineHost.RegisterPrefab("UI/Panel", () => { built++; return new GameObject("Panel"); });
+
+			Assert.Equal("msgid", Resources.Load<TextAsset>("languages/en_US").text);
+			Assert.Null(Resources.Load<TextAsset>("Languages/de_DE"));
+			var s = Resources.Load<Settings>("Settings");
+			Assert.Equal(3, s.Count);
+			Assert.Equal("T", s.Title);
+			Assert.Same(Resources.Load("UI/Panel"), Resources.Load<GameObject>("UI/Panel"));
+			Assert.Equal(1, built);
+			Assert.Null(GameObject.Find("Panel"));
+			Assert.Equal("Missing", ((GameObject)Resources.Load("UI/Missing")).name);
+			EngineHost.Reset();
 		}
 	}
 }
