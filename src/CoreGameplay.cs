@@ -154,6 +154,7 @@ public class CoreGameplay : MonoBehaviour
 	void OnDestroy()
 	{
 		Tutorial.Release();
+		InjectorHandler.OnDestroy();
 		Instance = null; 
 		m_providerHandler.Clear();
 		Logic.Events.Clear();

@@ -24,7 +24,12 @@ public static class GameMainScenes
 			if (type != Sidekicks.Type.Unknown && type != Sidekicks.Type.SK_test)
 			{
 				string path = Sidekicks.PathFor(type);
-				EngineHost.RegisterPrefab(path, () => new GameObject(path.Substring(path.LastIndexOf('/') + 1)));
+				EngineHost.RegisterPrefab(path, () =>
+				{
+					GameObject sidekick = new GameObject(path.Substring(path.LastIndexOf('/') + 1));
+					sidekick.AddComponent<tk2dSprite>();
+					return sidekick;
+				});
 			}
 		}
 	}
@@ -35,6 +40,23 @@ public static class GameMainScenes
 		enemy.transform.position = new Vector3(0f, 0.5f, 0f);
 		enemy.AddComponent<EnemyPrefabIdentifier>().Specification = (EnemyPrefabIdentifier.Gender)(int)type;
 		return enemy;
+	}
+
+	/// <summary>
+	/// A prefab whose animation holds the named clips, each lasting the given seconds.
+	/// </summary>
+	private static GameObject Animated(string name, float length, params string[] clips)
+	{
+		return EngineHost.CreatePrefab(() =>
+		{
+			GameObject go = new GameObject(name);
+			Animation animation = go.AddComponent<Animation>();
+			foreach (string clip in clips)
+			{
+				animation.AddClip(new AnimationClip { length = length }, clip);
+			}
+			return go;
+		});
 	}
 
 	private static GameObject Blank(string name)
@@ -136,7 +158,18 @@ public static class GameMainScenes
 		combat.AddComponent<CombatHandler>();
 		combat.AddComponent<ScoreHandler>();
 		combat.AddComponent<SidekicksHandler>();
-		combat.AddComponent<SidekickAttackEffectHandler>().SidekickAttack = Blank("SidekickAttack");
+		SidekickAttackEffectHandler sidekickAttack = combat.AddComponent<SidekickAttackEffectHandler>();
+		sidekickAttack.SidekickAttack = EngineHost.CreatePrefab(() =>
+		{
+			GameObject attack = new GameObject("SidekickAttack");
+			Child(attack, sidekickAttack.Anchor);
+			Animation animation = attack.AddComponent<Animation>();
+			foreach (string clip in new[] { sidekickAttack.MidAnimation, sidekickAttack.MidToTopAnimation, sidekickAttack.AttacksAnimation })
+			{
+				animation.AddClip(new AnimationClip { length = 0.5f }, clip);
+			}
+			return attack;
+		});
 		GameObject items = new GameObject("Items");
 		items.AddComponent<ItemEvents>();
 		items.AddComponent<ItemsHandler>();
@@ -152,11 +185,12 @@ public static class GameMainScenes
 		fish.FishPrefab = Blank("Fish");
 		fish.PositionDst = enemyAnchor;
 		effects.AddComponent<BlockSelectWobbleHandler>();
-		effects.AddComponent<CleanerBubbleEffect>().CleanerPlug = Blank("CleanerPlug");
+		effects.AddComponent<CleanerBubbleEffect>().CleanerPlug = Animated("CleanerPlug", 0.47f, "PlugActivateAnimation");
 		effects.AddComponent<BlockFadeoutManager>();
 		effects.AddComponent<VisualSelect>().SelectEffect = Blank("SelectEffect");
 
 		new GameObject("FeedbackEffects").AddComponent<SharkDiveEffectHandler>();
+		new GameObject("Cheats").AddComponent<GameMainCheatHandler>();
 	}
 
 	/// <summary>
@@ -165,6 +199,8 @@ public static class GameMainScenes
 	private static GameObject BlockPrefab()
 	{
 		GameObject block = new GameObject("Block");
+		// Before the block: its OnDestroy still reaches the block's events.
+		block.AddComponent<VisualBlockSelection>().GlowType = Blank("Glow");
 		Add<BlockEvents>(block);
 		Add<Block>(block);
 		block.AddComponent<BlockFalling>();
@@ -173,7 +209,6 @@ public static class GameMainScenes
 		spawning.SpawnDelay = 0.05f;
 		block.AddComponent<BlockFadeoutHandler>();
 		block.AddComponent<BlockSelectionFadeout>();
-		block.AddComponent<VisualBlockSelection>().GlowType = Blank("Glow");
 		return block;
 	}
 }
