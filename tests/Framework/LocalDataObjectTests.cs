@@ -15,13 +15,13 @@ public class LocalDataObjectTests
 	[Fact]
 	public void ValuesComeBackWithTheirConcreteTypesAfterAReload()
 	{
-		EngineHost.Reset();
+		Fresh.Start();
 		EngineHost.PersistentDataPath = Path.Combine(Path.GetTempPath(), "pmf-test-" + Guid.NewGuid().ToString("N"));
 		var store = new LocalDataObject("offline_data");
 		store.AddListValue("requests", new QueuedRequest { action = "trade", requestData = new PMFRequestTextData { Text = "FillPlayEnergy" } });
 		store.AddListValue("requests", new QueuedRequest { action = "buySidekick", requestData = new BuySidekickRequestData("owl", true) });
 		store.Save();
-		EngineHost.Reset();
+		Fresh.Start();
 
 		DataObjectList reloaded = new LocalDataObject("offline_data").GetListValue("requests");
 		Assert.Equal(2, reloaded.elements.Count);

@@ -12,16 +12,7 @@ public class MainGameTests
 	// (client sync, tutorial framework) are let to create it again, as in a freshly started game.
 	private static void LoadGameMain()
 	{
-		EngineHost.Reset();
-		foreach (var type in typeof(CoreGameplay).Assembly.GetTypes())
-		{
-			if (type.ContainsGenericParameters) continue;
-			foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic))
-			{
-				if ((field.Name == "m_created" || field.Name == "m_wokenUp") && field.FieldType == typeof(bool)) field.SetValue(null, false);
-				else if (field.Name == "m_instance" && !field.FieldType.IsValueType) field.SetValue(null, null);
-			}
-		}
+		Fresh.Start();
 		GameMainScenes.Register();
 		Application.LoadLevel("GameMain");
 		Assert.True(EngineHost.RunUntil(() => Game != null && Game.Grid.Initialized, 10));

@@ -18,7 +18,7 @@ public class SharingTests
 	[Fact]
 	public void TwitterShareOfAHighscoreEndsInTheLoginFailedPopup()
 	{
-		EngineHost.Reset();
+		Fresh.Start();
 		NewClientData();
 		MenuScenes.Register();
 		GameObject button = new GameObject("ButtonTwitter");
