@@ -1,9 +1,10 @@
 // The menu scenes and prefabs as the engine's scene files would give them: the objects with the
 // game's components and their serialized fields set. Art stays blank.
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
-public static class MenuScenes
+public static partial class MenuScenes
 {
 	// World map layout: level i (from 1) sits at column (i-1)%5, row ((i-1)/5)%4 of the screen and
 	// (i-1)*LevelSpacingZ along the map; 5 levels make a tile, 4 tiles an area (WorldmapFXController).
@@ -21,6 +22,7 @@ public static class MenuScenes
 		foreach (string tooltip in Tooltips)
 			EngineHost.RegisterPrefab("MenuTutorial/Tutorial/" + tooltip, () => BuildTooltip(tooltip));
 		EngineHost.RegisterPrefab("MenuTutorial/Tutorial/Tutorial_Pointer", BuildPointer);
+		RegisterWaiting();
 	}
 
 	#region Helpers
@@ -76,6 +78,16 @@ public static class MenuScenes
 	}
 
 	/// <summary>
+	/// The bar with the player's soft currency that coin animations fly to.
+	/// </summary>
+	private static void TopBar(GameObject parent)
+	{
+		UIMainUINotifier bar = Add<UIMainUINotifier>("TopBar", parent);
+		Set(bar, "inputBlocker", Go("InputBlocker", bar.gameObject));
+		Label("SoftCurrency", bar.gameObject).gameObject.tag = "SoftCurrency";
+	}
+
+	/// <summary>
 	/// The root of an additive UI scene: its script and the root panel, hidden until opened.
 	/// </summary>
 	private static T AdditiveRoot<T>(string name, bool returning, bool overlay, out GameObject panel) where T : AdditiveUI
@@ -107,6 +119,7 @@ public static class MenuScenes
 		Set(popup, "m_labelButton", confirm.transform.Find("Label").GetComponent<UILabel>());
 		Set(popup, "m_buttonCancel", Button("ButtonCancel", panel));
 		GameObject equip = Go("SidekickEquip", panel);
+		BuildSidekickEquip(equip);
 		Set(popup, "m_contents", new GameObject[] { Go("BuySidekick", panel), equip, Go("ItemOffer", panel) });
 	}
 
@@ -177,4 +190,9 @@ public static class MenuScenes
 	}
 
 	#endregion
+
+	// Implemented in MenuScenes.Waiting.cs, left out of the build while its components wait in src.
+	static partial void RegisterWaiting();
+
+	static partial void BuildSidekickEquip(GameObject equip);
 }
