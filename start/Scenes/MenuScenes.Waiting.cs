@@ -14,6 +14,10 @@ public static partial class MenuScenes
 		EngineHost.RegisterScene(HP.Scenes.GameUI, BuildGameUI);
 		EngineHost.RegisterScene(HP.Scenes.Pause, BuildPause);
 		EngineHost.RegisterScene("GameDebrief", BuildDebrief);
+		EngineHost.RegisterScene(HP.Scenes.PopupReward, BuildRewardPopup);
+		EngineHost.RegisterScene(HP.Scenes.PopupSidekickUnlock, BuildSidekickUnlock);
+		EngineHost.RegisterScene(HP.Scenes.PopupAreaUnlock, BuildAreaUnlock);
+		EngineHost.RegisterScene(HP.Scenes.Friendlist, BuildFriends);
 		EngineHost.RegisterPrefab("MenuWorldmap/WorldmapAvatar", () => BuildWorldmapFriend("WorldmapAvatar"));
 		EngineHost.RegisterPrefab("MenuWorldmap/WorldmapFriend", () => BuildWorldmapFriend("WorldmapFriend"));
 		EngineHost.RegisterPrefab("MenuWorldmap/SidekickCage", BuildSidekickCage);
@@ -318,6 +322,81 @@ public static partial class MenuScenes
 		Set(tournamentItem, "m_textureAvatar", Add<UITexture>("Avatar", item));
 		Set(tournamentItem, "m_labelScore", Label("Score", item));
 		return item;
+	}
+
+	#endregion
+
+	#region Popups and friends
+
+	private static void BuildRewardPopup()
+	{
+		GameObject panel;
+		UIRewardPopup popup = AdditiveRoot<UIRewardPopup>("RewardPopup", false, true, out panel);
+		Set(popup, "m_buttonTwitterShare", Button("ButtonTwitter", panel));
+		Set(popup, "m_buttonFacebookShare", Button("ButtonFacebook", panel));
+		Set(popup, "m_labelHeader", Label("Header", panel));
+		UIRewardsContainer rewards = Add<UIRewardsContainer>("Rewards", panel);
+		Set(rewards, "m_grid", Add<UIGrid>("Grid", rewards.gameObject));
+		Set(rewards, "m_itemPrefab", EngineHost.CreatePrefab(() =>
+		{
+			GameObject item = Go("Reward");
+			Sprite("Currency", item);
+			Label("Amount", item);
+			return item;
+		}));
+		UIRewardPopupContentChallenge challenge = Add<UIRewardPopupContentChallenge>("Challenge", panel);
+		Set(challenge, "m_labelBadge", Label("Badge", challenge.gameObject));
+		UIRewardPopupContentTournament tournament = Add<UIRewardPopupContentTournament>("Tournament", panel);
+		foreach (string label in new[] { "m_labelRankingText", "m_labelRanking", "m_labelRanks", "m_labelScore" })
+			Set(tournament, label, Label(label.Substring(7), tournament.gameObject));
+		Set(popup, "m_arrContents", new[]
+		{
+			new UIRewardPopup.Map { Type = UIRewardPopup.EType.TournamentComplete, Content = tournament },
+			new UIRewardPopup.Map { Type = UIRewardPopup.EType.ChallengeDone, Content = challenge },
+			new UIRewardPopup.Map { Type = UIRewardPopup.EType.AdReward, Content = Add<UIRewardPopupContent>("AdReward", panel) }
+		});
+		CoinAnimations.RewardsCoinAnimationSettings coins = Go("Coins", panel).AddComponent<CoinAnimations.RewardsCoinAnimationSettings>();
+		Set(coins, "coinParticleSystem", CoinParticles(coins.gameObject));
+		Set(coins, "data", CoinData("Reward", coins.gameObject));
+		Set(popup, "coinAnimation", coins);
+		Button("ButtonClose", panel, popup.CloseThis);
+	}
+
+	private static void BuildSidekickUnlock()
+	{
+		GameObject panel;
+		UIPopupSidekickUnlock popup = AdditiveRoot<UIPopupSidekickUnlock>("SidekickUnlock", false, true, out panel);
+		Set(popup, "m_labelHeader", Label("Header", panel));
+		Set(popup, "m_labelName", Label("Name", panel));
+		Set(popup, "m_spriteSidekick", Sprite("Sidekick", panel));
+		Set(popup, "m_spriteBackground", Sprite("Background", panel));
+		Set(popup, "m_buttonClose", Button("ButtonClose", panel));
+	}
+
+	private static void BuildAreaUnlock()
+	{
+		GameObject panel;
+		UIAreaUnlock popup = AdditiveRoot<UIAreaUnlock>("AreaUnlock", false, true, out panel);
+		Set(popup, "m_labelPrice", Label("Price", panel));
+		Set(popup, "m_buttonUnlock", Button("ButtonUnlock", panel));
+		Set(popup, "m_buttonClose", Button("ButtonClose", panel));
+	}
+
+	private static void BuildFriends()
+	{
+		GameObject panel;
+		UIFriends friends = AdditiveRoot<UIFriends>("Friends", true, false, out panel);
+		Notify(panel.transform, TutorialUIHandler.UIElement.FriendsPanel);
+		Set(friends, "m_grid", Add<UIGrid>("Grid", panel));
+		Set(friends, "m_itemPrefab", EngineHost.CreatePrefab(() =>
+		{
+			GameObject item = Go("Friend");
+			UIFriendItem friendItem = item.AddComponent<UIFriendItem>();
+			Set(friendItem, "m_labelLevel", Label("Level", item));
+			Set(friendItem, "m_labelSidekick", Label("Sidekick", item));
+			return item;
+		}));
+		Button("ButtonClose", panel, friends.CloseThis);
 	}
 
 	#endregion
