@@ -4,7 +4,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-public static partial class MenuScenes
+public static class MenuScenes
 {
 	// World map layout: level i (from 1) sits at column (i-1)%5, row ((i-1)/5)%4 of the screen and
 	// (i-1)*LevelSpacingZ along the map; 5 levels make a tile, 4 tiles an area (WorldmapFXController).
@@ -22,7 +22,19 @@ public static partial class MenuScenes
 		foreach (string tooltip in Tooltips)
 			EngineHost.RegisterPrefab("MenuTutorial/Tutorial/" + tooltip, () => BuildTooltip(tooltip));
 		EngineHost.RegisterPrefab("MenuTutorial/Tutorial/Tutorial_Pointer", BuildPointer);
-		RegisterWaiting();
+		EngineHost.RegisterScene("MenuWelcome", BuildWelcome);
+		EngineHost.RegisterScene(HP.Scenes.WorldMap, BuildWorldmap);
+		EngineHost.RegisterScene(HP.Scenes.Shop, BuildShop);
+		EngineHost.RegisterScene(HP.Scenes.GameUI, BuildGameUI);
+		EngineHost.RegisterScene(HP.Scenes.Pause, BuildPause);
+		EngineHost.RegisterScene("GameDebrief", BuildDebrief);
+		EngineHost.RegisterScene(HP.Scenes.PopupReward, BuildRewardPopup);
+		EngineHost.RegisterScene(HP.Scenes.PopupSidekickUnlock, BuildSidekickUnlock);
+		EngineHost.RegisterScene(HP.Scenes.PopupAreaUnlock, BuildAreaUnlock);
+		EngineHost.RegisterScene(HP.Scenes.Friendlist, BuildFriends);
+		EngineHost.RegisterPrefab("MenuWorldmap/WorldmapAvatar", () => BuildWorldmapFriend("WorldmapAvatar"));
+		EngineHost.RegisterPrefab("MenuWorldmap/WorldmapFriend", () => BuildWorldmapFriend("WorldmapFriend"));
+		EngineHost.RegisterPrefab("MenuWorldmap/SidekickCage", BuildSidekickCage);
 	}
 
 	#region Helpers
@@ -119,7 +131,10 @@ public static partial class MenuScenes
 		Set(popup, "m_labelButton", confirm.transform.Find("Label").GetComponent<UILabel>());
 		Set(popup, "m_buttonCancel", Button("ButtonCancel", panel));
 		GameObject equip = Go("SidekickEquip", panel);
-		BuildSidekickEquip(equip);
+		UIPopupSidekickEquip equipContent = equip.AddComponent<UIPopupSidekickEquip>();
+		Set(equipContent, "m_labelName", Label("Name", equip));
+		Set(equipContent, "m_spriteSidekick", Sprite("Sidekick", equip));
+		Set(equipContent, "m_spriteBackground", Sprite("Background", equip));
 		Set(popup, "m_contents", new GameObject[] { Go("BuySidekick", panel), equip, Go("ItemOffer", panel) });
 	}
 
@@ -191,8 +206,373 @@ public static partial class MenuScenes
 
 	#endregion
 
-	// Implemented in MenuScenes.Waiting.cs, left out of the build while its components wait in src.
-	static partial void RegisterWaiting();
+	#region MenuWelcome
 
-	static partial void BuildSidekickEquip(GameObject equip);
+	private static void BuildWelcome()
+	{
+		Go("PMF").AddComponent<Priberen.MobileFramework.PMF>();
+		GameObject welcome = Go("Welcome");
+		welcome.AddComponent<OnlineRequestSwitch>();
+		welcome.AddComponent<smpGetSavedVolumes>();
+		welcome.AddComponent<WaitForLogIn>();
+		TutorialLevelStarter starter = welcome.AddComponent<TutorialLevelStarter>();
+		UIWelcomeCheckFacebookLogin facebook = welcome.AddComponent<UIWelcomeCheckFacebookLogin>();
+		GameObject container = Go("FacebookLogin", welcome);
+		Set(facebook, "m_goContainer", container);
+		Set(facebook, "m_buttonConnect", Button("ButtonConnect", container));
+		facebook.LevelStarter = starter;
+	}
+
+	#endregion
+
+	#region MenuMain
+
+	private static void BuildWorldmap()
+	{
+		GameObject ui = Go("MainUI");
+		ui.AddComponent<MainUI>();
+		ui.AddComponent<UIBackButtonFunctionality>();
+		UICheckMessageReward messages = ui.AddComponent<UICheckMessageReward>();
+		Set(messages, "m_messageFlags", Enum.ToObject(typeof(MessageInbox.MessageType), -1));
+		GameObject hud = Add<UIPanel>("HUD", ui).gameObject;
+		UIMainHandler mainHandler = ui.AddComponent<UIMainHandler>();
+		Set(mainHandler, "m_panels", new GameObject[] { hud });
+		Set(mainHandler, "m_cameras", new UICamera[] { ui.AddComponent<UICamera>() });
+		TopBar(hud);
+		UIPlayEnergy energy = Add<UIPlayEnergy>("PlayEnergy", hud);
+		Set(energy, "m_label", energy.gameObject.AddComponent<UILabel>());
+		Notify(OpenButton("ButtonSidekickShop", hud, HP.Scenes.SidekickShop), TutorialUIHandler.UIElement.SidekickShopButton);
+		Notify(OpenButton("ButtonFriends", hud, HP.Scenes.Friendlist), TutorialUIHandler.UIElement.FriendsButton);
+		OpenButton("ButtonOptions", hud, HP.Scenes.Options);
+		OpenButton("ButtonRealmoneyShop", hud, HP.Scenes.RealMoneyShop);
+
+		GameObject camera = Go("WorldmapCamera");
+		camera.transform.position = new Vector3(0f, 0f, -10f);
+		camera.AddComponent<Camera>();
+		camera.AddComponent<WorldmapCamera>();
+		camera.AddComponent<WorldmapScroller>();
+
+		GameObject map = Go("Worldmap");
+		map.AddComponent<WorldmapTileManager>();
+		CurvySpline spline = Add<CurvySpline>("Path", map);
+		spline.gameObject.AddComponent<WorldmapPathBuilder>().Spline = spline;
+		GameObject tile = null;
+		for (int i = 0; i < WorldmapLevels; i++)
+		{
+			if (i % 5 == 0)
+			{
+				tile = Go("Tile_" + (i / 20) + "_" + (i / 5 % 4), map);
+				WorldmapTile worldmapTile = tile.AddComponent<WorldmapTile>();
+				worldmapTile.Area = i / 20;
+				worldmapTile.Tile = i / 5 % 4;
+				tile.AddComponent<WorldmapTileFX>();
+			}
+			Vector3 position = new Vector3((i % 5 - 2) * 3f, -3.75f + (i / 5 % 4) * 2.5f, i * LevelSpacingZ);
+			BuildLevel(i + 1, tile, position);
+			Go("Point" + (i + 1), spline.gameObject).transform.position = position;
+		}
+		Go("WorldmapFriends").AddComponent<WorldmapFriends>();
+
+		// Sky, clouds and weather.
+		WorldmapFXController fx = Go("WorldmapFX").AddComponent<WorldmapFXController>();
+		fx.SkyPlane = Go("SkyPlane", fx.gameObject);
+		fx.SkyPlane.AddComponent<MeshRenderer>();
+		fx.CloudsController = fx.gameObject.AddComponent<WorldmapCloudsController>();
+		fx.CloudsController.SkyPlane = fx.SkyPlane.transform;
+		fx.CloudsController.CloudsPrefabs = new List<GameObject> { EngineHost.CreatePrefab(BuildCloud) };
+		fx.ParticleController = fx.gameObject.AddComponent<WorldmapParticleController>();
+		fx.SkyObjectsController = fx.gameObject.AddComponent<WorldmapSkyObjectsController>();
+		for (int area = 0; area < WorldmapLevels / 20; area++)
+			fx.SkyObjectsController.SkyObjects.Add(Go("SkyObject" + area, fx.SkyPlane));
+	}
+
+	private static GameObject BuildSidekickCage()
+	{
+		GameObject go = Go("SidekickCage");
+		WorldMap.Reward reward = go.AddComponent<WorldMap.Reward>();
+		Set(reward, "sidekick", Add<tk2dSprite>("Sidekick", go));
+		Set(reward, "cage", Go("Cage", go));
+		tk2dSprite destroyed = Add<tk2dSprite>("CageDestroyed", go);
+		destroyed.gameObject.SetActive(false);
+		Set(reward, "cageDestroyed", destroyed);
+		tk2dSpriteAnimator destroyAnimation = Add<tk2dSpriteAnimator>("DestroyAnimation", go);
+		destroyAnimation.gameObject.SetActive(false);
+		Set(reward, "destroyAnimation", destroyAnimation);
+		return go;
+	}
+
+	private static GameObject BuildCloud()
+	{
+		GameObject cloud = Go("Cloud");
+		cloud.AddComponent<tk2dSprite>();
+		cloud.AddComponent<MeshRenderer>();
+		return cloud;
+	}
+
+	private static void BuildLevel(int id, GameObject tile, Vector3 position)
+	{
+		GameObject go = Go("Level_" + id, tile);
+		go.transform.position = position;
+		WorldmapLevel level = go.AddComponent<WorldmapLevel>();
+		tk2dSprite sprite = Add<tk2dSprite>("Icon", go);
+		sprite.gameObject.AddComponent<MeshRenderer>();
+		Set(level, "m_spriteLevel", sprite);
+		GameObject starBaseParent = Go("StarBases", go);
+		tk2dSprite[] stars = new tk2dSprite[3];
+		GameObject[] starBases = new GameObject[3];
+		for (int i = 0; i < 3; i++)
+		{
+			stars[i] = Add<tk2dSprite>("Star" + i, go);
+			starBases[i] = Go("StarBase" + i, starBaseParent);
+		}
+		Set(level, "stars", stars);
+		Set(level, "starBaseParent", starBaseParent);
+		Set(level, "starBases", starBases);
+		Set(level, "m_textNumber", Add<tk2dTextMesh>("Number", go));
+		Set(level, "numberShadow", Add<tk2dTextMesh>("NumberShadow", go));
+		Set(level, "m_rendDebug", Add<MeshRenderer>("Debug", go));
+		Set(level, "m_trUnlockAnimationAnchor", Go("UnlockAnchor", go).transform);
+		Set(level, "m_trSlotAvatar", Go("SlotAvatar", go).transform);
+		Set(level, "m_arrSlotsFriends", new Transform[] { Go("SlotFriend0", go).transform, Go("SlotFriend1", go).transform, Go("SlotFriend2", go).transform });
+		Set(level, "rewardSlot", Go("RewardSlot", go).transform);
+	}
+
+	private static GameObject BuildWorldmapFriend(string name)
+	{
+		GameObject go = Go(name);
+		WorldmapFriend friend = go.AddComponent<WorldmapFriend>();
+		MeshRenderer avatar = Add<MeshRenderer>("Avatar", go);
+		Set(friend, "m_rendAvatar", avatar);
+		Set(friend, "m_arrRenderers", new Renderer[] { avatar });
+		return go;
+	}
+
+	#endregion
+
+	#region MenuShop
+
+	private static void BuildShop()
+	{
+		GameObject panel;
+		UIShop shop = AdditiveRoot<UIShop>("Shop", true, false, out panel);
+		UICurrentLevelLabel header = Add<UICurrentLevelLabel>("Header", panel);
+		Set(header, "m_label", header.gameObject.AddComponent<UILabel>());
+		UIHighScoreLabel highScore = Add<UIHighScoreLabel>("HighScore", panel);
+		Set(highScore, "label", Label("HighScoreLabel", highScore.gameObject));
+		UIStageStars stars = Add<UIStageStars>("Stars", panel);
+		Set(stars, "starBase", Go("StarBase", stars.gameObject));
+		Set(stars, "stars", new GameObject[] { Go("Star0", stars.gameObject), Go("Star1", stars.gameObject), Go("Star2", stars.gameObject) });
+		UILabel tooltip = Label("ItemTooltip", panel);
+		for (int slot = 0; slot < 4; slot++)
+		{
+			UIShopBooster booster = Add<UIShopBooster>("Booster" + slot, panel);
+			Set(booster, "m_iSlotID", slot);
+			Set(booster, "m_button", Button("ButtonBooster" + slot, booster.gameObject));
+			Set(booster, "m_spriteCheck", Sprite("Check", booster.gameObject));
+			UISprite item = Sprite("Item", booster.gameObject);
+			item.atlas = Go("ItemAtlas", booster.gameObject).AddComponent<UIAtlas>();
+			Set(booster, "m_spriteItem", item);
+			Set(booster, "m_spritePlus", Sprite("Plus", booster.gameObject));
+			Set(booster, "m_labelTooltip", tooltip);
+			Set(booster, "m_spriteCurrency", Sprite("Currency", booster.gameObject));
+			Set(booster, "m_labelCurrency", Label("Price", booster.gameObject));
+		}
+		Notify(panel.transform, TutorialUIHandler.UIElement.ShopPanel);
+		Notify(Button("ButtonPlay", panel, shop.Play), TutorialUIHandler.UIElement.LevelStartButton);
+		Button("ButtonClose", panel, shop.CloseThis);
+	}
+
+	#endregion
+
+	#region GameUI and GamePause
+
+	/// <summary>
+	/// The in-game HUD. GameMain loads it as the scene "GameUI"; a GameMain built for play from the
+	/// world map may call this to hold the HUD itself.
+	/// </summary>
+	public static void BuildGameUI()
+	{
+		GameObject ui = Go("GameUI");
+		ui.AddComponent<MainUI>();
+		ui.AddComponent<UIBackButtonFunctionality>();
+		UIPanel gamePanel = Add<UIPanel>("GamePanel", ui);
+		Set(ui.AddComponent<UIShowDebrief>(), "m_gamePanel", gamePanel);
+		TopBar(gamePanel.gameObject);
+		UIGamePauseButton pause = Button("ButtonPause", gamePanel.gameObject).gameObject.AddComponent<UIGamePauseButton>();
+		Set(pause, "m_sceneName", HP.Scenes.Pause);
+		Add<UILabel>("Score", gamePanel.gameObject).gameObject.AddComponent<UIScorePointsLabel>();
+		Add<UILabel>("EnemyCount", gamePanel.gameObject).gameObject.AddComponent<UIEnemyCountLabel>();
+		foreach (bool avatar in new[] { true, false })
+		{
+			UIHealthbar bar = Add<UISlider>(avatar ? "AvatarHealth" : "EnemyHealth", gamePanel.gameObject).gameObject.AddComponent<UIHealthbar>();
+			bar.IsAvatar = avatar;
+			bar.DelayedFilledSprite = Sprite("Delayed", bar.gameObject);
+		}
+		MaingameUITutorialPopupHandler tutorialPopups = Add<MaingameUITutorialPopupHandler>("TutorialPopup", ui);
+		Button("ButtonTutorialClose", tutorialPopups.gameObject, tutorialPopups.Close);
+	}
+
+	private static void BuildPause()
+	{
+		GameObject panel;
+		UIPause pause = AdditiveRoot<UIPause>("Pause", false, true, out panel);
+		Set(pause, "m_buttonBack", Button("ButtonBack", panel));
+		Set(pause, "m_buttonOptions", Button("ButtonOptions", panel));
+		Set(pause, "m_buttonRestart", Button("ButtonRestart", panel));
+		Set(pause, "m_buttonWorldmap", Button("ButtonWorldmap", panel));
+	}
+
+	#endregion
+
+	#region GameDebrief
+
+	private static void BuildDebrief()
+	{
+		GameObject panel;
+		UIDebrief debrief = AdditiveRoot<UIDebrief>("Debrief", false, false, out panel);
+		Set(debrief, "m_labelHeader", Label("Header", panel));
+		foreach (string side in new[] { "Left", "Center", "Right" })
+		{
+			UIButton button = Button("Button" + side, panel);
+			Set(debrief, "m_button" + side, button);
+			Set(debrief, "m_labelBtn" + side, button.transform.Find("Label").GetComponent<UILabel>());
+		}
+
+		GameObject won = Go("Won", panel);
+		UIDebriefContentWon wonContent = won.AddComponent<UIDebriefContentWon>();
+		Set(wonContent, "m_buttonFacebook", Button("ButtonFacebook", won));
+		Set(wonContent, "m_buttonTwitter", Button("ButtonTwitter", won));
+		UIScrollView tournament = Add<UIScrollView>("Tournament", won);
+		Set(wonContent, "m_tournamentScrollView", tournament);
+		Set(wonContent, "m_tournamentGrid", Add<UIGrid>("Grid", tournament.gameObject));
+		Set(wonContent, "m_goTournamentItemPrefab", EngineHost.CreatePrefab(BuildTournamentItem));
+		Set(wonContent, "m_goTournamentConnected", Go("Connected", won));
+		Set(wonContent, "m_goTournamentNotConnected", Go("NotConnected", won));
+		Set(wonContent, "m_labelTournamentHeader", Label("TournamentHeader", won));
+		UIDebriefScoreHandler score = won.AddComponent<UIDebriefScoreHandler>();
+		Set(score, "scoreLabel", Label("Score", won));
+		UIDebriefStar[] stars = new UIDebriefStar[3];
+		for (int i = 0; i < 3; i++)
+		{
+			stars[i] = Add<UIDebriefStar>("Star" + i, won);
+			Set(stars[i], "fillingSprite", Sprite("Filling", stars[i].gameObject));
+			Set(stars[i], "bumpSprite", Sprite("Bump", stars[i].gameObject));
+			Set(stars[i], "risingSprite", Sprite("Rising", stars[i].gameObject));
+			Set(stars[i], "animator", stars[i].gameObject.AddComponent<Animator>());
+		}
+		Set(score, "stars", stars);
+		Set(score, "highScoreSprite", Go("HighScore", won));
+		Set(wonContent, "scoreHandler", score);
+		Set(debrief, "m_wonContainer", wonContent);
+		Set(debrief, "m_lostContainer", Go("Lost", panel).AddComponent<UIDebriefContentLost>());
+
+		CoinAnimations.DebriefCoinAnimationSelector coins = Go("Coins", panel).AddComponent<CoinAnimations.DebriefCoinAnimationSelector>();
+		Set(coins, "coinParticleSystem", CoinParticles(coins.gameObject));
+		Set(coins, "types", new[]
+		{
+			new CoinAnimations.DebriefCoinAnimationSelector.AnimationTypeData { type = CoinAnimations.Type.Reward, data = CoinData("Reward", coins.gameObject) },
+			new CoinAnimations.DebriefCoinAnimationSelector.AnimationTypeData { type = CoinAnimations.Type.ConsolationPrize, data = CoinData("Consolation", coins.gameObject) }
+		});
+	}
+
+	private static CoinAnimations.CoinParticleSystem CoinParticles(GameObject parent)
+	{
+		CoinAnimations.CoinParticleSystem particles = Add<CoinAnimations.CoinParticleSystem>("CoinParticles", parent);
+		Set(particles, "ps", particles.gameObject.AddComponent<ParticleSystem>());
+		Set(particles, "animationLength", 1f);
+		return particles;
+	}
+
+	private static CoinAnimations.AnimationData CoinData(string name, GameObject parent)
+	{
+		GameObject icon = Go(name + "Icon", parent);
+		return new CoinAnimations.AnimationData { rewardIcon = icon, rewardLabel = Label(name + "Amount", icon), coinRate = 10f, waitTimeToStart = 0.5f };
+	}
+
+	private static GameObject BuildTournamentItem()
+	{
+		GameObject item = Go("TournamentItem");
+		UIDebriefTournamentItem tournamentItem = item.AddComponent<UIDebriefTournamentItem>();
+		Set(tournamentItem, "m_labelRanking", Label("Ranking", item));
+		Set(tournamentItem, "m_textureAvatar", Add<UITexture>("Avatar", item));
+		Set(tournamentItem, "m_labelScore", Label("Score", item));
+		return item;
+	}
+
+	#endregion
+
+	#region Popups and friends
+
+	private static void BuildRewardPopup()
+	{
+		GameObject panel;
+		UIRewardPopup popup = AdditiveRoot<UIRewardPopup>("RewardPopup", false, true, out panel);
+		Set(popup, "m_buttonTwitterShare", Button("ButtonTwitter", panel));
+		Set(popup, "m_buttonFacebookShare", Button("ButtonFacebook", panel));
+		Set(popup, "m_labelHeader", Label("Header", panel));
+		UIRewardsContainer rewards = Add<UIRewardsContainer>("Rewards", panel);
+		Set(rewards, "m_grid", Add<UIGrid>("Grid", rewards.gameObject));
+		Set(rewards, "m_itemPrefab", EngineHost.CreatePrefab(() =>
+		{
+			GameObject item = Go("Reward");
+			Sprite("Currency", item);
+			Label("Amount", item);
+			return item;
+		}));
+		UIRewardPopupContentChallenge challenge = Add<UIRewardPopupContentChallenge>("Challenge", panel);
+		Set(challenge, "m_labelBadge", Label("Badge", challenge.gameObject));
+		UIRewardPopupContentTournament tournament = Add<UIRewardPopupContentTournament>("Tournament", panel);
+		foreach (string label in new[] { "m_labelRankingText", "m_labelRanking", "m_labelRanks", "m_labelScore" })
+			Set(tournament, label, Label(label.Substring(7), tournament.gameObject));
+		Set(popup, "m_arrContents", new[]
+		{
+			new UIRewardPopup.Map { Type = UIRewardPopup.EType.TournamentComplete, Content = tournament },
+			new UIRewardPopup.Map { Type = UIRewardPopup.EType.ChallengeDone, Content = challenge },
+			new UIRewardPopup.Map { Type = UIRewardPopup.EType.AdReward, Content = Add<UIRewardPopupContent>("AdReward", panel) }
+		});
+		CoinAnimations.RewardsCoinAnimationSettings coins = Go("Coins", panel).AddComponent<CoinAnimations.RewardsCoinAnimationSettings>();
+		Set(coins, "coinParticleSystem", CoinParticles(coins.gameObject));
+		Set(coins, "data", CoinData("Reward", coins.gameObject));
+		Set(popup, "coinAnimation", coins);
+		Button("ButtonClose", panel, popup.CloseThis);
+	}
+
+	private static void BuildSidekickUnlock()
+	{
+		GameObject panel;
+		UIPopupSidekickUnlock popup = AdditiveRoot<UIPopupSidekickUnlock>("SidekickUnlock", false, true, out panel);
+		Set(popup, "m_labelHeader", Label("Header", panel));
+		Set(popup, "m_labelName", Label("Name", panel));
+		Set(popup, "m_spriteSidekick", Sprite("Sidekick", panel));
+		Set(popup, "m_spriteBackground", Sprite("Background", panel));
+		Set(popup, "m_buttonClose", Button("ButtonClose", panel));
+	}
+
+	private static void BuildAreaUnlock()
+	{
+		GameObject panel;
+		UIAreaUnlock popup = AdditiveRoot<UIAreaUnlock>("AreaUnlock", false, true, out panel);
+		Set(popup, "m_labelPrice", Label("Price", panel));
+		Set(popup, "m_buttonUnlock", Button("ButtonUnlock", panel));
+		Set(popup, "m_buttonClose", Button("ButtonClose", panel));
+	}
+
+	private static void BuildFriends()
+	{
+		GameObject panel;
+		UIFriends friends = AdditiveRoot<UIFriends>("Friends", true, false, out panel);
+		Notify(panel.transform, TutorialUIHandler.UIElement.FriendsPanel);
+		Set(friends, "m_grid", Add<UIGrid>("Grid", panel));
+		Set(friends, "m_itemPrefab", EngineHost.CreatePrefab(() =>
+		{
+			GameObject item = Go("Friend");
+			UIFriendItem friendItem = item.AddComponent<UIFriendItem>();
+			Set(friendItem, "m_labelLevel", Label("Level", item));
+			Set(friendItem, "m_labelSidekick", Label("Sidekick", item));
+			return item;
+		}));
+		Button("ButtonClose", panel, friends.CloseThis);
+	}
+
+	#endregion
 }
