@@ -32,6 +32,9 @@ public static class MenuScenes
 		EngineHost.RegisterScene(HP.Scenes.PopupSidekickUnlock, BuildSidekickUnlock);
 		EngineHost.RegisterScene(HP.Scenes.PopupAreaUnlock, BuildAreaUnlock);
 		EngineHost.RegisterScene(HP.Scenes.Friendlist, BuildFriends);
+		EngineHost.RegisterScene(HP.Scenes.Options, BuildOptions);
+		EngineHost.RegisterScene(HP.Scenes.MenuPlayenergy, BuildPlayEnergy);
+		EngineHost.RegisterScene(HP.Scenes.Error, BuildError);
 		EngineHost.RegisterPrefab("MenuWorldmap/WorldmapAvatar", () => BuildWorldmapFriend("WorldmapAvatar"));
 		EngineHost.RegisterPrefab("MenuWorldmap/WorldmapFriend", () => BuildWorldmapFriend("WorldmapFriend"));
 		EngineHost.RegisterPrefab("MenuWorldmap/SidekickCage", BuildSidekickCage);
@@ -572,6 +575,42 @@ public static class MenuScenes
 			return item;
 		}));
 		Button("ButtonClose", panel, friends.CloseThis);
+	}
+
+	#endregion
+
+	#region Options, play energy and error
+
+	private static void BuildOptions()
+	{
+		GameObject panel;
+		UIOptions options = AdditiveRoot<UIOptions>("Options", true, false, out panel);
+		foreach (smpDfToggleSound.VolumeType type in Enum.GetValues(typeof(smpDfToggleSound.VolumeType)))
+		{
+			smpDfToggleSound toggle = Add<smpDfToggleSound>("Toggle" + type, panel);
+			Set(toggle, "m_toggleControl", toggle.gameObject.AddComponent<dfButton>());
+			Set(toggle, "m_textLabelOptional", Add<dfLabel>("Label", toggle.gameObject));
+			Set(toggle, "m_type", type);
+			Set(toggle, "m_bUpdateText", true);
+			Set(toggle, "m_saveString", type == smpDfToggleSound.VolumeType.Master ? "VolumeMaster" : type == smpDfToggleSound.VolumeType.Music ? "VolumeMusic" : "VolumeSFX");
+		}
+		Button("ButtonClose", panel, options.CloseThis);
+	}
+
+	private static void BuildPlayEnergy()
+	{
+		GameObject panel;
+		UIPlayEnergyRefill refill = AdditiveRoot<UIPlayEnergyRefill>("PlayEnergy", false, true, out panel);
+		Set(refill, "m_labelPrice", Label("Price", panel));
+		Set(refill, "m_buttonRefill", Button("ButtonRefill", panel));
+		Button("ButtonClose", panel, refill.CloseThis);
+	}
+
+	private static void BuildError()
+	{
+		UIErrorScreen error = Go("ErrorScreen").AddComponent<UIErrorScreen>();
+		Set(error, "m_labelTitle", Label("Title", error.gameObject));
+		Set(error, "m_labelDescription", Label("Description", error.gameObject));
 	}
 
 	#endregion
