@@ -197,6 +197,7 @@ public static class MenuScenes
 		GameObject sidekicks = Go("Sidekicks", panel);
 		sidekicks.SetActive(false);
 		Set(shop, "sidekicksContainer", sidekicks);
+		BuildSidekickShopContent(sidekicks);
 		Button("ButtonClose", panel, shop.CloseThis);
 	}
 
@@ -611,6 +612,64 @@ public static class MenuScenes
 		UIErrorScreen error = Go("ErrorScreen").AddComponent<UIErrorScreen>();
 		Set(error, "m_labelTitle", Label("Title", error.gameObject));
 		Set(error, "m_labelDescription", Label("Description", error.gameObject));
+	}
+
+	#endregion
+
+	#region Sidekick shop content
+
+	private static void BuildSidekickShopContent(GameObject parent)
+	{
+		UISidekickPageView page = Add<UISidekickPageView>("SidekickPage", parent);
+		Set(page, "grid", Add<UIGrid>("Grid", page.gameObject));
+		Set(page, "sidekickItemPrefab", EngineHost.CreatePrefab(BuildSidekickItem).GetComponent<UISidekickItem>());
+
+		UISidekickBuyButton buy = Add<UISidekickBuyButton>("SidekickBuy", parent);
+		UIButton buyButton = Button("ButtonHire", buy.gameObject);
+		Notify(buyButton, TutorialUIHandler.UIElement.SidekickBuyButton);
+		Set(buy, "m_button", buyButton);
+		Set(buy, "m_label", buyButton.transform.Find("Label").GetComponent<UILabel>());
+		Transform bubble = Go("EventBubble", buy.gameObject).transform;
+		Set(buy, "m_trEventBubble", bubble);
+		Set(buy, "m_labelEventText", Label("EventText", bubble.gameObject));
+		CurrentSidekickDamageLabel damage = Label("CurrentDamage", buy.gameObject).gameObject.AddComponent<CurrentSidekickDamageLabel>();
+		Set(buy, "m_labelCurrentDamage", damage);
+
+		UISidekickFriend friend = Add<UISidekickFriend>("SidekickFriend", parent);
+		UIButton equip = Button("ButtonFriendSidekick", friend.gameObject);
+		Notify(equip, TutorialUIHandler.UIElement.FriendSidekickCall);
+		Set(friend, "m_buttonEquip", equip);
+		Set(friend, "m_buttonSidekick", Button("ButtonFriendSidekickView", friend.gameObject));
+		Set(friend, "m_spriteSidekick", Sprite("FriendSidekick", friend.gameObject));
+		Set(friend, "m_buttonWakeUp", Button("ButtonWakeUp", friend.gameObject));
+		Set(friend, "m_spriteSleepTimer", Sprite("SleepTimer", friend.gameObject));
+		Set(friend, "m_goSleepAnimation", Go("SleepAnimation", friend.gameObject));
+		Set(friend, "m_labelPrice", Label("WakeUpPrice", friend.gameObject));
+
+		foreach (UISidekickBeautyView.Owner owner in new[] { UISidekickBeautyView.Owner.Self, UISidekickBeautyView.Owner.Friend })
+		{
+			UISidekickBeautyView view = Add<UISidekickBeautyView>("Beauty" + owner, parent);
+			Set(view, "m_owner", owner);
+			Set(view, "m_spriteSidekick", Sprite("Sidekick", view.gameObject));
+			Set(view, "m_buttonSidekick", Button("ButtonBeauty" + owner, view.gameObject));
+		}
+
+		SidekickCountLabel count = Add<SidekickCountLabel>("SidekickCount", parent);
+		Set(count, "label", count.gameObject.AddComponent<UILabel>());
+	}
+
+	private static GameObject BuildSidekickItem()
+	{
+		GameObject go = Go("SidekickItem");
+		UISidekickItem item = go.AddComponent<UISidekickItem>();
+		Set(item, "m_button", Button("Button", go));
+		Set(item, "m_labelName", Label("Name", go));
+		Set(item, "m_spriteCheck", Sprite("Check", go));
+		Set(item, "m_spriteBackground", Sprite("Background", go));
+		Set(item, "m_spriteSidekick", Sprite("Sidekick", go));
+		Set(item, "m_atlasDefault", Add<UIAtlas>("AtlasDefault", go));
+		Set(item, "m_atlasDesaturated", Add<UIAtlas>("AtlasDesaturated", go));
+		return go;
 	}
 
 	#endregion
