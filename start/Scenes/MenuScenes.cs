@@ -205,6 +205,19 @@ public static class MenuScenes
 	{
 		GameObject panel;
 		UIRealmoneyShop shop = AdditiveRoot<UIRealmoneyShop>("RealmoneyShop", true, false, out panel);
+		Set(shop, "m_grid", Add<UIGrid>("Products", panel));
+		Set(shop, "m_itemPrefab", EngineHost.CreatePrefab(() =>
+		{
+			GameObject go = Go("Product");
+			UIRealmoneyShopItem item = go.AddComponent<UIRealmoneyShopItem>();
+			Set(item, "m_textureIcon", Add<UITexture>("Icon", go));
+			Set(item, "m_labelAmount", Label("Amount", go));
+			Set(item, "m_labelDiscount", Label("Discount", Go("Banner", go)));
+			Set(item, "m_labelPrice", Label("Price", go));
+			Set(item, "m_buttonBuy", Button("ButtonBuy", go));
+			Set(item, "m_spriteBackground", Sprite("Background", go));
+			return go;
+		}).GetComponent<UIRealmoneyShopItem>());
 		Button("ButtonClose", panel, shop.CloseThis);
 	}
 
