@@ -37,12 +37,15 @@ namespace UnityEngine
 			return o;
 		}
 
+		/// <summary>The file for a resource path, any extension; names match without regard to case, as the engine's do.</summary>
 		static string FileFor(string path)
 		{
-			string full = Path.Combine(EngineHost.ResourcesPath, path);
-			string dir = Path.GetDirectoryName(full);
-			if (!Directory.Exists(dir)) return null;
-			return Directory.GetFiles(dir, Path.GetFileName(full) + ".*").OrderBy(f => f).FirstOrDefault(f => Path.GetFileNameWithoutExtension(f) == Path.GetFileName(full));
+			string dir = EngineHost.ResourcesPath;
+			var parts = path.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
+			for (int i = 0; i < parts.Length - 1 && dir != null; i++)
+				dir = Directory.Exists(dir) ? Directory.GetDirectories(dir).FirstOrDefault(d => string.Equals(Path.GetFileName(d), parts[i], StringComparison.OrdinalIgnoreCase)) : null;
+			if (dir == null || parts.Length == 0 || !Directory.Exists(dir)) return null;
+			return Directory.GetFiles(dir).OrderBy(f => f).FirstOrDefault(f => string.Equals(Path.GetFileNameWithoutExtension(f), parts[parts.Length - 1], StringComparison.OrdinalIgnoreCase));
 		}
 
 		static Object LoadAsset(string path, Type type)
@@ -86,8 +89,6 @@ namespace UnityEngine
 			return Directory.GetFiles(dir).OrderBy(f => f)
 				.Select(f => Load(Path.Combine(path, Path.GetFileNameWithoutExtension(f)), type)).Where(o => o != null).ToArray();
 		}
-		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { finished = true }; }
-		public static void UnloadAsset(Object assetToUnload) { }
 
 		/// <summary>Serialized fields of a ScriptableObject: public fields and [SerializeField] private ones.</summary>
 		class FieldResolver : DefaultContractResolver
@@ -135,7 +136,6 @@ namespace UnityEngine
 		string err;
 		byte[] data;
 		public string url { get; private set; }
-		public Dictionary<string, string> responseHeaders { get; private set; }
 
 		public WWW(string url) : this(url, (byte[])null, null) { }
 		public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
@@ -143,7 +143,6 @@ namespace UnityEngine
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
 			this.url = url;
-			responseHeaders = new Dictionary<string, string>();
 			var task = Task.Run(() => Fetch(postData, headers));
 			lock (inFlight) inFlight.Add(task);
 		}
@@ -162,7 +161,6 @@ namespace UnityEngine
 				using (var resp = await client.SendAsync(req))
 				{
 					data = await resp.Content.ReadAsByteArrayAsync();
-					foreach (var h in resp.Headers.Concat(resp.Content.Headers)) responseHeaders[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
 					if (!resp.IsSuccessStatusCode) err = (int)resp.StatusCode + " " + resp.ReasonPhrase;
 				}
 			}
@@ -177,10 +175,8 @@ namespace UnityEngine
 		public string text { get { return done ? Encoding.UTF8.GetString(data) : ""; } }
 		public Texture2D texture { get { return new Texture2D(2, 2); } }
 		public AssetBundle assetBundle { get { return done && err == null ? new AssetBundle() : null; } }
-		public void LoadImageIntoTexture(Texture2D tex) { }
 		public void Dispose() { }
 		public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
-		public static string EscapeURL(string s) { return Uri.EscapeDataString(s); }
 	}
 
 	public class AssetBundle : Object

@@ -26,13 +26,20 @@ namespace Tests.Engine
 			frames.Add(Time.frameCount);
 		}
 		IEnumerator Inner(List<int> frames) { yield return null; frames.Add(Time.frameCount); }
-		void Ping() { Log.Add("Ping@" + Time.frameCount); }
+		public void Ping() { Log.Add("Ping@" + Time.frameCount); }
 		public IEnumerator Fetch(string url)
 		{
 			var www = new WWW(url);
 			yield return www;
 			Log.Add(www.error ?? www.text);
 		}
+	}
+
+	public class Settings : ScriptableObject
+	{
+		[SerializeField] private int count;
+		public string Title;
+		public int Count { get { return count; } }
 	}
 
 	public class PlayerLoopTests
@@ -82,6 +89,16 @@ namespace Tests.Engine
 			Assert.NotNull(GameObject.Find("G"));
 			Assert.Equal("Loaded:Game", b.Log[b.Log.Count - 1]);
 			Assert.Equal(1, Application.loadedLevel);
+
+			EngineHost.RegisterScene("Popup", () => new GameObject("P"));
+			EngineHost.RegisterScene("Hud", () => new GameObject("H"));
+			Application.LoadLevelAdditive("Popup");
+			Application.LoadLevelAdditive("Hud");
+			EngineHost.Frame();
+			Assert.NotNull(GameObject.Find("G"));
+			Assert.NotNull(GameObject.Find("P"));
+			Assert.NotNull(GameObject.Find("H"));
+			Assert.Equal("Game", Application.loadedLevelName);
 		}
 
 		[Fact]
@@ -95,6 +112,9 @@ namespace Tests.Engine
 				p.Child = new GameObject("Icon").transform;
 				p.Child.parent = p.transform;
 				p.Other = outside;
+				var button = new GameObject("Button").AddComponent<UIButton>();
+				button.transform.parent = p.transform;
+				button.onClick.Add(new EventDelegate(p.Ping));
 				return p.gameObject;
 			});
 			var prefabProbe = prefab.GetComponent<Probe>();
@@ -108,6 +128,8 @@ namespace Tests.Engine
 			Assert.Same(outside, probe.Other);
 			Assert.Equal(new[] { "Awake:True", "OnEnable" }, probe.Log);
 			EngineHost.Frame();
+			Assert.True(clone.GetComponentInChildren<UIButton>().Click());
+			Assert.Equal("Ping@1", probe.Log[probe.Log.Count - 1]);
 			Assert.Empty(prefabProbe.Log);
 		}
 
@@ -181,6 +203,29 @@ namespace Tests.Engine
 			Assert.True(EngineHost.RunUntil(() => p.Log.Count == 5, 3000));
 			Assert.Contains("hello", p.Log);
 			Assert.DoesNotContain(null, p.Log);
+		}
+	
+		[Fact]
+		public void ResourcesLoadFilesByAnyExtensionAndPrefabsOnce()
+		{
+			EngineHost.Reset();
+			EngineHost.ResourcesPath = Directory.CreateTempSubdirectory().FullName;
+			Directory.CreateDirectory(Path.Combine(EngineHost.ResourcesPath, "Languages"));
+			File.WriteAllText(Path.Combine(EngineHost.ResourcesPath, "Languages", "en_US.po"), "msgid");
+			File.WriteAllText(Path.Combine(EngineHost.ResourcesPath, "Settings.json"), "{\"count\":3,\"Title\":\"T\"}");
+			int built = 0;
+			EngineHost.RegisterPrefab("UI/Panel", () => { built++; return new GameObject("Panel"); });
+
+			Assert.Equal("msgid", Resources.Load<TextAsset>("languages/en_US").text);
+			Assert.Null(Resources.Load<TextAsset>("Languages/de_DE"));
+			var s = Resources.Load<Settings>("Settings");
+			Assert.Equal(3, s.Count);
+			Assert.Equal("T", s.Title);
+			Assert.Same(Resources.Load("UI/Panel"), Resources.Load<GameObject>("UI/Panel"));
+			Assert.Equal(1, built);
+			Assert.Null(GameObject.Find("Panel"));
+			Assert.Equal("Missing", ((GameObject)Resources.Load("UI/Missing")).name);
+			EngineHost.Reset();
 		}
 	}
 }
