@@ -12,6 +12,7 @@ public class Grid
 	private GridElementContainer[,] m_containers;
 	private List<BlockColor> m_availableBlockColors;
 	private bool m_resortPending;
+	private bool m_checkChains;
 
 	/// <summary>
 	/// Built in CoreGameplay's field initializer, so nothing here may touch CoreGameplay.Instance.
@@ -81,6 +82,7 @@ public class Grid
 
 		KillerBlockHandler.Start();
 		ResortBlocker.Start();
+		m_checkChains = true;
 		Initialized = true;
 		CoreGameplay.Instance.Logic.Events.NotifyGridInitialized();
 	}
@@ -105,6 +107,42 @@ public class Grid
 		{
 			ResortBlocks();
 		}
+		if (m_checkChains && !m_resortPending && GridFinder.AreAllBlocksOnTheirPosition() && CoreGameplay.Instance.Logic.BlockSelection.IsEmpty())
+		{
+			m_checkChains = false;
+			recolorWithoutChain();
+		}
+	}
+
+	/// <summary>
+	/// When the settled board holds no chain and no single-tap block, the coloured blocks get new
+	/// random colours until a chain can be made.
+	/// </summary>
+	private void recolorWithoutChain()
+	{
+		for (int tries = 0; tries < 10 && !chainPossible(); tries++)
+		{
+			foreach (Block block in GridFinder.AllBlocks())
+			{
+				if (ColoredBlockBehaviour.IsColoredBlock(block))
+				{
+					block.SetRandomColor();
+				}
+			}
+		}
+	}
+
+	private bool chainPossible()
+	{
+		int matchNumber = CoreGameplay.Instance.Logic.BlockSelection.MatchNumber;
+		foreach (Block block in GridFinder.AllBlocks())
+		{
+			if (block.Behaviour.SingleTab || ChainDetection.Create(5000, matchNumber).GetLongestChain(block.BlockPositioner.BoardX, block.BlockPositioner.BoardY).Length >= matchNumber)
+			{
+				return true;
+			}
+		}
+		return false;
 	}
 
 	public bool IsInGrid(int x, int y)
@@ -203,6 +241,7 @@ public class Grid
 		{
 			ResortColumn(x);
 		}
+		m_checkChains = true;
 		CoreGameplay.Instance.Logic.Events.NotifyGridResorted();
 	}
 

@@ -112,6 +112,7 @@ public static class GameMainScenes
 		dummy.ColumnsOfBubbles = 7;
 		dummy.UseWorldMapData = true;
 		dummy.LoadGUI = false;
+		dummy.MakeBubblesNotRandom = false;
 		dummy.ActiveItems = new Items.Type[0];
 		dummy.QualityOfTheItems = new Items.Quality[0];
 
