@@ -149,4 +149,27 @@ public class MainGameTests
 		Assert.True(Game.Logic.Events.GameFinished);
 		Assert.Equal(-1, Game.Logic.Events.DebriefData.Score);
 	}
+
+	[Fact]
+	public void SettledBoardWithoutAChainIsRecoloured()
+	{
+		LoadGameMain();
+		string[] colors = { "Red", "Green", "Blue", "Purple", "Yellow" };
+		// No two neighbours share a colour: no chain can be made.
+		var painted = new HashSet<GridElementContainer>();
+		foreach (GridElementContainer c in GridFinder.AllGridContainer())
+		{
+			var taken = new HashSet<BlockColor.ColorTypes>();
+			foreach (GridElementContainer n in Game.Grid.GetNeighbourContainer(c)) if (painted.Contains(n)) taken.Add(n.Block.Color.Color);
+			painted.Add(c);
+			Paint(System.Array.Find(colors, name => !taken.Contains(BlockColor.GetTypeFromName(name))), new[] { c.BoardX, c.BoardY });
+		}
+		System.Func<int> longest = () => { int l = 0; foreach (Block b in GridFinder.AllBlocks()) l = System.Math.Max(l, ChainDetection.Create().GetLongestChain(b.BlockPositioner.BoardX, b.BlockPositioner.BoardY).Length); return l; };
+		Assert.Equal(1, longest());
+
+		Game.Grid.ResortBlocks();
+		EngineHost.Frame();
+
+		Assert.True(longest() >= Game.Logic.BlockSelection.MatchNumber);
+	}
 }
