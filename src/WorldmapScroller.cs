@@ -56,19 +56,24 @@ public class WorldmapScroller : MonoBehaviour
 
 	private void Tap(Vector3 screenPosition)
 	{
+		// The point nearest to the camera under the finger is hit.
 		Camera worldmapCamera = WorldmapCamera.Instance.GetComponent<Camera>();
+		WorldmapInputPoint hit = null;
+		float hitDistance = float.MaxValue;
 		foreach (WorldmapInputPoint point in FindObjectsOfType(typeof(WorldmapInputPoint)))
 		{
 			if (!point.IsVisible())
 				continue;
 			Vector3 pointOnScreen = worldmapCamera.WorldToScreenPoint(point.transform.position);
 			float halfSize = point.InpuitRectSize / 2f;
-			if (pointOnScreen.z > 0f && Mathf.Abs(pointOnScreen.x - screenPosition.x) <= halfSize && Mathf.Abs(pointOnScreen.y - screenPosition.y) <= halfSize)
+			if (pointOnScreen.z > 0f && pointOnScreen.z < hitDistance && Mathf.Abs(pointOnScreen.x - screenPosition.x) <= halfSize && Mathf.Abs(pointOnScreen.y - screenPosition.y) <= halfSize)
 			{
-				point.Hit();
-				return;
+				hit = point;
+				hitDistance = pointOnScreen.z;
 			}
 		}
+		if (hit != null)
+			hit.Hit();
 	}
 
 	/// <summary>

@@ -8,7 +8,7 @@ public static class MenuScenes
 {
 	// World map layout: level i (from 1) sits at column (i-1)%5, row ((i-1)/5)%4 of the screen and
 	// (i-1)*LevelSpacingZ along the map; 5 levels make a tile, 4 tiles an area (WorldmapFXController).
-	// With the orthographic camera at 1280x720 that puts level i at screen pixel
+	// With the orthographic camera (size 5) at 1280x720 that puts level i at screen pixel
 	// (640 + ((i-1)%5 - 2) * 216, 90 + ((i-1)/5%4) * 180): level 1 at (208, 90), level 2 at (424, 90).
 	public const int WorldmapLevels = 40;
 	private const float LevelSpacingZ = 8f;
@@ -265,7 +265,9 @@ public static class MenuScenes
 
 		GameObject camera = Go("WorldmapCamera");
 		camera.transform.position = new Vector3(0f, 0f, -10f);
-		camera.AddComponent<Camera>();
+		Camera worldmapCamera = camera.AddComponent<Camera>();
+		worldmapCamera.orthographic = true;
+		worldmapCamera.orthographicSize = 5f;
 		camera.AddComponent<WorldmapCamera>();
 		camera.AddComponent<WorldmapScroller>();
 
