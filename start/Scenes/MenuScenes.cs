@@ -427,8 +427,38 @@ public static class MenuScenes
 			bar.IsAvatar = avatar;
 			bar.DelayedFilledSprite = Sprite("Delayed", bar.gameObject);
 		}
+		for (int star = 0; star < 3; star++)
+		{
+			UIProgressBarScore bar = Add<UISlider>("ScoreStar" + star, gamePanel.gameObject).gameObject.AddComponent<UIProgressBarScore>();
+			Set(bar, "m_iID", star);
+			Set(bar, "m_spriteFilledOverlay", Sprite("Filled", bar.gameObject));
+			Set(bar, "m_goFilledFX", EngineHost.CreatePrefab(() => Go("StarFilledFX")));
+			Set(bar, "m_trFXAnchor", Go("FXAnchor", bar.gameObject).transform);
+		}
+		UIItemMunitionDisplay munition = Add<UIItemMunitionDisplay>("ColorKillerMunition", gamePanel.gameObject);
+		Set(munition, "label", Label("Label", munition.gameObject));
+		Set(munition, "fadeTween", munition.gameObject.AddComponent<UITweener>());
+		UIJokerUsesLeftDisplay joker = Add<UIJokerUsesLeftDisplay>("JokerUses", gamePanel.gameObject);
+		Set(joker, "label", Label("Label", joker.gameObject));
+		Set(joker, "fadeTween", joker.gameObject.AddComponent<UITweener>());
+		UICombatTextHandler combatText = Add<UICombatTextHandler>("CombatText", gamePanel.gameObject);
+		combatText.ScoreLabelPrefab = EngineHost.CreatePrefab(() => CombatTextLabel("ScoreText")).GetComponent<UICombatTextLabel>();
+		combatText.EnemyDamageLabelPrefab = EngineHost.CreatePrefab(() => CombatTextLabel("EnemyDamageText")).GetComponent<UICombatTextLabel>();
+		combatText.AvatarDamageLabelPrefab = EngineHost.CreatePrefab(() => CombatTextLabel("AvatarDamageText")).GetComponent<UICombatTextLabel>();
+		UILoadingCircleHandler loading = ui.AddComponent<UILoadingCircleHandler>();
+		loading.LoadingCircle = Go("LoadingCircle", ui);
+		loading.LoadingCircle.SetActive(false);
 		MaingameUITutorialPopupHandler tutorialPopups = Add<MaingameUITutorialPopupHandler>("TutorialPopup", ui);
 		Button("ButtonTutorialClose", tutorialPopups.gameObject, tutorialPopups.Close);
+	}
+
+	private static GameObject CombatTextLabel(string name)
+	{
+		GameObject go = Go(name);
+		go.AddComponent<UICombatTextLabel>();
+		Label("Text", go);
+		go.AddComponent<Animation>().AddClip(new AnimationClip { length = 1f }, name);
+		return go;
 	}
 
 	private static void BuildPause()
