@@ -8,7 +8,7 @@ public static class MenuScenes
 {
 	// World map layout: level i (from 1) sits at column (i-1)%5, row ((i-1)/5)%4 of the screen and
 	// (i-1)*LevelSpacingZ along the map; 5 levels make a tile, 4 tiles an area (WorldmapFXController).
-	// With the orthographic camera at 1280x720 that puts level i at screen pixel
+	// With the orthographic camera (size 5) at 1280x720 that puts level i at screen pixel
 	// (640 + ((i-1)%5 - 2) * 216, 90 + ((i-1)/5%4) * 180): level 1 at (208, 90), level 2 at (424, 90).
 	public const int WorldmapLevels = 40;
 	private const float LevelSpacingZ = 8f;
@@ -265,7 +265,9 @@ public static class MenuScenes
 
 		GameObject camera = Go("WorldmapCamera");
 		camera.transform.position = new Vector3(0f, 0f, -10f);
-		camera.AddComponent<Camera>();
+		Camera worldmapCamera = camera.AddComponent<Camera>();
+		worldmapCamera.orthographic = true;
+		worldmapCamera.orthographicSize = 5f;
 		camera.AddComponent<WorldmapCamera>();
 		camera.AddComponent<WorldmapScroller>();
 
@@ -425,8 +427,38 @@ public static class MenuScenes
 			bar.IsAvatar = avatar;
 			bar.DelayedFilledSprite = Sprite("Delayed", bar.gameObject);
 		}
+		for (int star = 0; star < 3; star++)
+		{
+			UIProgressBarScore bar = Add<UISlider>("ScoreStar" + star, gamePanel.gameObject).gameObject.AddComponent<UIProgressBarScore>();
+			Set(bar, "m_iID", star);
+			Set(bar, "m_spriteFilledOverlay", Sprite("Filled", bar.gameObject));
+			Set(bar, "m_goFilledFX", EngineHost.CreatePrefab(() => Go("StarFilledFX")));
+			Set(bar, "m_trFXAnchor", Go("FXAnchor", bar.gameObject).transform);
+		}
+		UIItemMunitionDisplay munition = Add<UIItemMunitionDisplay>("ColorKillerMunition", gamePanel.gameObject);
+		Set(munition, "label", Label("Label", munition.gameObject));
+		Set(munition, "fadeTween", munition.gameObject.AddComponent<UITweener>());
+		UIJokerUsesLeftDisplay joker = Add<UIJokerUsesLeftDisplay>("JokerUses", gamePanel.gameObject);
+		Set(joker, "label", Label("Label", joker.gameObject));
+		Set(joker, "fadeTween", joker.gameObject.AddComponent<UITweener>());
+		UICombatTextHandler combatText = Add<UICombatTextHandler>("CombatText", gamePanel.gameObject);
+		combatText.ScoreLabelPrefab = EngineHost.CreatePrefab(() => CombatTextLabel("ScoreText")).GetComponent<UICombatTextLabel>();
+		combatText.EnemyDamageLabelPrefab = EngineHost.CreatePrefab(() => CombatTextLabel("EnemyDamageText")).GetComponent<UICombatTextLabel>();
+		combatText.AvatarDamageLabelPrefab = EngineHost.CreatePrefab(() => CombatTextLabel("AvatarDamageText")).GetComponent<UICombatTextLabel>();
+		UILoadingCircleHandler loading = ui.AddComponent<UILoadingCircleHandler>();
+		loading.LoadingCircle = Go("LoadingCircle", ui);
+		loading.LoadingCircle.SetActive(false);
 		MaingameUITutorialPopupHandler tutorialPopups = Add<MaingameUITutorialPopupHandler>("TutorialPopup", ui);
 		Button("ButtonTutorialClose", tutorialPopups.gameObject, tutorialPopups.Close);
+	}
+
+	private static GameObject CombatTextLabel(string name)
+	{
+		GameObject go = Go(name);
+		go.AddComponent<UICombatTextLabel>();
+		Label("Text", go);
+		go.AddComponent<Animation>().AddClip(new AnimationClip { length = 1f }, name);
+		return go;
 	}
 
 	private static void BuildPause()
