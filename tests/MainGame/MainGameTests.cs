@@ -4,15 +4,18 @@ using UnityEngine;
 using Xunit;
 
 // The main game scene as the start builds it, played frame by frame through touches on the board.
-public class MainGameTests
+public class MainGameTests : System.IDisposable
 {
 	private static CoreGameplay Game { get { return CoreGameplay.Instance; } }
 
-	// Loads GameMain on a fresh engine. Singletons that create their object only once per process
-	// (client sync, tutorial framework) are let to create it again, as in a freshly started game.
-	private static void LoadGameMain()
+	// Singletons that create their object only once per process (client sync, tutorial framework)
+	// may create it again, before and after each test, as in a freshly started game.
+	public MainGameTests() { FreshStatics(); }
+
+	public void Dispose() { FreshStatics(); }
+
+	private static void FreshStatics()
 	{
-		EngineHost.Reset();
 		foreach (var type in typeof(CoreGameplay).Assembly.GetTypes())
 		{
 			if (type.ContainsGenericParameters) continue;
@@ -22,6 +25,13 @@ public class MainGameTests
 				else if (field.Name == "m_instance" && !field.FieldType.IsValueType) field.SetValue(null, null);
 			}
 		}
+	}
+
+	// Loads GameMain opened directly (no client) on a fresh engine.
+	private static void LoadGameMain()
+	{
+		EngineHost.Reset();
+		ClientHandler.AllowedToInit = false;
 		GameMainScenes.Register();
 		Application.LoadLevel("GameMain");
 		Assert.True(EngineHost.RunUntil(() => Game != null && Game.Grid.Initialized, 10));
