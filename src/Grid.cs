@@ -82,9 +82,6 @@ public class Grid
 
 		KillerBlockHandler.Start();
 		ResortBlocker.Start();
-		m_checkChains = true;
-		Initialized = true;
-		CoreGameplay.Instance.Logic.Events.NotifyGridInitialized();
 	}
 
 	/// <summary>
@@ -100,8 +97,18 @@ public class Grid
 		VisualOffsetY = CoreGameplay.Instance.m_fBoardY;
 	}
 
+	/// <summary>
+	/// The grid counts as initialized from its first update, once every other script has started
+	/// and subscribed to the initialized event.
+	/// </summary>
 	public void Update()
 	{
+		if (!Initialized)
+		{
+			Initialized = true;
+			m_checkChains = true;
+			CoreGameplay.Instance.Logic.Events.NotifyGridInitialized();
+		}
 		ResortBlocker.Update();
 		if (m_resortPending && !ResortLock)
 		{

@@ -182,4 +182,21 @@ public class MainGameTests : System.IDisposable
 
 		Assert.True(longest() >= Game.Logic.BlockSelection.MatchNumber);
 	}
+
+	[Fact]
+	public void SidekickReachingTheBottomRowAttacksTheEnemy()
+	{
+		LoadGameMain();
+		Block sidekick = System.Linq.Enumerable.First(GridFinder.AllBlocks(), b => b.Behaviour is SidekickBehaviour);
+		var behaviour = (SidekickBehaviour)sidekick.Behaviour;
+		Enemy enemy = CombatHandler.Instance.Enemies.Current;
+		int hpAtAttack = -1;
+		SidekicksHandler.Instance.Events.SideKickStartsAttackEvent += s => hpAtAttack = enemy.HitPoints;
+		int x = sidekick.BlockPositioner.BoardX;
+		for (int y = 0; y < sidekick.BlockPositioner.BoardY; y++) Game.Grid.FlushBlock(Game.Grid.GetBlock(x, y), null);
+
+		Assert.True(EngineHost.RunUntil(() => hpAtAttack >= 0 && !SidekicksHandler.Instance.SidekickCurrentlyFighting, 600));
+		Assert.Equal(hpAtAttack - behaviour.AttackDamage, enemy.HitPoints);
+		Assert.False(Game.Logic.BlockSelection.Lock);
+	}
 }
