@@ -52,7 +52,7 @@ public class GameplayLogic
 		else if (!BlockSelection.IsEmpty() && !DontFlush)
 		{
 			List<Block> chain = new List<Block>(BlockSelection.CurrentlySelected);
-			if (!Dismantler.Locked)
+			if (!Dismantler.Locked && chain.Count >= BlockSelection.MatchNumber)
 			{
 				foreach (Block block in chain)
 				{
