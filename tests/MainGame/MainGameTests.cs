@@ -1,37 +1,16 @@
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 // The main game scene as the start builds it, played frame by frame through touches on the board.
-public class MainGameTests : System.IDisposable
+public class MainGameTests
 {
 	private static CoreGameplay Game { get { return CoreGameplay.Instance; } }
 
-	// Singletons that create their object only once per process (client sync, tutorial framework)
-	// may create it again, before and after each test, as in a freshly started game.
-	public MainGameTests() { FreshStatics(); }
-
-	public void Dispose() { FreshStatics(); }
-
-	private static void FreshStatics()
-	{
-		foreach (var type in typeof(CoreGameplay).Assembly.GetTypes())
-		{
-			if (type.ContainsGenericParameters) continue;
-			foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic))
-			{
-				if ((field.Name == "m_created" || field.Name == "m_wokenUp") && field.FieldType == typeof(bool)) field.SetValue(null, false);
-				else if (field.Name == "m_instance" && !field.FieldType.IsValueType) field.SetValue(null, null);
-			}
-		}
-	}
-
-	// Loads GameMain opened directly (no client) on a fresh engine.
+	// Loads GameMain opened directly (no client) in a freshly started program.
 	private static void LoadGameMain()
 	{
-		EngineHost.Reset();
-		ClientHandler.AllowedToInit = false;
+		Fresh.Start();
 		GameMainScenes.Register();
 		Application.LoadLevel("GameMain");
 		Assert.True(EngineHost.RunUntil(() => Game != null && Game.Grid.Initialized, 10));

@@ -12,7 +12,7 @@ public class PluginJobsTests
 	[Fact]
 	public void SoundToggleClickMutesAndRestoresVolume()
 	{
-		EngineHost.Reset();
+		Fresh.Start();
 		GameObject go = new GameObject("SoundToggle");
 		dfButton button = go.AddComponent<dfButton>();
 		dfLabel label = go.AddComponent<dfLabel>();
@@ -38,7 +38,7 @@ public class PluginJobsTests
 	[Fact]
 	public void CombatTextLabelDespawnsToItsPoolAndIsReused()
 	{
-		EngineHost.Reset();
+		Fresh.Start();
 		GameObject poolObject = new GameObject("CombatTextPool");
 		poolObject.AddComponent<SpawnPool>();
 		GameObject prefab = EngineHost.CreatePrefab(() =>
@@ -72,7 +72,7 @@ public class PluginJobsTests
 	[Fact]
 	public void CloudCrossesTheSkyThenStartsAgainFromTheLeft()
 	{
-		EngineHost.Reset();
+		Fresh.Start();
 		GameObject cloudPrefab = EngineHost.CreatePrefab(() =>
 		{
 			GameObject c = new GameObject("Cloud");
@@ -104,7 +104,7 @@ public class PluginJobsTests
 	[Fact]
 	public void ObbDownloaderWaitsForTheExpansionFileThenOpensWelcome()
 	{
-		EngineHost.Reset();
+		Fresh.Start();
 		string saved = EngineHost.PersistentDataPath;
 		EngineHost.PersistentDataPath = Path.Combine(Path.GetTempPath(), "obb-test-" + Guid.NewGuid().ToString("N"));
 		EngineHost.RegisterScene("MenuWelcome", () => new GameObject("Welcome"));
@@ -125,7 +125,7 @@ public class PluginJobsTests
 	[Fact]
 	public void FacebookConnectEndsInFailureWithoutASession()
 	{
-		EngineHost.Reset();
+		Fresh.Start();
 		FacebookConnection connection = new FacebookConnection();
 		connection.Init();
 		int calls = 0;
