@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -8,8 +7,7 @@ public class MainGameTests
 {
 	private static CoreGameplay Game { get { return CoreGameplay.Instance; } }
 
-	// Loads GameMain on a fresh engine. Singletons that create their object only once per process
-	// (client sync, tutorial framework) are let to create it again, as in a freshly started game.
+	// Loads GameMain opened directly (no client) in a freshly started program.
 	private static void LoadGameMain()
 	{
 		Fresh.Start();
@@ -162,5 +160,22 @@ public class MainGameTests
 		EngineHost.Frame();
 
 		Assert.True(longest() >= Game.Logic.BlockSelection.MatchNumber);
+	}
+
+	[Fact]
+	public void SidekickReachingTheBottomRowAttacksTheEnemy()
+	{
+		LoadGameMain();
+		Block sidekick = System.Linq.Enumerable.First(GridFinder.AllBlocks(), b => b.Behaviour is SidekickBehaviour);
+		var behaviour = (SidekickBehaviour)sidekick.Behaviour;
+		Enemy enemy = CombatHandler.Instance.Enemies.Current;
+		int hpAtAttack = -1;
+		SidekicksHandler.Instance.Events.SideKickStartsAttackEvent += s => hpAtAttack = enemy.HitPoints;
+		int x = sidekick.BlockPositioner.BoardX;
+		for (int y = 0; y < sidekick.BlockPositioner.BoardY; y++) Game.Grid.FlushBlock(Game.Grid.GetBlock(x, y), null);
+
+		Assert.True(EngineHost.RunUntil(() => hpAtAttack >= 0 && !SidekicksHandler.Instance.SidekickCurrentlyFighting, 600));
+		Assert.Equal(hpAtAttack - behaviour.AttackDamage, enemy.HitPoints);
+		Assert.False(Game.Logic.BlockSelection.Lock);
 	}
 }
