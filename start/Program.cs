@@ -1,16 +1,21 @@
 // The start: plays the engine's part. It registers the scenes and prefabs the game loads by name,
 // points the client at the server of its settings (or --server URL), loads the first scene, runs
 // frames and reads a player's commands from standard input (see Commands) until quit or end of input.
+// The device's storage (persistentDataPath) is the folder PersistentData beside the program, or --data DIR.
 using System;
+using System.IO;
 using UnityEngine;
 
 public static class Program
 {
 	public static int Main(string[] args)
 	{
+		EngineHost.PersistentDataPath = Path.Combine(AppContext.BaseDirectory, "PersistentData");
 		for(int i = 0; i + 1 < args.Length; i++)
 			if(args[i] == "--server")
 				Priberen.MobileFramework.PMF.ServerAddress = args[i + 1];
+			else if(args[i] == "--data")
+				EngineHost.PersistentDataPath = args[i + 1];
 		Boot();
 		string line;
 		while((line = Console.ReadLine()) != null && Commands.Execute(line, Console.Out))

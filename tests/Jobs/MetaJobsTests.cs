@@ -68,15 +68,85 @@ public sealed class MetaJobsTests : IDisposable
 		EngineHost.RunFrames(5);
 	}
 
+	static ResponseCurrencyData Currency { get { return ClientHandler.Instance.Currency.CurrentCurrency; } }
+
+	/// <summary>The player taps level 1 on the world map; its info box (the item shop) opens.</summary>
+	string ChooseLevel1()
+	{
+		string shown = Run("touch 208 90", "frames 30", "show");
+		Assert.True(AdditiveUI.IsUIOpen(HP.Scenes.Shop));
+		return shown;
+	}
+
+	void PlayLevel()
+	{
+		Run("click ButtonPlay");
+		Until(() => Application.loadedLevelName == "GameMain" && !Galvomex.LoadSceneHelper.Instance.Loading);
+	}
+
 	[Fact]
-	public void Probe()
+	public void PlayEnergyIsSpentWhenALevelBegins()
 	{
 		WorldMap();
-		Console.WriteLine(string.Join(",", AdditiveUI.GetAllOpenUIs()) + " " + WorldmapScroller.Instance.CurrentlyScrolling + UIMainHandler.WorldmapInputBlocked + (TutorialUIHandler.Instance.Init && TutorialUIHandler.Instance.Script.InputLocked));
-		Console.WriteLine(WorldmapCamera.Instance.transform.position + " " + WorldmapTileManager.GetLevelWithID(1).UnlockedState + " " + WorldmapCamera.Instance.GetComponent<Camera>().WorldToScreenPoint(WorldmapTileManager.GetLevelWithID(1).transform.position));
-		Console.WriteLine(Run("touch 208 90", "show"));
-		Console.WriteLine(Run("click ButtonPlay", "frames 30", "show"));
-		Console.WriteLine(ClientHandler.Instance.Currency.CurrentCurrency.PlayEnergyData.CurrentEnergy);
+		Assert.Contains("PlayEnergy: 5", Run("show"));
+		ChooseLevel1();
+		PlayLevel();
+		Assert.Equal(4, Currency.PlayEnergyData.CurrentEnergy);
+
+		WorldMap();
+		Assert.Contains("PlayEnergy: 4", Run("show"));
+	}
+
+	[Fact]
+	public void ABoosterSlotChosenInTheItemShopIsPaidWhenTheLevelBegins()
+	{
+		WorldMap();
+		int soft = Currency.SoftCurrency;
+		Assert.Contains("Level 1", ChooseLevel1());
+		string shop = Run("click ButtonBooster0", "show");
+		Assert.Contains("Price: 150", shop);
+		Assert.True(ClientHandler.Instance.ShopClient.CurrentShopData.GetSlot(0).Active);
+		PlayLevel();
+		Assert.Equal(soft - 150, Currency.SoftCurrency);
+		Assert.Contains(ClientHandler.Instance.MainGameClient.CurrentlyActiveItems, item => item.Type == Items.Type.Joker);
+	}
+
+	[Fact]
+	public void ASidekickTooDearToHireSendsThePlayerToTheCoinShop()
+	{
+		WorldMap();
+		string shop = Run("click ButtonSidekickShop", "frames 30", "click ButtonHire", "frames 10", "show");
+		Assert.Contains("SidekickCount: 0 of 1 sidekicks", shop);
+		Assert.Contains("Hire for :sc:1,500", shop);
+		Run("click ButtonConfirm", "frames 30");
+		Assert.True(AdditiveUI.IsUIOpen(HP.Scenes.RealMoneyShop));
+		Assert.Empty(ClientHandler.Instance.SidekickClient.CurrentSidekickShopData.PlayerSidekicks);
+	}
+
+	[Fact]
+	public void ACoinPurchaseStaysUnpaidAndTheGameSaysSo()
+	{
+		WorldMap();
+		int soft = Currency.SoftCurrency;
+		Assert.Contains("Amount: :sc:120", Run("click ButtonRealmoneyShop", "frames 30", "show"));
+		Assert.Contains("Title: Purchase failed", Run("click ButtonBuy", "frames 30", "show"));
+		Assert.Equal(soft, Currency.SoftCurrency);
+	}
+
+	[Fact]
+	public void OptionsSaveTheSoundTheBackKeyClosesEachScreenAndAFatalErrorShowsTheErrorScene()
+	{
+		WorldMap();
+		Assert.Contains("Label: Off", Run("click ButtonOptions", "frames 10", "click ToggleMusic", "show"));
+		Assert.Equal(0f, PlayerPrefs.GetFloat("VolumeMusic", -1));
+		Run("key Escape", "frames 10", "click ButtonSidekickShop", "frames 10", "key Escape", "frames 10");
+		Assert.Empty(AdditiveUI.GetAllOpenUIs());
+		Assert.Contains("Title: Leave the game?", Run("key Escape", "frames 10", "show"));
+
+		server.Stop();
+		Boot();
+		Until(() => Application.loadedLevelName == HP.Scenes.Error);
+		Assert.Contains("Description: Something went wrong.", Run("frames 2", "show"));
 	}
 
 	public void Dispose()
