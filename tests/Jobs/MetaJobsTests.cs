@@ -1,6 +1,9 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net.Http;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using System.Threading;
 using Priberen.MobileFramework;
 using UnityEngine;
@@ -147,6 +150,28 @@ public sealed class MetaJobsTests : IDisposable
 		Boot();
 		Until(() => Application.loadedLevelName == HP.Scenes.Error);
 		Assert.Contains("Description: Something went wrong.", Run("frames 2", "show"));
+	}
+
+	[Fact]
+	public void AGiftFromAnotherPlayerIsShownInTheRewardPopupAndAcceptedOnClose()
+	{
+		WorldMap();
+		string friend = (string)Post("pmf_create_guest_account", null, null)["Session"];
+		Assert.True((bool)Post("sendGift", friend, new { Text = PMF.Instance.ActiveUser.UserId })["Success"]);
+
+		WorldMap();
+		Assert.Contains("Header: Reward", Run("show"));
+		Assert.True(AdditiveUI.IsUIOpen(HP.Scenes.PopupReward));
+		Run("click ButtonClose");
+		Until(() => Currency.PlayEnergyData.CurrentEnergy == 6);
+		Assert.Empty(ClientHandler.Instance.Messaging.Inbox.GetMessages(MessageInbox.MessageType.Gift));
+	}
+
+	/// <summary>Another player's request, sent past this client.</summary>
+	JObject Post(string action, string session, object body)
+	{
+		using (var http = new HttpClient())
+			return JObject.Parse(http.PostAsync(PMF.ServerAddress, new StringContent(JsonConvert.SerializeObject(new { Action = action, Session = session, Data = body }))).Result.Content.ReadAsStringAsync().Result);
 	}
 
 	public void Dispose()
