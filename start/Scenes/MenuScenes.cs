@@ -479,6 +479,8 @@ public static class MenuScenes
 	{
 		GameObject panel;
 		UIDebrief debrief = AdditiveRoot<UIDebrief>("Debrief", false, false, out panel);
+		UICheckMessageReward messages = debrief.gameObject.AddComponent<UICheckMessageReward>();
+		Set(messages, "m_messageFlags", Enum.ToObject(typeof(MessageInbox.MessageType), -1));
 		Set(debrief, "m_labelHeader", Label("Header", panel));
 		foreach (string side in new[] { "Left", "Center", "Right" })
 		{
@@ -516,6 +518,7 @@ public static class MenuScenes
 		Set(debrief, "m_lostContainer", Go("Lost", panel).AddComponent<UIDebriefContentLost>());
 
 		CoinAnimations.DebriefCoinAnimationSelector coins = Go("Coins", panel).AddComponent<CoinAnimations.DebriefCoinAnimationSelector>();
+		Set(debrief, "coinAnimations", coins);
 		Set(coins, "coinParticleSystem", CoinParticles(coins.gameObject));
 		Set(coins, "types", new[]
 		{
