@@ -563,6 +563,7 @@ public static class MenuScenes
 		Set(popup, "m_buttonFacebookShare", Button("ButtonFacebook", panel));
 		Set(popup, "m_labelHeader", Label("Header", panel));
 		UIRewardsContainer rewards = Add<UIRewardsContainer>("Rewards", panel);
+		Set(popup, "m_rewardsContainer", rewards);
 		Set(rewards, "m_grid", Add<UIGrid>("Grid", rewards.gameObject));
 		Set(rewards, "m_itemPrefab", EngineHost.CreatePrefab(() =>
 		{
