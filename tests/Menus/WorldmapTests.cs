@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Galvomex;
 using UnityEngine;
 using Xunit;
@@ -14,7 +13,7 @@ public class WorldmapTests : IDisposable
 
 	public WorldmapTests()
 	{
-		NewRun();
+		Fresh.Start();
 		EngineHost.PersistentDataPath = Directory.CreateTempSubdirectory("menus").FullName;
 		Priberen.MobileFramework.PMF.ServerAddress = "http://127.0.0.1:" + m_server.Start(0) + "/";
 		MenuScenes.Register();
@@ -23,24 +22,7 @@ public class WorldmapTests : IDisposable
 	public void Dispose()
 	{
 		m_server.Stop();
-		NewRun();
-	}
-
-	// The game makes its handlers once per run and keeps its registries; each test is a new run,
-	// and leaves none of its own behind.
-	private static void NewRun()
-	{
-		EngineHost.Reset();
-		foreach (Type type in typeof(ClientHandler).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
-			foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic))
-			{
-				if ((field.Name == "m_created" || field.Name == "m_wokenUp") && field.FieldType == typeof(bool))
-					field.SetValue(null, false);
-				else if (field.Name == "m_instance" && !field.FieldType.IsValueType)
-					field.SetValue(null, null);
-			}
-		foreach (FieldInfo field in typeof(AdditiveUI).GetFields(BindingFlags.Static | BindingFlags.NonPublic).Concat(typeof(TrackingManager).GetFields(BindingFlags.Static | BindingFlags.NonPublic)))
-			field.FieldType.GetMethod("Clear").Invoke(field.GetValue(null), null);
+		Fresh.Start();
 	}
 
 	private static void StartGame(params string[] solvedTutorials)
