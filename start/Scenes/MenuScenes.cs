@@ -517,6 +517,20 @@ public static class MenuScenes
 		Set(debrief, "m_wonContainer", wonContent);
 		Set(debrief, "m_lostContainer", Go("Lost", panel).AddComponent<UIDebriefContentLost>());
 
+		// The play energy, taking the lost level's heart away.
+		LoseEnergyAnimator loseEnergy = Add<LoseEnergyAnimator>("LoseEnergy", panel);
+		UIPlayEnergy energy = Add<UIPlayEnergy>("PlayEnergy", loseEnergy.gameObject);
+		Set(energy, "m_label", energy.gameObject.AddComponent<UILabel>());
+		Set(loseEnergy, "energyLabelHandler", energy);
+		Set(loseEnergy, "heartIcon", Sprite("Heart", loseEnergy.gameObject));
+		Set(loseEnergy, "newHeartTween", loseEnergy.gameObject.AddComponent<UITweener>());
+		NGUISpriteAnimation heartAnimation = Add<NGUISpriteAnimation>("HeartLost", loseEnergy.gameObject);
+		Set(heartAnimation, "m_sprite", heartAnimation.gameObject.AddComponent<UISprite>());
+		Set(heartAnimation, "m_prefix", "Heart_Lost_");
+		Set(heartAnimation, "m_frameCount", 10);
+		heartAnimation.gameObject.SetActive(false);
+		Set(loseEnergy, "loseEnergyAnimation", heartAnimation);
+
 		CoinAnimations.DebriefCoinAnimationSelector coins = Go("Coins", panel).AddComponent<CoinAnimations.DebriefCoinAnimationSelector>();
 		Set(debrief, "coinAnimations", coins);
 		Set(coins, "coinParticleSystem", CoinParticles(coins.gameObject));
