@@ -19,6 +19,17 @@ public static class GameMainScenes
 				EngineHost.RegisterPrefab(Enemies.PathFor(t), () => Enemy(t));
 			}
 		}
+		// Tutorial tooltips, the swiping finger and the damage marker.
+		foreach (string name in new[] {
+			"AfterComboblock_Tooltip", "Burn_Tooltip", "BurnField_Tooltip", "Debrief_Tooltip", "Fevertime_Tooltip",
+			"FevertimeStart_Tooltip", "FinishGame_Tooltip", "FirstBubble_Tooltip", "FirstComboblock_Tooltip", "FirstJoker_Tooltip",
+			"FirstLongerChain_Tooltip", "FirstPlug_Tooltip", "FirstPuffer_Tooltip", "Ice_Tooltip", "Killer_Tooltip",
+			"Plating_Tooltip", "ShowDamageOnAvatar_Tooltip", "ShowDamageOnEnemy_Tooltip", "Sidekick_Tooltip", "Finger",
+			"Damage" })
+		{
+			string path = "GameMain/Tutorial/" + (name.EndsWith("_Tooltip") ? "Tooltips/" : "") + name;
+			EngineHost.RegisterPrefab(path, () => new GameObject(path.Substring(path.LastIndexOf('/') + 1)));
+		}
 		foreach (Sidekicks.Type type in Enum.GetValues(typeof(Sidekicks.Type)))
 		{
 			if (type != Sidekicks.Type.Unknown && type != Sidekicks.Type.SK_test)
@@ -189,6 +200,9 @@ public static class GameMainScenes
 		effects.AddComponent<CleanerBubbleEffect>().CleanerPlug = Animated("CleanerPlug", 0.47f, "PlugActivateAnimation");
 		effects.AddComponent<BlockFadeoutManager>();
 		effects.AddComponent<VisualSelect>().SelectEffect = Blank("SelectEffect");
+		TutorialGameplayEffectHandler tutorialEffects = effects.AddComponent<TutorialGameplayEffectHandler>();
+		EngineHost.SetPrivateField(tutorialEffects, "fingerPrefabName", "Finger");
+		EngineHost.SetPrivateField(tutorialEffects, "damagePrefabName", "Damage");
 
 		new GameObject("FeedbackEffects").AddComponent<SharkDiveEffectHandler>();
 		new GameObject("Cheats").AddComponent<GameMainCheatHandler>();
