@@ -205,6 +205,12 @@ public static class GameMainScenes
 		EngineHost.SetPrivateField(tutorialEffects, "damagePrefabName", "Damage");
 
 		new GameObject("FeedbackEffects").AddComponent<SharkDiveEffectHandler>();
+		new GameObject("Sound").AddComponent<MainGameSoundHandler>();
+		GameObject startText = new GameObject("StartFadeText");
+		startText.AddComponent<tk2dTextMesh>();
+		startText.SetActive(false);
+		new GameObject("GameStart").AddComponent<GameStartEffectHandler>().ToActivate = startText;
+		EngineHost.SetPrivateField(new GameObject("ItemOffer").AddComponent<ItemOffer>(), "m_shopItemsAtlas", EngineHost.CreatePrefab(() => new GameObject("ShopItemsAtlas").AddComponent<UIAtlas>().gameObject).GetComponent<UIAtlas>());
 		new GameObject("Cheats").AddComponent<GameMainCheatHandler>();
 	}
 
