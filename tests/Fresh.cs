@@ -22,7 +22,12 @@ public static unsafe class Fresh
 		{
 			foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				if (!field.IsLiteral && !field.IsInitOnly)
+				{
+					// the old run's objects end with it: their finalizers would reach into the new run
+					object old = field.GetValue(null);
+					if (old != null) GC.SuppressFinalize(old);
 					field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
+				}
 			// the static initializers run again (reflection's Invoke won't run a type initializer twice)
 			if (type.TypeInitializer != null)
 				((delegate*<void>)type.TypeInitializer.MethodHandle.GetFunctionPointer())();
