@@ -445,6 +445,16 @@ public static class MenuScenes
 		combatText.ScoreLabelPrefab = EngineHost.CreatePrefab(() => CombatTextLabel("ScoreText")).GetComponent<UICombatTextLabel>();
 		combatText.EnemyDamageLabelPrefab = EngineHost.CreatePrefab(() => CombatTextLabel("EnemyDamageText")).GetComponent<UICombatTextLabel>();
 		combatText.AvatarDamageLabelPrefab = EngineHost.CreatePrefab(() => CombatTextLabel("AvatarDamageText")).GetComponent<UICombatTextLabel>();
+		UIGlowHandler glow = gamePanel.gameObject.AddComponent<UIGlowHandler>();
+		glow.GlowToActivate = Go("LowHealthGlow", gamePanel.gameObject);
+		glow.GlowToActivate.SetActive(false);
+		UIActivateSplastime splashTime = gamePanel.gameObject.AddComponent<UIActivateSplastime>();
+		splashTime.ToActivate = new[] { Go("SplashTimeOverlay", gamePanel.gameObject) };
+		splashTime.ToActivate[0].SetActive(false);
+		UIHealthbarSplashTime splashBar = Sprite("SplashTimeBar", gamePanel.gameObject).gameObject.AddComponent<UIHealthbarSplashTime>();
+		splashBar.gameObject.AddComponent<Animation>().AddClip(new AnimationClip { length = 1f }, "HealthbarSplashtime");
+		splashBar.SplashtimeOverlay = Sprite("Overlay", splashBar.gameObject);
+		splashBar.SplashtimeOverlay.gameObject.SetActive(false);
 		UILoadingCircleHandler loading = ui.AddComponent<UILoadingCircleHandler>();
 		loading.LoadingCircle = Go("LoadingCircle", ui);
 		loading.LoadingCircle.SetActive(false);
