@@ -19,7 +19,7 @@ public class tk2dBaseSprite : MonoBehaviour
 	public Vector3 scale = Vector3.one;
 	public int SortingOrder;
 
-	public tk2dSpriteCollectionData Collection { get; private set; }
+	private tk2dSpriteCollectionData m_collection;
 
 	public string CurrentSpriteName { get; private set; }
 
@@ -31,7 +31,7 @@ public class tk2dBaseSprite : MonoBehaviour
 
 	public bool SetSprite(tk2dSpriteCollectionData newCollection, string spriteName)
 	{
-		Collection = newCollection;
+		m_collection = newCollection;
 		return SetSprite(spriteName);
 	}
 }

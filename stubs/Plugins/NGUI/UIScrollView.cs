@@ -45,11 +45,8 @@ public class UICenterOnChild : MonoBehaviour
 
 	public OnCenterCallback onCenter;
 
-	public GameObject centeredObject { get; private set; }
-
 	public void CenterOn(Transform target)
 	{
-		centeredObject = (target != null) ? target.gameObject : null;
-		if (onCenter != null) onCenter(centeredObject);
+		if (onCenter != null) onCenter((target != null) ? target.gameObject : null);
 	}
 }

@@ -12,8 +12,6 @@ public class UITweener : MonoBehaviour
 	private bool mStarted = false;
 	private float mStartTime = 0f;
 
-	public float tweenFactor { get { return mFactor; } }
-
 	public void PlayForward() { Play(true); }
 
 	public void PlayReverse() { Play(false); }
