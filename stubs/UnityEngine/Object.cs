@@ -9,7 +9,6 @@ namespace UnityEngine
 {
 	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 52, HideAndDontSave = 61 }
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-	public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
 
 	public class Object
 	{
@@ -56,7 +55,6 @@ namespace UnityEngine
 		}
 		public static void DestroyImmediate(Object obj) { EngineHost.Loop.DestroyNow(obj); }
 		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { EngineHost.Loop.DestroyNow(obj); }
-		public static void DestroyObject(Object obj) { Destroy(obj); }
 		public static void DontDestroyOnLoad(Object target)
 		{
 			var go = target as GameObject ?? (target as Component != null ? ((Component)target).gameObject : null);
@@ -100,7 +98,6 @@ namespace UnityEngine
 		public GameObject gameObject { get { return this; } }
 		public Transform transform { get { return tf; } }
 		public int layer { get; set; }
-		public bool isStatic { get; set; }
 		public string tag { get { return objTag; } set { objTag = value; } }
 		public bool activeSelf { get { return selfActive; } }
 		public bool activeInHierarchy { get { return selfActive && ((object)tf.parentTf == null || tf.parentTf.go.activeInHierarchy); } }
@@ -159,7 +156,6 @@ namespace UnityEngine
 			selfActive = value;
 			if (was != activeInHierarchy) EngineHost.Loop.ActivationChanged(this, !was);
 		}
-		public void SetActiveRecursively(bool state) { foreach (var g in Tree(true)) g.SetActive(state); }
 
 		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
@@ -209,7 +205,6 @@ namespace UnityEngine
 		{
 			return EngineHost.Loop.objects.Where(g => !g.destroyed && g.activeInHierarchy && g.objTag == tag).ToArray();
 		}
-		public static GameObject CreatePrimitive(PrimitiveType type) { var g = new GameObject(type.ToString()); g.AddComponent<MeshRenderer>(); return g; }
 
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Collider collider { get { return GetComponent<Collider>(); } }
@@ -217,7 +212,6 @@ namespace UnityEngine
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
 		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
-		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
 	}
 
 	public class Component : Object
@@ -262,7 +256,6 @@ namespace UnityEngine
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
 		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
-		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
 	}
 
 	public class Behaviour : Component
@@ -285,7 +278,6 @@ namespace UnityEngine
 	public class MonoBehaviour : Behaviour
 	{
 		internal bool awoken, started;
-		public bool useGUILayout { get; set; }
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return EngineHost.Loop.StartCoroutine(this, routine, null); }
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
@@ -295,7 +287,6 @@ namespace UnityEngine
 			if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
 			return EngineHost.Loop.StartCoroutine(this, (IEnumerator)m.Invoke(this, value == null ? null : new[] { value }), methodName);
 		}
-		public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
 		public void StopCoroutine(IEnumerator routine) { EngineHost.Loop.StopCoroutines(this, c => c.routine == routine); }
 		public void StopCoroutine(Coroutine routine) { EngineHost.Loop.StopCoroutines(this, c => c == routine); }
 		public void StopCoroutine(string methodName) { EngineHost.Loop.StopCoroutines(this, c => c.method == methodName); }
@@ -311,7 +302,6 @@ namespace UnityEngine
 		public bool IsInvoking() { return EngineHost.Loop.invokes.Any(i => i.target == (object)this); }
 		public bool IsInvoking(string methodName) { return EngineHost.Loop.invokes.Any(i => i.target == (object)this && i.method == methodName); }
 
-		public static void print(object message) { Debug.Log(message); }
 	}
 
 	public class ScriptableObject : Object
@@ -389,19 +379,21 @@ namespace UnityEngine
 
 		static readonly Type[] core = { typeof(Object), typeof(Component), typeof(Behaviour), typeof(MonoBehaviour), typeof(ScriptableObject) };
 
+		/// <summary>Engine and plug-in stand-ins keep their state in plain fields; the scripts follow the engine's serialization rules.</summary>
+		static bool StandIn(Type t) { var n = t.Assembly.GetName().Name; return n == "UnityEngine" || n == "Plugins"; }
+
 		static void CopyFields(object src, object dst, Dictionary<object, object> map, int depth)
 		{
 			var b = src as Behaviour;
 			if (b != null) ((Behaviour)dst).isEnabled = b.isEnabled;
 			for (var t = src.GetType(); t != null && Array.IndexOf(core, t) < 0; t = t.BaseType)
 			{
-				// The game's own scripts follow the engine's serialization rules; engine and plug-in
-				// stand-ins keep their state in plain fields, so all of those are copied.
-				bool script = t.Assembly.GetName().Name == "Assembly-CSharp";
+				bool standIn = StandIn(t);
 				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
-					if (script && (f.IsNotSerialized || f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || !Serialized(f.FieldType))) continue;
+					var ft = f.FieldType;
+					if (standIn ? ft.IsGenericType && !ft.IsValueType && ft.GetGenericTypeDefinition() != typeof(List<>) && !typeof(Delegate).IsAssignableFrom(ft)
+						: f.IsNotSerialized || f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || !Serialized(ft)) continue;
 					f.SetValue(dst, Copy(f.GetValue(src), map, depth));
 				}
 			}
@@ -415,16 +407,20 @@ namespace UnityEngine
 				|| (t.IsClass && !t.IsAbstract && t.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(t) && !t.IsGenericType);
 		}
 
-		static object Remap(object v, Dictionary<object, object> map)
-		{
-			object m;
-			return v is Object && map.TryGetValue(v, out m) ? m : v;
-		}
-
+		/// <summary>References to objects of the cloned hierarchy (delegate targets included) point into the clone.</summary>
 		static object Copy(object v, Dictionary<object, object> map, int depth)
 		{
+			object m;
 			if (v == null || v is string || v.GetType().IsValueType) return v;
-			if (v is Object) return Remap(v, map);
+			if (v is Object) return map.TryGetValue(v, out m) ? m : v;
+			var d = v as Delegate;
+			if (d != null)
+			{
+				Delegate r = null;
+				foreach (var x in d.GetInvocationList())
+					r = Delegate.Combine(r, x.Target != null && map.TryGetValue(x.Target, out m) ? Delegate.CreateDelegate(x.GetType(), m, x.Method) : x);
+				return r;
+			}
 			if (depth > 7) return null;
 			var arr = v as Array;
 			if (arr != null)
@@ -440,8 +436,10 @@ namespace UnityEngine
 				foreach (var e in (IList)v) l.Add(Copy(e, map, depth + 1));
 				return l;
 			}
-			if (!type.IsDefined(typeof(SerializableAttribute), false) || type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null) return v;
-			var copy = Activator.CreateInstance(type, true);
+			object copy;
+			if (StandIn(type)) copy = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
+			else if (type.IsDefined(typeof(SerializableAttribute), false) && type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null) copy = Activator.CreateInstance(type, true);
+			else return v;
 			CopyFields(v, copy, map, depth + 1);
 			return copy;
 		}

@@ -14,7 +14,7 @@ public class MenuInfrastructureTests
 	[Fact]
 	public void DecisionPopupOpensWithItsTextsAndHandsOverTheAnswer()
 	{
-		EngineHost.Reset();
+		Fresh.Start();
 		MenuScenes.Register();
 		bool? answer = null;
 
@@ -33,7 +33,7 @@ public class MenuInfrastructureTests
 	[Fact]
 	public void BackKeyOnAPopupWithoutDefaultActionAnswersNo()
 	{
-		EngineHost.Reset();
+		Fresh.Start();
 		MenuScenes.Register();
 		bool? answer = null;
 
@@ -56,7 +56,7 @@ public class MenuInfrastructureTests
 	[Fact]
 	public void LoadSceneHelperRunsThePreLoadDelegateBeforeLoadingTheScene()
 	{
-		EngineHost.Reset();
+		Fresh.Start();
 		List<string> log = new List<string>();
 		EngineHost.RegisterScene("Target", () => { new GameObject("SceneObject"); log.Add("scene built"); });
 		LoadSceneHelper.Instance.StateChanged += state => { if (state == LoadSceneHelper.State.Destroy) log.Add("loading screen gone"); };
@@ -74,7 +74,7 @@ public class MenuInfrastructureTests
 	[Fact]
 	public void LocTextFormatsTheLocaleTextAndGivesUnknownKeysBack()
 	{
-		EngineHost.Reset();
+		Fresh.Start();
 		Assert.Equal("Level 7", LocText.Text("shop/itemshop/header", "7"));
 		Assert.Equal("no/such/key", LocText.Text("no/such/key", "7"));
 		Assert.Equal("en_US", LocText.CurrentLocale);

@@ -22,11 +22,7 @@ public sealed class MetaSession : IDisposable
 
 	public MetaSession()
 	{
-		EngineHost.Reset();
-		// the handlers are created once per run of the game; each test is a new run
-		ResetStatics(typeof(ClientHandler), "m_created", "m_instance", "m_allowedToInit", "m_functionalError");
-		ResetStatics(typeof(ClientErrorHandler), "m_created", "m_instance");
-		ResetStatics(typeof(ClientDataSyncHandler), "m_created", "m_instance", "m_wokenUp");
+		Fresh.Start();
 		PMF.ServerAddress = "http://127.0.0.1:" + Server.Start(0) + "/";
 		new GameObject("OnlineRequestSwitch").AddComponent<OnlineRequestSwitch>();
 		new GameObject("PMF").AddComponent<PMF>();
@@ -94,15 +90,6 @@ public sealed class MetaSession : IDisposable
 		using (HttpClient http = new HttpClient())
 		{
 			return JObject.Parse(http.PostAsync(PMF.ServerAddress, new StringContent(body, Encoding.UTF8, "application/json")).Result.Content.ReadAsStringAsync().Result);
-		}
-	}
-
-	static void ResetStatics(Type type, params string[] fields)
-	{
-		foreach (string field in fields)
-		{
-			FieldInfo info = type.GetField(field, BindingFlags.NonPublic | BindingFlags.Static);
-			info.SetValue(null, info.FieldType.IsValueType ? Activator.CreateInstance(info.FieldType) : null);
 		}
 	}
 

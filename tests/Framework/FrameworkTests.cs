@@ -12,7 +12,7 @@ public class FrameworkTests : IDisposable
 
 	public FrameworkTests()
 	{
-		EngineHost.Reset();
+		Fresh.Start();
 		EngineHost.PersistentDataPath = Path.Combine(Path.GetTempPath(), "pmf-test-" + Guid.NewGuid().ToString("N"));
 		PMF.ServerAddress = "http://127.0.0.1:" + m_server.Start(0) + "/";
 		new GameObject("PMF").AddComponent<PMF>();
@@ -21,7 +21,7 @@ public class FrameworkTests : IDisposable
 	public void Dispose()
 	{
 		m_server.Stop();
-		EngineHost.Reset();
+		Fresh.Start();
 	}
 
 	/// <summary>
@@ -68,7 +68,7 @@ public class FrameworkTests : IDisposable
 		Assert.Equal(0, PMF.Instance.IsRequestPending("setLocale"));
 
 		// the guest login outlives the run
-		EngineHost.Reset();
+		Fresh.Start();
 		new GameObject("PMF").AddComponent<PMF>();
 		Assert.False(PMF.Instance.IsFirstTimeLogin);
 		Assert.Equal("Guest", PMF.Instance.CurrentLoginStateAuthenticationData.AccountType);
