@@ -106,6 +106,6 @@ public class GameplayLogic
 			return block.Behaviour.Selectable;
 		}
 		Block last = BlockSelection.Last;
-		return CoreGameplay.Instance.Grid.GridFinder.IsNeighbour(last, block) && last.IsMatchable(block);
+		return CoreGameplay.Instance.Grid.GetNeighbours(last).Contains(block) && last.IsMatchable(block);
 	}
 }

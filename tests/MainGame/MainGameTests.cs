@@ -48,18 +48,20 @@ public class MainGameTests
 	public void ChainOfThreeNeighboursIsFlushedAndDamagesTheEnemy()
 	{
 		LoadGameMain();
-		Paint("Red", BottomRow);
-		Block[] chain = { Game.Grid.GetBlock(0, 0), Game.Grid.GetBlock(1, 0), Game.Grid.GetBlock(2, 0) };
-		Block above = Game.Grid.GetBlock(0, 1);
+		// A zigzag over hex neighbours: odd columns sit half a row higher.
+		int[][] zigzag = { new[] { 0, 1 }, new[] { 1, 0 }, new[] { 2, 1 } };
+		Paint("Red", zigzag);
+		Block[] chain = { Game.Grid.GetBlock(0, 1), Game.Grid.GetBlock(1, 0), Game.Grid.GetBlock(2, 1) };
+		Block above = Game.Grid.GetBlock(0, 2);
 		Enemy enemy = CombatHandler.Instance.Enemies.Current;
 		var flushed = new List<Block>();
 		Game.Logic.Events.SelectionFlushEvent += s => flushed.AddRange(s);
 
-		Drag(BottomRow);
+		Drag(zigzag);
 
 		Assert.Equal(chain, flushed);
 		Assert.True(EngineHost.RunUntil(() => !chain[0] && !chain[1] && !chain[2], 60));
-		Assert.Same(above, Game.Grid.GetBlock(0, 0));
+		Assert.Same(above, Game.Grid.GetBlock(0, 1));
 		Assert.True(EngineHost.RunUntil(() => enemy.HitPoints < enemy.MaxHitPoints, 60));
 		Assert.True(ScoreHandler.Instance.Score > 0);
 		Assert.True(EngineHost.RunUntil(() => Game.Grid.GridFinder.AreAllBlocksOnTheirPosition(), 300));
