@@ -52,7 +52,7 @@ public class GameplayLogic
 		else if (!BlockSelection.IsEmpty() && !DontFlush)
 		{
 			List<Block> chain = new List<Block>(BlockSelection.CurrentlySelected);
-			if (!Dismantler.Locked)
+			if (!Dismantler.Locked && chain.Count >= BlockSelection.MatchNumber)
 			{
 				foreach (Block block in chain)
 				{
@@ -106,6 +106,6 @@ public class GameplayLogic
 			return block.Behaviour.Selectable;
 		}
 		Block last = BlockSelection.Last;
-		return CoreGameplay.Instance.Grid.GridFinder.IsNeighbour(last, block) && last.IsMatchable(block);
+		return CoreGameplay.Instance.Grid.GetNeighbours(last).Contains(block) && last.IsMatchable(block);
 	}
 }

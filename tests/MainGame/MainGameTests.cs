@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -8,8 +7,7 @@ public class MainGameTests
 {
 	private static CoreGameplay Game { get { return CoreGameplay.Instance; } }
 
-	// Loads GameMain on a fresh engine. Singletons that create their object only once per process
-	// (client sync, tutorial framework) are let to create it again, as in a freshly started game.
+	// Loads GameMain opened directly (no client) in a freshly started program.
 	private static void LoadGameMain()
 	{
 		Fresh.Start();
@@ -50,18 +48,20 @@ public class MainGameTests
 	public void ChainOfThreeNeighboursIsFlushedAndDamagesTheEnemy()
 	{
 		LoadGameMain();
-		Paint("Red", BottomRow);
-		Block[] chain = { Game.Grid.GetBlock(0, 0), Game.Grid.GetBlock(1, 0), Game.Grid.GetBlock(2, 0) };
-		Block above = Game.Grid.GetBlock(0, 1);
+		// A zigzag over hex neighbours: odd columns sit half a row higher.
+		int[][] zigzag = { new[] { 0, 1 }, new[] { 1, 0 }, new[] { 2, 1 } };
+		Paint("Red", zigzag);
+		Block[] chain = { Game.Grid.GetBlock(0, 1), Game.Grid.GetBlock(1, 0), Game.Grid.GetBlock(2, 1) };
+		Block above = Game.Grid.GetBlock(0, 2);
 		Enemy enemy = CombatHandler.Instance.Enemies.Current;
 		var flushed = new List<Block>();
 		Game.Logic.Events.SelectionFlushEvent += s => flushed.AddRange(s);
 
-		Drag(BottomRow);
+		Drag(zigzag);
 
 		Assert.Equal(chain, flushed);
 		Assert.True(EngineHost.RunUntil(() => !chain[0] && !chain[1] && !chain[2], 60));
-		Assert.Same(above, Game.Grid.GetBlock(0, 0));
+		Assert.Same(above, Game.Grid.GetBlock(0, 1));
 		Assert.True(EngineHost.RunUntil(() => enemy.HitPoints < enemy.MaxHitPoints, 60));
 		Assert.True(ScoreHandler.Instance.Score > 0);
 		Assert.True(EngineHost.RunUntil(() => Game.Grid.GridFinder.AreAllBlocksOnTheirPosition(), 300));
@@ -139,5 +139,45 @@ public class MainGameTests
 		Assert.Equal(new[] { false }, finished);
 		Assert.True(Game.Logic.Events.GameFinished);
 		Assert.Equal(-1, Game.Logic.Events.DebriefData.Score);
+	}
+
+	[Fact]
+	public void SettledBoardWithoutAChainIsRecoloured()
+	{
+		LoadGameMain();
+		string[] colors = { "Red", "Green", "Blue", "Purple", "Yellow" };
+		// No two neighbours share a colour: no chain can be made.
+		var painted = new HashSet<GridElementContainer>();
+		foreach (GridElementContainer c in GridFinder.AllGridContainer())
+		{
+			var taken = new HashSet<BlockColor.ColorTypes>();
+			foreach (GridElementContainer n in Game.Grid.GetNeighbourContainer(c)) if (painted.Contains(n)) taken.Add(n.Block.Color.Color);
+			painted.Add(c);
+			Paint(System.Array.Find(colors, name => !taken.Contains(BlockColor.GetTypeFromName(name))), new[] { c.BoardX, c.BoardY });
+		}
+		System.Func<int> longest = () => { int l = 0; foreach (Block b in GridFinder.AllBlocks()) l = System.Math.Max(l, ChainDetection.Create().GetLongestChain(b.BlockPositioner.BoardX, b.BlockPositioner.BoardY).Length); return l; };
+		Assert.Equal(1, longest());
+
+		Game.Grid.ResortBlocks();
+		EngineHost.Frame();
+
+		Assert.True(longest() >= Game.Logic.BlockSelection.MatchNumber);
+	}
+
+	[Fact]
+	public void SidekickReachingTheBottomRowAttacksTheEnemy()
+	{
+		LoadGameMain();
+		Block sidekick = System.Linq.Enumerable.First(GridFinder.AllBlocks(), b => b.Behaviour is SidekickBehaviour);
+		var behaviour = (SidekickBehaviour)sidekick.Behaviour;
+		Enemy enemy = CombatHandler.Instance.Enemies.Current;
+		int hpAtAttack = -1;
+		SidekicksHandler.Instance.Events.SideKickStartsAttackEvent += s => hpAtAttack = enemy.HitPoints;
+		int x = sidekick.BlockPositioner.BoardX;
+		for (int y = 0; y < sidekick.BlockPositioner.BoardY; y++) Game.Grid.FlushBlock(Game.Grid.GetBlock(x, y), null);
+
+		Assert.True(EngineHost.RunUntil(() => hpAtAttack >= 0 && !SidekicksHandler.Instance.SidekickCurrentlyFighting, 600));
+		Assert.Equal(hpAtAttack - behaviour.AttackDamage, enemy.HitPoints);
+		Assert.False(Game.Logic.BlockSelection.Lock);
 	}
 }
