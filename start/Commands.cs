@@ -97,7 +97,7 @@ public static class Commands
 
 	static void Show(TextWriter output)
 	{
-		output.WriteLine("scene: " + Application.loadedLevelName);
+		output.WriteLine("scene: " + Application.loadedLevelName + " (loaded: " + string.Join(", ", Galvomex.LoadSceneHelper.Instance.LoadedScenes) + ")");
 		foreach(UILabel label in UnityEngine.Object.FindObjectsOfType<UILabel>())
 			ShowText(label, label.text, output);
 		foreach(dfLabel label in UnityEngine.Object.FindObjectsOfType<dfLabel>())
