@@ -38,6 +38,7 @@ public static class MenuScenes
 		EngineHost.RegisterPrefab("MenuWorldmap/WorldmapAvatar", () => BuildWorldmapFriend("WorldmapAvatar"));
 		EngineHost.RegisterPrefab("MenuWorldmap/WorldmapFriend", () => BuildWorldmapFriend("WorldmapFriend"));
 		EngineHost.RegisterPrefab("MenuWorldmap/SidekickCage", BuildSidekickCage);
+		EngineHost.RegisterPrefab("MenuWorldmap/FX/FX_Worldmap_LevelUnlock", () => Go("FX_Worldmap_LevelUnlock"));
 	}
 
 	#region Helpers
