@@ -216,7 +216,7 @@ public class GridFinder
         if (blockAX == blockBX && blockAY == blockBY)
             return same;
 
-        if (blockAX % 2 == 0)
+        if (blockAX % 2 == 1)
         {
             if (blockAX == blockBX-1 && blockAY == blockBY-1)
                 return true;

@@ -11,6 +11,14 @@ public static class GameMainScenes
 	public static void Register()
 	{
 		EngineHost.RegisterScene("GameMain", BuildGameMain);
+		// The main-game tutorial's tooltips: a label shows each one's name in place of its art.
+		foreach (string name in "AfterComboblock Burn BurnField Debrief FevertimeStart Fevertime FinishGame FirstBubble FirstComboblock FirstJoker FirstLongerChain FirstPlug FirstPuffer Ice Killer Plating ShowDamageOnAvatar ShowDamageOnEnemy Sidekick".Split(' '))
+		{
+			string tooltip = name + "_Tooltip";
+			EngineHost.RegisterPrefab("GameMain/Tutorial/Tooltips/" + tooltip, () => { GameObject go = new GameObject(tooltip); go.AddComponent<UILabel>().text = tooltip; return go; });
+		}
+		EngineHost.RegisterPrefab("GameMain/Tutorial/Finger", () => new GameObject("Finger"));
+		EngineHost.RegisterPrefab("GameMain/Tutorial/Damage", () => new GameObject("Damage"));
 		foreach (Enemies.Type type in Enum.GetValues(typeof(Enemies.Type)))
 		{
 			if (type != Enemies.Type.Unknown)
@@ -189,9 +197,15 @@ public static class GameMainScenes
 		effects.AddComponent<CleanerBubbleEffect>().CleanerPlug = Animated("CleanerPlug", 0.47f, "PlugActivateAnimation");
 		effects.AddComponent<BlockFadeoutManager>();
 		effects.AddComponent<VisualSelect>().SelectEffect = Blank("SelectEffect");
+		TutorialGameplayEffectHandler tutorial = effects.AddComponent<TutorialGameplayEffectHandler>();
+		EngineHost.SetPrivateField(tutorial, "fingerPrefabName", "Finger");
+		EngineHost.SetPrivateField(tutorial, "damagePrefabName", "Damage");
 
 		new GameObject("FeedbackEffects").AddComponent<SharkDiveEffectHandler>();
 		new GameObject("Cheats").AddComponent<GameMainCheatHandler>();
+		// Played from the world map, the scene holds the HUD.
+		if (ClientHandler.Instance != null && ClientHandler.Instance.MainGameClient.LevelToLoad != 0)
+			MenuScenes.BuildGameUI();
 	}
 
 	/// <summary>

@@ -412,6 +412,7 @@ public static class MenuScenes
 		GameObject ui = Go("GameUI");
 		ui.AddComponent<MainUI>();
 		ui.AddComponent<UIBackButtonFunctionality>();
+		Set(ui.AddComponent<UICheckMessageReward>(), "m_messageFlags", Enum.ToObject(typeof(MessageInbox.MessageType), -1));
 		UIPanel gamePanel = Add<UIPanel>("GamePanel", ui);
 		Set(ui.AddComponent<UIShowDebrief>(), "m_gamePanel", gamePanel);
 		TopBar(gamePanel.gameObject);
@@ -424,6 +425,7 @@ public static class MenuScenes
 			UIHealthbar bar = Add<UISlider>(avatar ? "AvatarHealth" : "EnemyHealth", gamePanel.gameObject).gameObject.AddComponent<UIHealthbar>();
 			bar.IsAvatar = avatar;
 			bar.DelayedFilledSprite = Sprite("Delayed", bar.gameObject);
+			bar.GetComponent<UISlider>().foregroundWidget = Sprite("Fill", bar.gameObject);
 		}
 		MaingameUITutorialPopupHandler tutorialPopups = Add<MaingameUITutorialPopupHandler>("TutorialPopup", ui);
 		Button("ButtonTutorialClose", tutorialPopups.gameObject, tutorialPopups.Close);
@@ -484,6 +486,7 @@ public static class MenuScenes
 		Set(debrief, "m_lostContainer", Go("Lost", panel).AddComponent<UIDebriefContentLost>());
 
 		CoinAnimations.DebriefCoinAnimationSelector coins = Go("Coins", panel).AddComponent<CoinAnimations.DebriefCoinAnimationSelector>();
+		Set(debrief, "coinAnimations", coins);
 		Set(coins, "coinParticleSystem", CoinParticles(coins.gameObject));
 		Set(coins, "types", new[]
 		{
