@@ -11,14 +11,6 @@ public static class GameMainScenes
 	public static void Register()
 	{
 		EngineHost.RegisterScene("GameMain", BuildGameMain);
-		// The main-game tutorial's tooltips: a label shows each one's name in place of its art.
-		foreach (string name in "AfterComboblock Burn BurnField Debrief FevertimeStart Fevertime FinishGame FirstBubble FirstComboblock FirstJoker FirstLongerChain FirstPlug FirstPuffer Ice Killer Plating ShowDamageOnAvatar ShowDamageOnEnemy Sidekick".Split(' '))
-		{
-			string tooltip = name + "_Tooltip";
-			EngineHost.RegisterPrefab("GameMain/Tutorial/Tooltips/" + tooltip, () => { GameObject go = new GameObject(tooltip); go.AddComponent<UILabel>().text = tooltip; return go; });
-		}
-		EngineHost.RegisterPrefab("GameMain/Tutorial/Finger", () => new GameObject("Finger"));
-		EngineHost.RegisterPrefab("GameMain/Tutorial/Damage", () => new GameObject("Damage"));
 		foreach (Enemies.Type type in Enum.GetValues(typeof(Enemies.Type)))
 		{
 			if (type != Enemies.Type.Unknown)
@@ -26,6 +18,18 @@ public static class GameMainScenes
 				Enemies.Type t = type;
 				EngineHost.RegisterPrefab(Enemies.PathFor(t), () => Enemy(t));
 			}
+		}
+		// Tutorial tooltips, the swiping finger and the damage marker.
+		foreach (string name in new[] {
+			"AfterComboblock_Tooltip", "Burn_Tooltip", "BurnField_Tooltip", "Debrief_Tooltip", "Fevertime_Tooltip",
+			"FevertimeStart_Tooltip", "FinishGame_Tooltip", "FirstBubble_Tooltip", "FirstComboblock_Tooltip", "FirstJoker_Tooltip",
+			"FirstLongerChain_Tooltip", "FirstPlug_Tooltip", "FirstPuffer_Tooltip", "Ice_Tooltip", "Killer_Tooltip",
+			"Plating_Tooltip", "ShowDamageOnAvatar_Tooltip", "ShowDamageOnEnemy_Tooltip", "Sidekick_Tooltip", "Finger",
+			"Damage" })
+		{
+			string path = "GameMain/Tutorial/" + (name.EndsWith("_Tooltip") ? "Tooltips/" : "") + name;
+			// a tooltip's label shows its name in place of its art
+			EngineHost.RegisterPrefab(path, () => { GameObject go = new GameObject(name); if (name.EndsWith("_Tooltip")) go.AddComponent<UILabel>().text = name; return go; });
 		}
 		foreach (Sidekicks.Type type in Enum.GetValues(typeof(Sidekicks.Type)))
 		{
@@ -197,11 +201,17 @@ public static class GameMainScenes
 		effects.AddComponent<CleanerBubbleEffect>().CleanerPlug = Animated("CleanerPlug", 0.47f, "PlugActivateAnimation");
 		effects.AddComponent<BlockFadeoutManager>();
 		effects.AddComponent<VisualSelect>().SelectEffect = Blank("SelectEffect");
-		TutorialGameplayEffectHandler tutorial = effects.AddComponent<TutorialGameplayEffectHandler>();
-		EngineHost.SetPrivateField(tutorial, "fingerPrefabName", "Finger");
-		EngineHost.SetPrivateField(tutorial, "damagePrefabName", "Damage");
+		TutorialGameplayEffectHandler tutorialEffects = effects.AddComponent<TutorialGameplayEffectHandler>();
+		EngineHost.SetPrivateField(tutorialEffects, "fingerPrefabName", "Finger");
+		EngineHost.SetPrivateField(tutorialEffects, "damagePrefabName", "Damage");
 
 		new GameObject("FeedbackEffects").AddComponent<SharkDiveEffectHandler>();
+		new GameObject("Sound").AddComponent<MainGameSoundHandler>();
+		GameObject startText = new GameObject("StartFadeText");
+		startText.AddComponent<tk2dTextMesh>();
+		startText.SetActive(false);
+		new GameObject("GameStart").AddComponent<GameStartEffectHandler>().ToActivate = startText;
+		EngineHost.SetPrivateField(new GameObject("ItemOffer").AddComponent<ItemOffer>(), "m_shopItemsAtlas", EngineHost.CreatePrefab(() => new GameObject("ShopItemsAtlas").AddComponent<UIAtlas>().gameObject).GetComponent<UIAtlas>());
 		new GameObject("Cheats").AddComponent<GameMainCheatHandler>();
 		// Played from the world map, the scene holds the HUD.
 		if (ClientHandler.Instance != null && ClientHandler.Instance.MainGameClient.LevelToLoad != 0)
