@@ -8,7 +8,7 @@ public static class MenuScenes
 {
 	// World map layout: level i (from 1) sits at column (i-1)%5, row ((i-1)/5)%4 of the screen and
 	// (i-1)*LevelSpacingZ along the map; 5 levels make a tile, 4 tiles an area (WorldmapFXController).
-	// With the orthographic camera at 1280x720 that puts level i at screen pixel
+	// With the orthographic camera (size 5) at 1280x720 that puts level i at screen pixel
 	// (640 + ((i-1)%5 - 2) * 216, 90 + ((i-1)/5%4) * 180): level 1 at (208, 90), level 2 at (424, 90).
 	public const int WorldmapLevels = 40;
 	private const float LevelSpacingZ = 8f;
@@ -265,7 +265,9 @@ public static class MenuScenes
 
 		GameObject camera = Go("WorldmapCamera");
 		camera.transform.position = new Vector3(0f, 0f, -10f);
-		camera.AddComponent<Camera>();
+		Camera worldmapCamera = camera.AddComponent<Camera>();
+		worldmapCamera.orthographic = true;
+		worldmapCamera.orthographicSize = 5f;
 		camera.AddComponent<WorldmapCamera>();
 		camera.AddComponent<WorldmapScroller>();
 
@@ -427,8 +429,38 @@ public static class MenuScenes
 			bar.DelayedFilledSprite = Sprite("Delayed", bar.gameObject);
 			bar.GetComponent<UISlider>().foregroundWidget = Sprite("Fill", bar.gameObject);
 		}
+		for (int star = 0; star < 3; star++)
+		{
+			UIProgressBarScore bar = Add<UISlider>("ScoreStar" + star, gamePanel.gameObject).gameObject.AddComponent<UIProgressBarScore>();
+			Set(bar, "m_iID", star);
+			Set(bar, "m_spriteFilledOverlay", Sprite("Filled", bar.gameObject));
+			Set(bar, "m_goFilledFX", EngineHost.CreatePrefab(() => Go("StarFilledFX")));
+			Set(bar, "m_trFXAnchor", Go("FXAnchor", bar.gameObject).transform);
+		}
+		UIItemMunitionDisplay munition = Add<UIItemMunitionDisplay>("ColorKillerMunition", gamePanel.gameObject);
+		Set(munition, "label", Label("Label", munition.gameObject));
+		Set(munition, "fadeTween", munition.gameObject.AddComponent<UITweener>());
+		UIJokerUsesLeftDisplay joker = Add<UIJokerUsesLeftDisplay>("JokerUses", gamePanel.gameObject);
+		Set(joker, "label", Label("Label", joker.gameObject));
+		Set(joker, "fadeTween", joker.gameObject.AddComponent<UITweener>());
+		UICombatTextHandler combatText = Add<UICombatTextHandler>("CombatText", gamePanel.gameObject);
+		combatText.ScoreLabelPrefab = EngineHost.CreatePrefab(() => CombatTextLabel("ScoreText")).GetComponent<UICombatTextLabel>();
+		combatText.EnemyDamageLabelPrefab = EngineHost.CreatePrefab(() => CombatTextLabel("EnemyDamageText")).GetComponent<UICombatTextLabel>();
+		combatText.AvatarDamageLabelPrefab = EngineHost.CreatePrefab(() => CombatTextLabel("AvatarDamageText")).GetComponent<UICombatTextLabel>();
+		UILoadingCircleHandler loading = ui.AddComponent<UILoadingCircleHandler>();
+		loading.LoadingCircle = Go("LoadingCircle", ui);
+		loading.LoadingCircle.SetActive(false);
 		MaingameUITutorialPopupHandler tutorialPopups = Add<MaingameUITutorialPopupHandler>("TutorialPopup", ui);
 		Button("ButtonTutorialClose", tutorialPopups.gameObject, tutorialPopups.Close);
+	}
+
+	private static GameObject CombatTextLabel(string name)
+	{
+		GameObject go = Go(name);
+		go.AddComponent<UICombatTextLabel>();
+		Label("Text", go);
+		go.AddComponent<Animation>().AddClip(new AnimationClip { length = 1f }, name);
+		return go;
 	}
 
 	private static void BuildPause()
@@ -449,6 +481,8 @@ public static class MenuScenes
 	{
 		GameObject panel;
 		UIDebrief debrief = AdditiveRoot<UIDebrief>("Debrief", false, false, out panel);
+		UICheckMessageReward messages = debrief.gameObject.AddComponent<UICheckMessageReward>();
+		Set(messages, "m_messageFlags", Enum.ToObject(typeof(MessageInbox.MessageType), -1));
 		Set(debrief, "m_labelHeader", Label("Header", panel));
 		foreach (string side in new[] { "Left", "Center", "Right" })
 		{
@@ -484,6 +518,20 @@ public static class MenuScenes
 		Set(wonContent, "scoreHandler", score);
 		Set(debrief, "m_wonContainer", wonContent);
 		Set(debrief, "m_lostContainer", Go("Lost", panel).AddComponent<UIDebriefContentLost>());
+
+		// The play energy, taking the lost level's heart away.
+		LoseEnergyAnimator loseEnergy = Add<LoseEnergyAnimator>("LoseEnergy", panel);
+		UIPlayEnergy energy = Add<UIPlayEnergy>("PlayEnergy", loseEnergy.gameObject);
+		Set(energy, "m_label", energy.gameObject.AddComponent<UILabel>());
+		Set(loseEnergy, "energyLabelHandler", energy);
+		Set(loseEnergy, "heartIcon", Sprite("Heart", loseEnergy.gameObject));
+		Set(loseEnergy, "newHeartTween", loseEnergy.gameObject.AddComponent<UITweener>());
+		NGUISpriteAnimation heartAnimation = Add<NGUISpriteAnimation>("HeartLost", loseEnergy.gameObject);
+		Set(heartAnimation, "m_sprite", heartAnimation.gameObject.AddComponent<UISprite>());
+		Set(heartAnimation, "m_prefix", "Heart_Lost_");
+		Set(heartAnimation, "m_frameCount", 10);
+		heartAnimation.gameObject.SetActive(false);
+		Set(loseEnergy, "loseEnergyAnimation", heartAnimation);
 
 		CoinAnimations.DebriefCoinAnimationSelector coins = Go("Coins", panel).AddComponent<CoinAnimations.DebriefCoinAnimationSelector>();
 		Set(debrief, "coinAnimations", coins);
@@ -531,6 +579,7 @@ public static class MenuScenes
 		Set(popup, "m_buttonFacebookShare", Button("ButtonFacebook", panel));
 		Set(popup, "m_labelHeader", Label("Header", panel));
 		UIRewardsContainer rewards = Add<UIRewardsContainer>("Rewards", panel);
+		Set(popup, "m_rewardsContainer", rewards);
 		Set(rewards, "m_grid", Add<UIGrid>("Grid", rewards.gameObject));
 		Set(rewards, "m_itemPrefab", EngineHost.CreatePrefab(() =>
 		{
