@@ -414,7 +414,6 @@ public static class MenuScenes
 		GameObject ui = Go("GameUI");
 		ui.AddComponent<MainUI>();
 		ui.AddComponent<UIBackButtonFunctionality>();
-		Set(ui.AddComponent<UICheckMessageReward>(), "m_messageFlags", Enum.ToObject(typeof(MessageInbox.MessageType), -1));
 		UIPanel gamePanel = Add<UIPanel>("GamePanel", ui);
 		Set(ui.AddComponent<UIShowDebrief>(), "m_gamePanel", gamePanel);
 		TopBar(gamePanel.gameObject);
@@ -434,7 +433,7 @@ public static class MenuScenes
 			UIProgressBarScore bar = Add<UISlider>("ScoreStar" + star, gamePanel.gameObject).gameObject.AddComponent<UIProgressBarScore>();
 			Set(bar, "m_iID", star);
 			Set(bar, "m_spriteFilledOverlay", Sprite("Filled", bar.gameObject));
-			Set(bar, "m_goFilledFX", EngineHost.CreatePrefab(() => Go("StarFilledFX")));
+			Set(bar, "m_goFilledFX", EngineHost.CreatePrefab(() => Go("StarFilledFX").AddComponent<ParticleSystem>().gameObject));
 			Set(bar, "m_trFXAnchor", Go("FXAnchor", bar.gameObject).transform);
 		}
 		UIItemMunitionDisplay munition = Add<UIItemMunitionDisplay>("ColorKillerMunition", gamePanel.gameObject);
