@@ -97,4 +97,57 @@ public class MainGameJobsTests : IDisposable
 		Assert.True(AdditiveUI.IsUIOpen("MenuShop"));
 		Assert.Equal(2, Game.LevelToLoad);
 	}
+
+	private static int Energy { get { return ClientHandler.Instance.Currency.CurrentCurrency.PlayEnergyData.PlayEnergy; } }
+
+	// Level 1 won, back on the world map, its info box opened by a tap on it, and played.
+	private static void PlayLevel1FromTheWorldMap()
+	{
+		Run(TutorialLevel1);
+		Run("click ButtonLeft", "frames 200");
+		Assert.Equal("MenuMain", Application.loadedLevelName);
+		Assert.Contains("Header: Level 1", Run("touch 208 90", "frames 60", "show"));
+		Run("click ButtonPlay", "frames 200");
+	}
+
+	[Fact]
+	public void Job1_AnOpenLevelStartsFromItsInfoBoxOnTheWorldMap()
+	{
+		Run(TutorialLevel1);
+		Run("click ButtonLeft", "frames 200", "touch 208 90", "frames 60");
+		Assert.True(AdditiveUI.IsUIOpen("MenuShop"));
+		int energy = Energy;
+		Run("click ButtonPlay", "frames 200");
+		Assert.Equal(energy - 1, Energy);
+		Assert.Equal("GameMain", Application.loadedLevelName);
+		Assert.Equal(1, CoreGameplay.Instance.LevelDataProvider.LevelIndex);
+		Assert.Equal(200, CombatHandler.Instance.Enemies.Current.MaxHitPoints); // level 1's enemy
+		Assert.Contains("EnemyCount: 1/1", Run("show"));
+	}
+
+	[Fact]
+	public void Job8_PauseResumeRestartAndLeaveForTheWorldMap()
+	{
+		PlayLevel1FromTheWorldMap();
+		CoreGameplay game = CoreGameplay.Instance;
+		Run("key Escape", "frames 10");
+		Assert.True(AdditiveUI.IsUIOpen("GamePause"));
+		Assert.Equal(0f, game.CustomTime.Logic.TimeScale);
+		Assert.True(game.Input.LockInput);
+		Run("key Escape", "frames 10");
+		Assert.False(AdditiveUI.IsUIOpen("GamePause"));
+		Assert.Equal(1f, game.CustomTime.Logic.TimeScale);
+		Run("click ButtonPause", "frames 10", "click ButtonBack", "frames 10");
+		Assert.False(game.Input.LockInput);
+
+		// Restart goes through the level's info box.
+		Run("click ButtonPause", "frames 10", "click ButtonRestart", "frames 30");
+		Assert.True(AdditiveUI.IsUIOpen("MenuShop"));
+		Run("click ButtonPlay", "frames 200");
+		Assert.NotSame(game, CoreGameplay.Instance);
+		Assert.False(CoreGameplay.Instance.Input.LockInput);
+
+		Run("click ButtonPause", "frames 10", "click ButtonWorldmap", "frames 10", "click ButtonConfirm", "frames 200");
+		Assert.Equal("MenuMain", Application.loadedLevelName);
+	}
 }
