@@ -38,11 +38,9 @@ public class MainGameJobsTests : IDisposable
 
 	// Level 1's tutorial as shown: its two forced chains, the tooltip of the new combo block,
 	// the combo block's tap, then two taps that close the last tooltips.
-	private static readonly string[] TutorialLevel1 =
-	{
-		FirstChain, "frames 200", "tap 1 1 2 1 3 1 4 2 5 2 6 3", "frames 120", "touch 100 100", "frames 30",
-		"tap 6 3", "frames 150", "touch 100 100", "frames 80", "touch 100 100", "frames 100"
-	};
+	private static readonly string[] TutorialLevel1Chains = { FirstChain, "frames 200", "tap 1 1 2 1 3 1 4 2 5 2 6 3", "frames 120", "touch 100 100", "frames 30" };
+	private static readonly string[] TutorialLevel1Cleaner = { "tap 6 3", "frames 150", "touch 100 100", "frames 80", "touch 100 100", "frames 100" };
+	private static readonly string[] TutorialLevel1 = TutorialLevel1Chains.Concat(TutorialLevel1Cleaner).ToArray();
 
 	private static MainGameClient Game { get { return ClientHandler.Instance.MainGameClient; } }
 
@@ -149,5 +147,51 @@ public class MainGameJobsTests : IDisposable
 
 		Run("click ButtonPause", "frames 10", "click ButtonWorldmap", "frames 10", "click ButtonConfirm", "frames 200");
 		Assert.Equal("MenuMain", Application.loadedLevelName);
+	}
+
+	private static Block ComboBlock<T>()
+	{
+		return GridFinder.AllGridContainer().Select(c => c.Block).FirstOrDefault(b => b != null && b.Behaviour is T);
+	}
+
+	// A same-coloured chain along the bottom row and up the right side, as long as given.
+	private static void ChainOf(int length)
+	{
+		int[] path = { 0, 0, 1, 0, 2, 0, 3, 0, 4, 0, 5, 0, 6, 0, 6, 1, 5, 1, 4, 1 };
+		for (int i = 0; i < length * 2; i += 2)
+			ColoredBlockBehaviour.ApplyColor(path[i], path[i + 1], "Red");
+		Run("tap " + string.Join(" ", path.Take(length * 2)), "frames 100");
+	}
+
+	[Fact]
+	public void Job3_LongChainsSpawnComboBlocksThatOneTapSetsOff()
+	{
+		// The tutorial's chain of six spawns a cleaner; its tap clears the blocks around it.
+		Run(TutorialLevel1Chains);
+		Block cleaner = ComboBlock<Cleaner>();
+		Assert.NotNull(cleaner);
+		int cleared = 0;
+		CoreGameplay.Instance.Logic.Events.SelectionVisualFlushEvent += (b, source, i, n) => cleared++;
+		Enemy enemy = CombatHandler.Instance.Enemies.Current;
+		int hp = enemy.HitPoints;
+		Run("tap " + cleaner.BlockPositioner.BoardX + " " + cleaner.BlockPositioner.BoardY, "frames 150");
+		Assert.False(cleaner);
+		Assert.True(cleared >= 6);
+		Assert.True(enemy.HitPoints < hp);
+
+		// Chains of eight and ten, played on level 1 again, spawn darts and a deathstar.
+		Run(TutorialLevel1Cleaner.Skip(2).ToArray());
+		Run("click ButtonLeft", "frames 200", "touch 208 90", "frames 60", "click ButtonPlay", "frames 200");
+		CombatHandler.Instance.Enemies.Current.HitPoints = 10000;
+		foreach (int length in new[] { 8, 10 })
+		{
+			ChainOf(length);
+			Block combo = length == 8 ? ComboBlock<Darts>() : ComboBlock<Deathstar>();
+			Assert.NotNull(combo);
+			int score = ScoreHandler.Instance.Score;
+			Run("tap " + combo.BlockPositioner.BoardX + " " + combo.BlockPositioner.BoardY, "frames 100");
+			Assert.False(combo);
+			Assert.True(ScoreHandler.Instance.Score > score);
+		}
 	}
 }
