@@ -194,4 +194,45 @@ public class MainGameJobsTests : IDisposable
 			Assert.True(ScoreHandler.Instance.Score > score);
 		}
 	}
+
+	// Level 1 won through its tutorial, level 2 at once with the quick-win key, level 3 started.
+	private static void PlayLevel3()
+	{
+		Run(TutorialLevel1);
+		Run("click ButtonRight", "frames 200", "click ButtonPlay", "frames 200", "key Return", "frames 300");
+		Run("click ButtonRight", "frames 200", "click ButtonPlay", "frames 200");
+		Assert.Equal(3, CoreGameplay.Instance.LevelDataProvider.LevelIndex);
+	}
+
+	[Fact]
+	public void Job4_CombosBringFeverTime_SplashTimeFollowsTheLastEnemy()
+	{
+		PlayLevel3();
+		FeverTime fever = GameStateHandler.Instance.FeverTime;
+		for (int combo = 0; combo < 7; combo++)
+		{
+			Assert.False(fever.Fever);
+			ChainOf(3);
+		}
+		Assert.True(fever.Fever);
+		Assert.Contains("Fevertime_Tooltip", Run("show"));
+		// In fever each flushed block takes its neighbours along.
+		int flushed = 0;
+		CoreGameplay.Instance.Logic.Events.SelectionVisualFlushEvent += (b, source, i, n) => flushed++;
+		ChainOf(3);
+		Assert.True(flushed > 3);
+
+		int hp = 0, score = 0;
+		GameStateHandler.Instance.Events.SplashTimeStarted += () => { hp = CombatHandler.Instance.Avatar.HitPoints; score = ScoreHandler.Instance.Score; };
+		for (int enemies = 0; enemies < 2 && !GameStateHandler.Instance.SplashTime.Running; enemies++)
+		{
+			CombatHandler.Instance.Enemies.Current.HitPoints = 1;
+			ChainOf(3);
+		}
+		Assert.True(GameStateHandler.Instance.SplashTime.Running);
+		Assert.True(EngineHost.RunUntil(() => CoreGameplay.Instance.Logic.Events.GameFinished, 1000));
+		Assert.True(hp > 0 && GameStateHandler.Instance.SplashTime.HPReached >= hp);
+		Assert.True(ScoreHandler.Instance.Score > score);
+		Assert.True(Game.CurrentDebriefData.Won);
+	}
 }
