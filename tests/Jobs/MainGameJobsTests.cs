@@ -235,4 +235,29 @@ public class MainGameJobsTests : IDisposable
 		Assert.True(ScoreHandler.Instance.Score > score);
 		Assert.True(Game.CurrentDebriefData.Won);
 	}
+
+	private static int Coins { get { return ClientHandler.Instance.Currency.CurrentCurrency.SoftCurrency; } }
+
+	[Fact]
+	public void Job7_ExtraMovesBeforeALethalHitAreBought_TooFewCoinsOpenTheShop()
+	{
+		int price = ClientHandler.Instance.Store.MoreMovesTrade.Price, bought = 0;
+		// Twice: a cheat hit leaves one hit point, the enemy's next hit brings the offer, it is bought, the level restarted.
+		while (Coins >= price)
+		{
+			int coins = Coins;
+			Assert.Contains("Get 3 more moves?", Run("key I", FirstChain, "frames 200", "show"));
+			Run("click ButtonConfirm", "frames 100");
+			Assert.Equal(coins - price, Coins);
+			Assert.Equal(3, CombatHandler.Instance.GlobalStunned);
+			Assert.Equal(1, CombatHandler.Instance.Avatar.HitPoints);
+			Run("click ButtonPause", "frames 10", "click ButtonRestart", "frames 200");
+			bought++;
+		}
+		Assert.True(bought > 0);
+		Run("key I", FirstChain, "frames 200", "click ButtonConfirm", "frames 100");
+		Assert.True(AdditiveUI.IsUIOpen("MenuRealmoneyShop"));
+		Assert.Equal(0, CombatHandler.Instance.GlobalStunned);
+		Assert.False(CoreGameplay.Instance.Logic.Events.GameFinished);
+	}
 }
