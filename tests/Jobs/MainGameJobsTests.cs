@@ -149,7 +149,7 @@ public class MainGameJobsTests : IDisposable
 		Assert.Equal("MenuMain", Application.loadedLevelName);
 	}
 
-	private static Block ComboBlock<T>()
+	private static Block BlockWith<T>()
 	{
 		return GridFinder.AllGridContainer().Select(c => c.Block).FirstOrDefault(b => b != null && b.Behaviour is T);
 	}
@@ -168,7 +168,7 @@ public class MainGameJobsTests : IDisposable
 	{
 		// The tutorial's chain of six spawns a cleaner; its tap clears the blocks around it.
 		Run(TutorialLevel1Chains);
-		Block cleaner = ComboBlock<Cleaner>();
+		Block cleaner = BlockWith<Cleaner>();
 		Assert.NotNull(cleaner);
 		int cleared = 0;
 		CoreGameplay.Instance.Logic.Events.SelectionVisualFlushEvent += (b, source, i, n) => cleared++;
@@ -186,7 +186,7 @@ public class MainGameJobsTests : IDisposable
 		foreach (int length in new[] { 8, 10 })
 		{
 			ChainOf(length);
-			Block combo = length == 8 ? ComboBlock<Darts>() : ComboBlock<Deathstar>();
+			Block combo = length == 8 ? BlockWith<Darts>() : BlockWith<Deathstar>();
 			Assert.NotNull(combo);
 			int score = ScoreHandler.Instance.Score;
 			Run("tap " + combo.BlockPositioner.BoardX + " " + combo.BlockPositioner.BoardY, "frames 100");
@@ -259,5 +259,26 @@ public class MainGameJobsTests : IDisposable
 		Assert.True(AdditiveUI.IsUIOpen("MenuRealmoneyShop"));
 		Assert.Equal(0, CombatHandler.Instance.GlobalStunned);
 		Assert.False(CoreGameplay.Instance.Logic.Events.GameFinished);
+	}
+
+	[Fact]
+	public void Job5_AnItemBoughtInTheInfoBoxComesIntoTheGame_TheJokerMatchesAnyColour()
+	{
+		Run(TutorialLevel1);
+		Run("click ButtonLeft", "frames 200", "touch 208 90", "frames 60");
+		int coins = Coins;
+		Assert.Contains("ItemTooltip: Joker (common)", Run("click ButtonBooster0", "frames 10", "show"));
+		Run("click ButtonPlay", "frames 200");
+		Assert.True(Coins < coins);
+		Assert.Equal(new[] { Items.Type.Joker }, CoreGameplay.Instance.AvatarDataProvider.ActiveItems);
+		Block joker = BlockWith<Joker>();
+		int x = joker.BlockPositioner.BoardX, y = joker.BlockPositioner.BoardY;
+		ColoredBlockBehaviour.ApplyColor(x - 1, y, "Red");
+		ColoredBlockBehaviour.ApplyColor(x + 1, y, "Blue");
+		bool flushed = false;
+		CoreGameplay.Instance.Logic.Events.SelectionFlushEvent += s => flushed = s.Count == 3 && CoreGameplay.Instance.Logic.BlockSelection.CurrentFlushInformation.BlocksFlushed;
+		Run("tap " + (x - 1) + " " + y + " " + x + " " + y + " " + (x + 1) + " " + y, "frames 100");
+		Assert.True(flushed);
+		Assert.Null(BlockWith<Joker>());
 	}
 }
