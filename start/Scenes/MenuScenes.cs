@@ -427,13 +427,14 @@ public static class MenuScenes
 			UIHealthbar bar = Add<UISlider>(avatar ? "AvatarHealth" : "EnemyHealth", gamePanel.gameObject).gameObject.AddComponent<UIHealthbar>();
 			bar.IsAvatar = avatar;
 			bar.DelayedFilledSprite = Sprite("Delayed", bar.gameObject);
+			bar.GetComponent<UISlider>().foregroundWidget = Sprite("Fill", bar.gameObject);
 		}
 		for (int star = 0; star < 3; star++)
 		{
 			UIProgressBarScore bar = Add<UISlider>("ScoreStar" + star, gamePanel.gameObject).gameObject.AddComponent<UIProgressBarScore>();
 			Set(bar, "m_iID", star);
 			Set(bar, "m_spriteFilledOverlay", Sprite("Filled", bar.gameObject));
-			Set(bar, "m_goFilledFX", EngineHost.CreatePrefab(() => Go("StarFilledFX")));
+			Set(bar, "m_goFilledFX", EngineHost.CreatePrefab(() => Go("StarFilledFX").AddComponent<ParticleSystem>().gameObject));
 			Set(bar, "m_trFXAnchor", Go("FXAnchor", bar.gameObject).transform);
 		}
 		UIItemMunitionDisplay munition = Add<UIItemMunitionDisplay>("ColorKillerMunition", gamePanel.gameObject);

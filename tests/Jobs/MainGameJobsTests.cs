@@ -1,0 +1,284 @@
+using System;
+using System.IO;
+using System.Linq;
+using Priberen.MobileFramework;
+using UnityEngine;
+using Xunit;
+
+// The main game's jobs as a player does them: a new guest started as the program starts, played
+// with the start's typed commands against the server stand-in.
+public class MainGameJobsTests : IDisposable
+{
+	private readonly GameServerStub.Server m_server = new GameServerStub.Server();
+
+	public MainGameJobsTests()
+	{
+		Fresh.Start();
+		EngineHost.PersistentDataPath = Directory.CreateTempSubdirectory("jobs").FullName;
+		PMF.ServerAddress = "http://127.0.0.1:" + m_server.Start(0) + "/";
+		Program.Boot();
+		// A new guest goes straight into level 1, whose tutorial is unsolved.
+		Run("frames 200");
+	}
+
+	public void Dispose()
+	{
+		m_server.Stop();
+	}
+
+	private static string Run(params string[] lines)
+	{
+		StringWriter output = new StringWriter();
+		foreach (string line in lines)
+			Commands.Execute(line, output);
+		return output.ToString();
+	}
+
+	private const string FirstChain = "tap 1 2 2 2 3 1";
+
+	// Level 1's tutorial as shown: its two forced chains, the tooltip of the new combo block,
+	// the combo block's tap, then two taps that close the last tooltips.
+	private static readonly string[] TutorialLevel1Chains = { FirstChain, "frames 200", "tap 1 1 2 1 3 1 4 2 5 2 6 3", "frames 120", "touch 100 100", "frames 30" };
+	private static readonly string[] TutorialLevel1Cleaner = { "tap 6 3", "frames 150", "touch 100 100", "frames 80", "touch 100 100", "frames 100" };
+	private static readonly string[] TutorialLevel1 = TutorialLevel1Chains.Concat(TutorialLevel1Cleaner).ToArray();
+
+	private static MainGameClient Game { get { return ClientHandler.Instance.MainGameClient; } }
+
+	[Fact]
+	public void Job2_ChainOfNeighboursFlushesRefillsAndHitsTheEnemyWhoStrikesBack()
+	{
+		Grid grid = CoreGameplay.Instance.Grid;
+		Enemy enemy = CombatHandler.Instance.Enemies.Current;
+		Avatar avatar = CombatHandler.Instance.Avatar;
+		Block first = grid.GetBlock(1, 2);
+		Assert.Contains("FirstBubble_Tooltip", Run("show"));
+
+		Run("tap 1 2 3 1 2 2", "frames 30");
+		Assert.Same(first, grid.GetBlock(1, 2));
+		Assert.Equal(0, ScoreHandler.Instance.Score);
+
+		Run(FirstChain, "frames 200");
+		Assert.False(first);
+		Assert.All(GridFinder.AllGridContainer(), c => Assert.NotNull(c.Block));
+		Assert.True(enemy.HitPoints < enemy.MaxHitPoints);
+		Assert.True(ScoreHandler.Instance.Score >= CoreGameplay.Instance.LevelDataProvider.ScoreGoal[0]);
+		Assert.Equal(avatar.MaxHitPoints - (int)enemy.AttackStrength, avatar.HitPoints);
+		Assert.Contains("FirstLongerChain_Tooltip", Run("show"));
+	}
+
+	[Fact]
+	public void Job9_LossAndWinSendTheResult_TheDebriefReplaysOrLeadsToTheNextLevel()
+	{
+		// Lost: a cheat hit leaves one hit point, the extra moves are declined, the enemy's next hit kills.
+		int coins = ClientHandler.Instance.Currency.CurrentCurrency.SoftCurrency;
+		Assert.Contains("Header: Level 1 lost", Run("key I", FirstChain, "frames 200", "click ButtonCancel", "frames 300", "show"));
+		MainGameClient.DebriefData result = Game.CurrentDebriefData;
+		Assert.False(result.Won);
+		Assert.Equal(coins + result.AmountOfSoftCurrency, ClientHandler.Instance.Currency.CurrentCurrency.SoftCurrency);
+		Run("click ButtonRight", "frames 200");
+		Assert.Equal(0, ScoreHandler.Instance.Score);
+		Assert.Equal(CombatHandler.Instance.Avatar.MaxHitPoints, CombatHandler.Instance.Avatar.HitPoints);
+
+		coins = ClientHandler.Instance.Currency.CurrentCurrency.SoftCurrency;
+		string debrief = Run(TutorialLevel1.Concat(new[] { "show" }).ToArray());
+		Assert.Contains("Header: Level 1 won!", debrief);
+		result = Game.CurrentDebriefData;
+		Assert.True(result.Won);
+		Assert.Equal(3, result.Ducks);
+		Assert.True(result.AmountOfSoftCurrency > 0);
+		Assert.Contains("Score: " + result.Score.ToString("N0"), debrief);
+		Assert.Equal(coins + result.AmountOfSoftCurrency, ClientHandler.Instance.Currency.CurrentCurrency.SoftCurrency);
+		Assert.Equal(2, ClientHandler.Instance.CurrentSavegame.HighestUnlockedLevel);
+
+		Run("click ButtonRight", "frames 200");
+		Assert.Equal("MenuMain", Application.loadedLevelName);
+		Assert.True(AdditiveUI.IsUIOpen("MenuShop"));
+		Assert.Equal(2, Game.LevelToLoad);
+	}
+
+	private static int Energy { get { return ClientHandler.Instance.Currency.CurrentCurrency.PlayEnergyData.PlayEnergy; } }
+
+	// Level 1 won, back on the world map, its info box opened by a tap on it, and played.
+	private static void PlayLevel1FromTheWorldMap()
+	{
+		Run(TutorialLevel1);
+		Run("click ButtonLeft", "frames 200");
+		Assert.Equal("MenuMain", Application.loadedLevelName);
+		Assert.Contains("Header: Level 1", Run("touch 208 90", "frames 60", "show"));
+		Run("click ButtonPlay", "frames 200");
+	}
+
+	[Fact]
+	public void Job1_AnOpenLevelStartsFromItsInfoBoxOnTheWorldMap()
+	{
+		Run(TutorialLevel1);
+		Run("click ButtonLeft", "frames 200", "touch 208 90", "frames 60");
+		Assert.True(AdditiveUI.IsUIOpen("MenuShop"));
+		int energy = Energy;
+		Run("click ButtonPlay", "frames 200");
+		Assert.Equal(energy - 1, Energy);
+		Assert.Equal("GameMain", Application.loadedLevelName);
+		Assert.Equal(1, CoreGameplay.Instance.LevelDataProvider.LevelIndex);
+		Assert.Equal(200, CombatHandler.Instance.Enemies.Current.MaxHitPoints); // level 1's enemy
+		Assert.Contains("EnemyCount: 1/1", Run("show"));
+	}
+
+	[Fact]
+	public void Job8_PauseResumeRestartAndLeaveForTheWorldMap()
+	{
+		PlayLevel1FromTheWorldMap();
+		CoreGameplay game = CoreGameplay.Instance;
+		Run("key Escape", "frames 10");
+		Assert.True(AdditiveUI.IsUIOpen("GamePause"));
+		Assert.Equal(0f, game.CustomTime.Logic.TimeScale);
+		Assert.True(game.Input.LockInput);
+		Run("key Escape", "frames 10");
+		Assert.False(AdditiveUI.IsUIOpen("GamePause"));
+		Assert.Equal(1f, game.CustomTime.Logic.TimeScale);
+		Run("click ButtonPause", "frames 10", "click ButtonBack", "frames 10");
+		Assert.False(game.Input.LockInput);
+
+		// Restart goes through the level's info box.
+		Run("click ButtonPause", "frames 10", "click ButtonRestart", "frames 30");
+		Assert.True(AdditiveUI.IsUIOpen("MenuShop"));
+		Run("click ButtonPlay", "frames 200");
+		Assert.NotSame(game, CoreGameplay.Instance);
+		Assert.False(CoreGameplay.Instance.Input.LockInput);
+
+		Run("click ButtonPause", "frames 10", "click ButtonWorldmap", "frames 10", "click ButtonConfirm", "frames 200");
+		Assert.Equal("MenuMain", Application.loadedLevelName);
+	}
+
+	private static Block BlockWith<T>()
+	{
+		return GridFinder.AllGridContainer().Select(c => c.Block).FirstOrDefault(b => b != null && b.Behaviour is T);
+	}
+
+	// A same-coloured chain along the bottom row and up the right side, as long as given.
+	private static void ChainOf(int length)
+	{
+		int[] path = { 0, 0, 1, 0, 2, 0, 3, 0, 4, 0, 5, 0, 6, 0, 6, 1, 5, 1, 4, 1 };
+		for (int i = 0; i < length * 2; i += 2)
+			ColoredBlockBehaviour.ApplyColor(path[i], path[i + 1], "Red");
+		Run("tap " + string.Join(" ", path.Take(length * 2)), "frames 100");
+	}
+
+	[Fact]
+	public void Job3_LongChainsSpawnComboBlocksThatOneTapSetsOff()
+	{
+		// The tutorial's chain of six spawns a cleaner; its tap clears the blocks around it.
+		Run(TutorialLevel1Chains);
+		Block cleaner = BlockWith<Cleaner>();
+		Assert.NotNull(cleaner);
+		int cleared = 0;
+		CoreGameplay.Instance.Logic.Events.SelectionVisualFlushEvent += (b, source, i, n) => cleared++;
+		Enemy enemy = CombatHandler.Instance.Enemies.Current;
+		int hp = enemy.HitPoints;
+		Run("tap " + cleaner.BlockPositioner.BoardX + " " + cleaner.BlockPositioner.BoardY, "frames 150");
+		Assert.False(cleaner);
+		Assert.True(cleared >= 6);
+		Assert.True(enemy.HitPoints < hp);
+
+		// Chains of eight and ten, played on level 1 again, spawn darts and a deathstar.
+		Run(TutorialLevel1Cleaner.Skip(2).ToArray());
+		Run("click ButtonLeft", "frames 200", "touch 208 90", "frames 60", "click ButtonPlay", "frames 200");
+		CombatHandler.Instance.Enemies.Current.HitPoints = 10000;
+		foreach (int length in new[] { 8, 10 })
+		{
+			ChainOf(length);
+			Block combo = length == 8 ? BlockWith<Darts>() : BlockWith<Deathstar>();
+			Assert.NotNull(combo);
+			int score = ScoreHandler.Instance.Score;
+			Run("tap " + combo.BlockPositioner.BoardX + " " + combo.BlockPositioner.BoardY, "frames 100");
+			Assert.False(combo);
+			Assert.True(ScoreHandler.Instance.Score > score);
+		}
+	}
+
+	// Level 1 won through its tutorial, level 2 at once with the quick-win key, level 3 started.
+	private static void PlayLevel3()
+	{
+		Run(TutorialLevel1);
+		Run("click ButtonRight", "frames 200", "click ButtonPlay", "frames 200", "key Return", "frames 300");
+		Run("click ButtonRight", "frames 200", "click ButtonPlay", "frames 200");
+		Assert.Equal(3, CoreGameplay.Instance.LevelDataProvider.LevelIndex);
+	}
+
+	[Fact]
+	public void Job4_CombosBringFeverTime_SplashTimeFollowsTheLastEnemy()
+	{
+		PlayLevel3();
+		FeverTime fever = GameStateHandler.Instance.FeverTime;
+		for (int combo = 0; combo < 7; combo++)
+		{
+			Assert.False(fever.Fever);
+			ChainOf(3);
+		}
+		Assert.True(fever.Fever);
+		Assert.Contains("Fevertime_Tooltip", Run("show"));
+		// In fever each flushed block takes its neighbours along.
+		int flushed = 0;
+		CoreGameplay.Instance.Logic.Events.SelectionVisualFlushEvent += (b, source, i, n) => flushed++;
+		ChainOf(3);
+		Assert.True(flushed > 3);
+
+		int hp = 0, score = 0;
+		GameStateHandler.Instance.Events.SplashTimeStarted += () => { hp = CombatHandler.Instance.Avatar.HitPoints; score = ScoreHandler.Instance.Score; };
+		for (int enemies = 0; enemies < 2 && !GameStateHandler.Instance.SplashTime.Running; enemies++)
+		{
+			CombatHandler.Instance.Enemies.Current.HitPoints = 1;
+			ChainOf(3);
+		}
+		Assert.True(GameStateHandler.Instance.SplashTime.Running);
+		Assert.True(EngineHost.RunUntil(() => CoreGameplay.Instance.Logic.Events.GameFinished, 1000));
+		Assert.True(hp > 0 && GameStateHandler.Instance.SplashTime.HPReached >= hp);
+		Assert.True(ScoreHandler.Instance.Score > score);
+		Assert.True(Game.CurrentDebriefData.Won);
+	}
+
+	private static int Coins { get { return ClientHandler.Instance.Currency.CurrentCurrency.SoftCurrency; } }
+
+	[Fact]
+	public void Job7_ExtraMovesBeforeALethalHitAreBought_TooFewCoinsOpenTheShop()
+	{
+		int price = ClientHandler.Instance.Store.MoreMovesTrade.Price, bought = 0;
+		// Twice: a cheat hit leaves one hit point, the enemy's next hit brings the offer, it is bought, the level restarted.
+		while (Coins >= price)
+		{
+			int coins = Coins;
+			Assert.Contains("Get 3 more moves?", Run("key I", FirstChain, "frames 200", "show"));
+			Run("click ButtonConfirm", "frames 100");
+			Assert.Equal(coins - price, Coins);
+			Assert.Equal(3, CombatHandler.Instance.GlobalStunned);
+			Assert.Equal(1, CombatHandler.Instance.Avatar.HitPoints);
+			Run("click ButtonPause", "frames 10", "click ButtonRestart", "frames 200");
+			bought++;
+		}
+		Assert.True(bought > 0);
+		Run("key I", FirstChain, "frames 200", "click ButtonConfirm", "frames 100");
+		Assert.True(AdditiveUI.IsUIOpen("MenuRealmoneyShop"));
+		Assert.Equal(0, CombatHandler.Instance.GlobalStunned);
+		Assert.False(CoreGameplay.Instance.Logic.Events.GameFinished);
+	}
+
+	[Fact]
+	public void Job5_AnItemBoughtInTheInfoBoxComesIntoTheGame_TheJokerMatchesAnyColour()
+	{
+		Run(TutorialLevel1);
+		Run("click ButtonLeft", "frames 200", "touch 208 90", "frames 60");
+		int coins = Coins;
+		Assert.Contains("ItemTooltip: Joker (common)", Run("click ButtonBooster0", "frames 10", "show"));
+		Run("click ButtonPlay", "frames 200");
+		Assert.True(Coins < coins);
+		Assert.Equal(new[] { Items.Type.Joker }, CoreGameplay.Instance.AvatarDataProvider.ActiveItems);
+		Block joker = BlockWith<Joker>();
+		int x = joker.BlockPositioner.BoardX, y = joker.BlockPositioner.BoardY;
+		ColoredBlockBehaviour.ApplyColor(x - 1, y, "Red");
+		ColoredBlockBehaviour.ApplyColor(x + 1, y, "Blue");
+		bool flushed = false;
+		CoreGameplay.Instance.Logic.Events.SelectionFlushEvent += s => flushed = s.Count == 3 && CoreGameplay.Instance.Logic.BlockSelection.CurrentFlushInformation.BlocksFlushed;
+		Run("tap " + (x - 1) + " " + y + " " + x + " " + y + " " + (x + 1) + " " + y, "frames 100");
+		Assert.True(flushed);
+		Assert.Null(BlockWith<Joker>());
+	}
+}
