@@ -48,7 +48,11 @@ public static class Commands
 		GameObject button = UnityEngine.Object.FindObjectsOfType<GameObject>().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
 		if(button == null)
 		{
-			output.WriteLine("no active object named " + name);
+			// else a button the scripts draw with the immediate-mode GUI (OnGUI), found by its text
+			if(!EngineHost.PressGUIButton(name))
+				output.WriteLine("no active object named " + name);
+			else
+				EngineHost.RunFrames(2);
 			return;
 		}
 		// as a touch on it: NGUI buttons run their onClick, dfGUI controls raise Click

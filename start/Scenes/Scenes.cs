@@ -3,6 +3,8 @@ public static class Scenes
 {
 	/// <summary>The scene the game starts with.</summary>
 	public const string First = "MenuWelcome";
+	/// <summary>The scene an Android device starts with: the OBB download, then First.</summary>
+	public const string Obb = "AndroidObb";
 
 	public static void RegisterAll()
 	{

@@ -227,7 +227,7 @@ namespace UnityEngine
 	public sealed class GUILayoutOption { }
 	public static class GUILayout
 	{
-		public static bool Button(string text, params GUILayoutOption[] options) { return false; }
+		public static bool Button(string text, params GUILayoutOption[] options) { return GUI.Press(text); }
 		public static void Label(string text, params GUILayoutOption[] options) { }
 		public static GUILayoutOption Height(float height) { return new GUILayoutOption(); }
 		public static GUILayoutOption Width(float width) { return new GUILayoutOption(); }
@@ -235,6 +235,8 @@ namespace UnityEngine
 	public static class GUI
 	{
 		public static void Label(Rect position, string text) { }
-		public static bool Button(Rect position, string text) { return false; }
+		public static bool Button(Rect position, string text) { return Press(text); }
+		internal static string pressed;
+		internal static bool Press(string text) { if (text != pressed) return false; pressed = null; return true; }
 	}
 }

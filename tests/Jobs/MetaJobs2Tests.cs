@@ -1,0 +1,92 @@
+using System;
+using System.IO;
+using System.Threading;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using Priberen.MobileFramework;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// More of the meta game's jobs played from the start: its scenes and typed commands, the server stand-in in-process.
+/// </summary>
+public sealed class MetaJobs2Tests : IDisposable
+{
+	readonly GameServerStub.Server server = new GameServerStub.Server();
+	readonly string data = Path.Combine(Path.GetTempPath(), "metajobs2-" + Guid.NewGuid().ToString("N"));
+	int port;
+
+	/// <summary>The program starts on this device (persistentDataPath) against the server; debug as with --debug.</summary>
+	void Boot(bool debug = false)
+	{
+		Fresh.Start();
+		EngineHost.PersistentDataPath = data;
+		CheatHandler.ActiveDebug = debug;
+		if (port == 0)
+			port = server.Start(0);
+		PMF.ServerAddress = "http://127.0.0.1:" + port + "/";
+		Program.Boot();
+	}
+
+	static string Run(params string[] lines)
+	{
+		var output = new StringWriter();
+		foreach (string line in lines)
+			Assert.True(Commands.Execute(line, output));
+		return output.ToString();
+	}
+
+	static void Until(Func<bool> done)
+	{
+		Assert.True(EngineHost.RunUntil(() => { Thread.Sleep(1); return done(); }, 5000));
+	}
+
+	static bool Ready { get { return Application.loadedLevelName == HP.Scenes.WorldMap && ClientHandler.Instance != null && ClientHandler.Instance.AvailableToUse && UnityEngine.Object.FindObjectOfType<WorldMapPreLoader>() == null; } }
+
+	/// <summary>A player past the first level's tutorial, on the world map.</summary>
+	void WorldMap(bool debug = false)
+	{
+		Boot(debug);
+		HPTutorialFramework.IgnoreTutorials = true;
+		Until(() => Ready);
+		EngineHost.RunFrames(5);
+	}
+
+	[Fact]
+	public void AnAndroidDeviceLoadsItsObbThenTheServersBalancingReplacesTheLocalOneAndTheDebugToolsWork()
+	{
+		Directory.CreateDirectory(Path.Combine(data, "Android/obb"));
+		File.WriteAllText(Path.Combine(data, "Android/obb/main.1.game.obb"), "bundle");
+		string local = Path.Combine(data, "ClientData/balancing.json");
+		var stale = JObject.Parse(File.ReadAllText("Resources/Fallback/balancing.json"));
+		var files = JObject.Parse((string)stale["Content"]);
+		files["ClientData"] = "{\"MaxLevel\": 3}";
+		stale["Content"] = files.ToString();
+		stale["Hash"] = "stale";
+		Directory.CreateDirectory(Path.GetDirectoryName(local));
+		File.WriteAllText(local, stale.ToString());
+
+		Boot(true);
+		Assert.Contains("scene: " + Scenes.Obb, Run("show"));
+		Until(() => Application.loadedLevelName == "MenuWelcome");
+		HPTutorialFramework.IgnoreTutorials = true;
+		Until(() => Ready);
+		Assert.Equal(5, ClientHandlerInfo.Data.MaxLevel);
+		Assert.NotEqual("stale", (string)JObject.Parse(File.ReadAllText(local))["Hash"]);
+
+		Assert.Contains("Amount: 921", Run("frames 5", "click Throw Level", "frames 30", "show"));
+		Run("click Kill Session");
+		Assert.Empty(PMF.Instance.ActiveSession.Token);
+		Run("click ButtonClose", "frames 30");
+		Assert.NotEmpty(PMF.Instance.ActiveSession.Token);
+		Run("touch 208 90", "frames 30", "click ButtonPlay");
+		Until(() => Application.loadedLevelName == "GameMain" && !Galvomex.LoadSceneHelper.Instance.Loading);
+		Assert.Contains("EnemyAttack: :av:1", Run("frames 10", "show"));
+	}
+
+	public void Dispose()
+	{
+		server.Stop();
+		try { Directory.Delete(data, true); } catch (IOException) { }
+	}
+}
