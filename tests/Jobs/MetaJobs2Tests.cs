@@ -84,6 +84,27 @@ public sealed class MetaJobs2Tests : IDisposable
 		Assert.Contains("EnemyAttack: :av:1", Run("frames 10", "show"));
 	}
 
+	[Fact]
+	public void TheGameSpeaksItsPoFilesLocaleAndTellsTheServer_SoundSwitchedOffStaysOffNextRun()
+	{
+		WorldMap();
+		Assert.Equal("en_US", (string)Post("loginGame", PMF.Instance.ActiveSession.Token, new { DirectoryChecksums = new { } })["Data"]["getUserInfo"]["Locale"]);
+		Assert.Contains("Level 1", Run("touch 208 90", "frames 30", "show"));
+		Run("key Escape", "frames 10", "click ButtonOptions", "frames 10", "click ToggleSoundeffects");
+
+		WorldMap();
+		Assert.Equal(0f, SoundManager.GetVolumeSFX());
+		Assert.Equal(1f, SoundManager.GetVolumeMusic());
+		Assert.Contains("Label: Off", Run("click ButtonOptions", "frames 10", "show"));
+	}
+
+	/// <summary>A request sent past this client, as another device would.</summary>
+	JObject Post(string action, string session, object body)
+	{
+		using (var http = new System.Net.Http.HttpClient())
+			return JObject.Parse(http.PostAsync(PMF.ServerAddress, new System.Net.Http.StringContent(JsonConvert.SerializeObject(new { Action = action, Session = session, Data = body }))).Result.Content.ReadAsStringAsync().Result);
+	}
+
 	public void Dispose()
 	{
 		server.Stop();
