@@ -2,7 +2,8 @@
 // points the client at the server of its settings (or --server URL), loads the first scene, runs
 // frames and reads a player's commands from standard input (see Commands) until quit or end of input.
 // The device's storage (persistentDataPath) is the folder PersistentData beside the program, or --data DIR.
-// --debug runs it as a debug build (the cheat buttons and HP labels); a device with an expansion-file
+// --debug runs it as a debug build (the cheat buttons and HP labels), --offline-cache as the build that
+// plays from its offline cache; a device with an expansion-file
 // folder (Android/obb in its storage) is an Android one and starts with the OBB download step.
 using System;
 using System.IO;
@@ -19,6 +20,7 @@ public static class Program
 			else if(args[i] == "--data")
 				EngineHost.PersistentDataPath = args[i + 1];
 		CheatHandler.ActiveDebug = Array.IndexOf(args, "--debug") >= 0;
+		Scenes.OfflineCache = Array.IndexOf(args, "--offline-cache") >= 0;
 		Boot();
 		string line;
 		while((line = Console.ReadLine()) != null && Commands.Execute(line, Console.Out))

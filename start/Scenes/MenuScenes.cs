@@ -231,7 +231,7 @@ public static class MenuScenes
 	{
 		Go("PMF").AddComponent<Priberen.MobileFramework.PMF>();
 		GameObject welcome = Go("Welcome");
-		welcome.AddComponent<OnlineRequestSwitch>();
+		Set(welcome.AddComponent<OnlineRequestSwitch>(), "useOnlineRequest", !Scenes.OfflineCache);
 		welcome.AddComponent<smpGetSavedVolumes>();
 		welcome.AddComponent<WaitForLogIn>();
 		TutorialLevelStarter starter = welcome.AddComponent<TutorialLevelStarter>();

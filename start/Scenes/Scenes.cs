@@ -5,6 +5,8 @@ public static class Scenes
 	public const string First = "MenuWelcome";
 	/// <summary>The scene an Android device starts with: the OBB download, then First.</summary>
 	public const string Obb = "AndroidObb";
+	/// <summary>The build that plays from its offline cache and syncs it (OnlineRequestSwitch off), --offline-cache.</summary>
+	public static bool OfflineCache;
 
 	public static void RegisterAll()
 	{

@@ -98,6 +98,23 @@ public sealed class MetaJobs2Tests : IDisposable
 		Assert.Contains("Label: Off", Run("click ButtonOptions", "frames 10", "show"));
 	}
 
+	[Fact]
+	public void OfflineTheLevelBeginsFromTheCacheAndSyncsWhenTheServerIsBack()
+	{
+		Scenes.OfflineCache = true;
+		WorldMap();
+		server.Stop();
+		Run("touch 208 90", "frames 30", "click ButtonPlay");
+		Until(() => Application.loadedLevelName == "GameMain" && !Galvomex.LoadSceneHelper.Instance.Loading);
+		Assert.Contains("EnemyCount: 1/1", Run("frames 10", "show"));
+		Assert.Contains(OfflineDataCache.Instance.GetRequests(), r => r.action == "beginGame");
+		Assert.Equal(4, ClientHandler.Instance.Currency.CurrentCurrency.PlayEnergyData.CurrentEnergy);
+
+		server.Start(port);
+		Until(() => OfflineDataCache.Instance.GetRequests().Count == 0);
+		Assert.Equal(4, (int)Post("loginGame", PMF.Instance.ActiveSession.Token, new { DirectoryChecksums = new { } })["Data"]["getCurrency"]["PlayEnergyData"]["PlayEnergy"]);
+	}
+
 	/// <summary>A request sent past this client, as another device would.</summary>
 	JObject Post(string action, string session, object body)
 	{
@@ -108,6 +125,7 @@ public sealed class MetaJobs2Tests : IDisposable
 	public void Dispose()
 	{
 		server.Stop();
+		Scenes.OfflineCache = false;
 		try { Directory.Delete(data, true); } catch (IOException) { }
 	}
 }
