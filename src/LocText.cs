@@ -35,13 +35,23 @@ public class LocText
 	{
 		get
 		{
-			return Instance != null ? LocalizationManager.CurrentLanguage : null;
+			return Instance.Locale;
 		}
+	}
+
+	private string Locale
+	{
+		get { return LocalizationManager.CurrentLanguage; }
 	}
 
 	public static string Text(string key, params string[] args)
 	{
-		if (Instance == null || args == null || args.Length == 0)
+		return Instance.Get(key, args);
+	}
+
+	private string Get(string key, string[] args)
+	{
+		if (args == null || args.Length == 0)
 			return LocalizationManager.GetText(key);
 		return LocalizationManager.GetText(key, args);
 	}
