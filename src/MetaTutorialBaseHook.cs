@@ -14,7 +14,7 @@ public abstract class MetaTutorialBaseHook
 	}
 
 	/// <summary>
-	/// A tutorial bound to a situation: another scene load aborts it, unsolved, to be applied again.
+	/// A tutorial bound to the world map: leaving the world map aborts it, unsolved, to be applied again.
 	/// </summary>
 	public interface ISituational
 	{

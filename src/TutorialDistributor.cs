@@ -25,10 +25,13 @@ public class TutorialDistributor : MonoBehaviour
 
 	public MetaTutorialStateManager StateManager { get { return m_stateManager; } }
 
+	/// <summary>
+	/// A situational tutorial ends, unsolved, when the world map it runs on is left.
+	/// </summary>
 	private void OnLevelWasLoaded(int level)
 	{
 		m_sceneLoaded = true;
-		if (m_stateManager.Active is MetaTutorialBaseHook.ISituational)
+		if (m_stateManager.Active is MetaTutorialBaseHook.ISituational && !LoadSceneHelper.Instance.LoadedScenes.Contains(HP.Scenes.WorldMap))
 			m_stateManager.Abort();
 	}
 
