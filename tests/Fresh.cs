@@ -22,7 +22,12 @@ public static unsafe class Fresh
 		{
 			foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				if (!field.IsLiteral && !field.IsInitOnly)
+				{
+					// an old value's finalizer would run against the fresh statics (SidekickBalancingIO's reaches for the client sync)
+					object old = field.GetValue(null);
+					if (old != null && !field.FieldType.IsValueType) GC.SuppressFinalize(old);
 					field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
+				}
 			// the static initializers run again (reflection's Invoke won't run a type initializer twice)
 			if (type.TypeInitializer != null)
 				((delegate*<void>)type.TypeInitializer.MethodHandle.GetFunctionPointer())();
