@@ -13,6 +13,9 @@ public static unsafe class Fresh
 	public static void Start()
 	{
 		EngineHost.Reset();
+		// what the last run left behind is finalized now, while its statics still stand
+		GC.Collect();
+		GC.WaitForPendingFinalizers();
 		var types = new HashSet<Type>();
 		foreach (Assembly assembly in new[] { typeof(CoreGameplay).Assembly, typeof(UIButton).Assembly })
 			foreach (Type type in assembly.GetTypes())

@@ -23,9 +23,6 @@ public class WorldmapTests : IDisposable
 	{
 		m_server.Stop();
 		Fresh.Start();
-		// Objects of this run that have finalizers end now, while no framework is up, not in a later run.
-		GC.Collect();
-		GC.WaitForPendingFinalizers();
 	}
 
 	private static void StartGame(params string[] solvedTutorials)
