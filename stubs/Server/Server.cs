@@ -355,7 +355,7 @@ namespace GameServerStub
 				["tournamentRewards"] = new JObject { ["rewards"] = b["TournamentRewards"] },
 				["trades"] = new JObject { ["FillPlayEnergy"] = content.Trade("FillPlayEnergy"), ["MoreMovesTrade"] = content.Trade("MoreMoves"), ["ItemOffers"] = offers },
 				["getCurrency"] = Currency(p),
-				["pmf_get_ad_data"] = new JObject(),
+				["pmf_get_ad_data"] = new JObject { ["Settings"] = b["AdSettings"] },
 				["pmf_get_accounts"] = Accounts(p),
 				["getClientData"] = new JObject { ["ChangedDirectories"] = changed },
 				["pmf_sync_time"] = new JObject { ["ServerTime"] = now },

@@ -167,6 +167,19 @@ public sealed class MetaJobsTests : IDisposable
 		Assert.Empty(ClientHandler.Instance.Messaging.Inbox.GetMessages(MessageInbox.MessageType.Gift));
 	}
 
+	[Fact]
+	public void TheLevelStartInterstitialFindsNoAdTheLevelGoesOnAndTheTrackingServicesHearOfIt()
+	{
+		WorldMap();
+		int noAd = 0;
+		Ads.GetSelector(AdTypes.Interstitial).NoAdAvailable += () => noAd++;
+		ChooseLevel1();
+		PlayLevel();
+		Until(() => noAd == 1);
+		Assert.Contains(com.adjust.sdk.Adjust.TrackedEvents, e => e.EventToken == "YOUR_ADJUST_TOKEN_LevelStart");
+		Assert.Contains(MixPanel.Events, e => e.EventId == "LevelStart" && e.UserId == PMF.Instance.ActiveUser.UserId);
+	}
+
 	/// <summary>Another player's request, sent past this client.</summary>
 	JObject Post(string action, string session, object body)
 	{
