@@ -28,7 +28,8 @@ public static class GameMainScenes
 			"Damage" })
 		{
 			string path = "GameMain/Tutorial/" + (name.EndsWith("_Tooltip") ? "Tooltips/" : "") + name;
-			EngineHost.RegisterPrefab(path, () => new GameObject(path.Substring(path.LastIndexOf('/') + 1)));
+			// a tooltip's label shows its name in place of its art
+			EngineHost.RegisterPrefab(path, () => { GameObject go = new GameObject(name); if (name.EndsWith("_Tooltip")) go.AddComponent<UILabel>().text = name; return go; });
 		}
 		foreach (Sidekicks.Type type in Enum.GetValues(typeof(Sidekicks.Type)))
 		{
@@ -212,6 +213,9 @@ public static class GameMainScenes
 		new GameObject("GameStart").AddComponent<GameStartEffectHandler>().ToActivate = startText;
 		EngineHost.SetPrivateField(new GameObject("ItemOffer").AddComponent<ItemOffer>(), "m_shopItemsAtlas", EngineHost.CreatePrefab(() => new GameObject("ShopItemsAtlas").AddComponent<UIAtlas>().gameObject).GetComponent<UIAtlas>());
 		new GameObject("Cheats").AddComponent<GameMainCheatHandler>();
+		// Played from the world map, the scene holds the HUD.
+		if (ClientHandler.Instance != null && ClientHandler.Instance.MainGameClient.LevelToLoad != 0)
+			MenuScenes.BuildGameUI();
 	}
 
 	/// <summary>
