@@ -88,16 +88,21 @@ public sealed class MetaJobsTests : IDisposable
 	}
 
 	[Fact]
-	public void PlayEnergyIsSpentWhenALevelBegins()
+	public void EachLevelBegunSpendsPlayEnergyAndWithNoneLeftTheRefillDialogBuysIt()
 	{
-		WorldMap();
-		Assert.Contains("PlayEnergy: 5", Run("show"));
-		ChooseLevel1();
-		PlayLevel();
+		Boot();
+		Until(() => Ready && Application.loadedLevelName == "GameMain");
 		Assert.Equal(4, Currency.PlayEnergyData.CurrentEnergy);
-
-		WorldMap();
-		Assert.Contains("PlayEnergy: 4", Run("show"));
+		for (int energy = 3; energy >= 0; energy--)
+		{
+			Run("frames 30", "key Escape", "frames 10", "click ButtonRestart", "frames 10");
+			Until(() => !Galvomex.LoadSceneHelper.Instance.Loading && Currency.PlayEnergyData.CurrentEnergy == energy);
+		}
+		Assert.Contains("Price: 300", Run("frames 30", "key Escape", "frames 10", "click ButtonRestart", "frames 10", "show"));
+		Assert.True(AdditiveUI.IsUIOpen(HP.Scenes.MenuPlayenergy));
+		Run("click ButtonRefill");
+		Until(() => Currency.PlayEnergyData.CurrentEnergy == 5);
+		Assert.Equal(200, Currency.SoftCurrency);
 	}
 
 	[Fact]
