@@ -45,7 +45,8 @@ public static class Commands
 
 	static void Click(string name, TextWriter output)
 	{
-		GameObject button = UnityEngine.Object.FindObjectsOfType<GameObject>().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
+		// the newest of that name: a popup's button before the screen's under it
+		GameObject button = UnityEngine.Object.FindObjectsOfType<GameObject>().LastOrDefault(g => g.name == name && g.activeInHierarchy);
 		if(button == null)
 		{
 			output.WriteLine("no active object named " + name);

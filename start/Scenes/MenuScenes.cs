@@ -11,6 +11,8 @@ public static class MenuScenes
 	// With the orthographic camera (size 5) at 1280x720 that puts level i at screen pixel
 	// (640 + ((i-1)%5 - 2) * 216, 90 + ((i-1)/5%4) * 180): level 1 at (208, 90), level 2 at (424, 90).
 	public const int WorldmapLevels = 40;
+	// The messages the reward popup shows: those with a reward (a level-up waits for its free sidekick, a gift request for its answer).
+	private const MessageInbox.MessageType RewardMessages = MessageInbox.MessageType.Gift | MessageInbox.MessageType.Challenge | MessageInbox.MessageType.Tournament | MessageInbox.MessageType.Other;
 	private const float LevelSpacingZ = 8f;
 
 	public static void Register()
@@ -251,7 +253,7 @@ public static class MenuScenes
 		ui.AddComponent<MainUI>();
 		ui.AddComponent<UIBackButtonFunctionality>();
 		UICheckMessageReward messages = ui.AddComponent<UICheckMessageReward>();
-		Set(messages, "m_messageFlags", Enum.ToObject(typeof(MessageInbox.MessageType), -1));
+		Set(messages, "m_messageFlags", RewardMessages);
 		GameObject hud = Add<UIPanel>("HUD", ui).gameObject;
 		UIMainHandler mainHandler = ui.AddComponent<UIMainHandler>();
 		Set(mainHandler, "m_panels", new GameObject[] { hud });
@@ -492,7 +494,7 @@ public static class MenuScenes
 		GameObject panel;
 		UIDebrief debrief = AdditiveRoot<UIDebrief>("Debrief", false, false, out panel);
 		UICheckMessageReward messages = debrief.gameObject.AddComponent<UICheckMessageReward>();
-		Set(messages, "m_messageFlags", Enum.ToObject(typeof(MessageInbox.MessageType), -1));
+		Set(messages, "m_messageFlags", RewardMessages);
 		Set(debrief, "m_labelHeader", Label("Header", panel));
 		foreach (string side in new[] { "Left", "Center", "Right" })
 		{

@@ -185,6 +185,31 @@ public sealed class MetaJobsTests : IDisposable
 		Assert.Contains(MixPanel.Events, e => e.EventId == "LevelStart" && e.UserId == PMF.Instance.ActiveUser.UserId);
 	}
 
+	[Fact]
+	public void AfterALevelUpASidekickIsHiredForFree()
+	{
+		WorldMap();
+		ChooseLevel1();
+		for (int level = 1; level <= 4; level++)
+		{
+			// the debug tools' quick win (key Return), then "Next" opens the next level's info box
+			PlayLevel();
+			Run("frames 30", "key Return");
+			Until(() => AdditiveUI.IsUIOpen("GameDebrief"));
+			Run("frames 200", "click ButtonRight", "frames 200");
+		}
+		Assert.Equal(2, Currency.ExperienceData.Level);
+		int soft = Currency.SoftCurrency;
+		Assert.Contains("Label: Hire for free", Run("click ButtonClose", "frames 30", "click ButtonSidekickShop", "frames 30", "show"));
+		Run("click ButtonHire");
+		Until(() => AdditiveUI.IsUIOpen(HP.Scenes.PopupSidekickUnlock));
+		Assert.Contains("Header: New sidekick!", Run("show"));
+		Assert.Equal(soft, Currency.SoftCurrency);
+		Assert.Single(ClientHandler.Instance.SidekickClient.CurrentSidekickShopData.PlayerSidekicks);
+		// the sidekick is offered to equip (nothing in the scripts sends the choice: SidekickClientHandler.Activate has no caller)
+		Assert.Contains("Label: Equip", Run("click ButtonClose", "frames 10", "click Button", "frames 10", "show"));
+	}
+
 	/// <summary>Another player's request, sent past this client.</summary>
 	JObject Post(string action, string session, object body)
 	{
