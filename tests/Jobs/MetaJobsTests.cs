@@ -210,6 +210,18 @@ public sealed class MetaJobsTests : IDisposable
 		Assert.Contains("Label: Equip", Run("click ButtonClose", "frames 10", "click Button", "frames 10", "show"));
 	}
 
+	[Fact]
+	public void APlayerWhoAskedForAGiftIsInTheFriendList()
+	{
+		WorldMap();
+		string friend = (string)Post("pmf_create_guest_account", null, null)["Session"];
+		Assert.True((bool)Post("requestGift", friend, new { Text = PMF.Instance.ActiveUser.UserId })["Success"]);
+
+		WorldMap();
+		Assert.Contains("Level: 1", Run("click ButtonFriends", "frames 30", "show"));
+		Assert.Single(UnityEngine.Object.FindObjectsOfType<UIFriendItem>());
+	}
+
 	/// <summary>Another player's request, sent past this client.</summary>
 	JObject Post(string action, string session, object body)
 	{
