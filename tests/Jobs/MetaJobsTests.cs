@@ -88,16 +88,21 @@ public sealed class MetaJobsTests : IDisposable
 	}
 
 	[Fact]
-	public void PlayEnergyIsSpentWhenALevelBegins()
+	public void EachLevelBegunSpendsPlayEnergyAndWithNoneLeftTheRefillDialogBuysIt()
 	{
-		WorldMap();
-		Assert.Contains("PlayEnergy: 5", Run("show"));
-		ChooseLevel1();
-		PlayLevel();
+		Boot();
+		Until(() => Ready && Application.loadedLevelName == "GameMain");
 		Assert.Equal(4, Currency.PlayEnergyData.CurrentEnergy);
-
-		WorldMap();
-		Assert.Contains("PlayEnergy: 4", Run("show"));
+		for (int energy = 3; energy >= 0; energy--)
+		{
+			Run("frames 30", "key Escape", "frames 10", "click ButtonRestart", "frames 10");
+			Until(() => !Galvomex.LoadSceneHelper.Instance.Loading && Currency.PlayEnergyData.CurrentEnergy == energy);
+		}
+		Assert.Contains("Price: 300", Run("frames 30", "key Escape", "frames 10", "click ButtonRestart", "frames 10", "show"));
+		Assert.True(AdditiveUI.IsUIOpen(HP.Scenes.MenuPlayenergy));
+		Run("click ButtonRefill");
+		Until(() => Currency.PlayEnergyData.CurrentEnergy == 5);
+		Assert.Equal(200, Currency.SoftCurrency);
 	}
 
 	[Fact]
@@ -165,6 +170,56 @@ public sealed class MetaJobsTests : IDisposable
 		Run("click ButtonClose");
 		Until(() => Currency.PlayEnergyData.CurrentEnergy == 6);
 		Assert.Empty(ClientHandler.Instance.Messaging.Inbox.GetMessages(MessageInbox.MessageType.Gift));
+	}
+
+	[Fact]
+	public void TheLevelStartInterstitialFindsNoAdTheLevelGoesOnAndTheTrackingServicesHearOfIt()
+	{
+		WorldMap();
+		int noAd = 0;
+		Ads.GetSelector(AdTypes.Interstitial).NoAdAvailable += () => noAd++;
+		ChooseLevel1();
+		PlayLevel();
+		Until(() => noAd == 1);
+		Assert.Contains(com.adjust.sdk.Adjust.TrackedEvents, e => e.EventToken == "YOUR_ADJUST_TOKEN_LevelStart");
+		Assert.Contains(MixPanel.Events, e => e.EventId == "LevelStart" && e.UserId == PMF.Instance.ActiveUser.UserId);
+	}
+
+	[Fact]
+	public void AfterALevelUpASidekickIsHiredForFree()
+	{
+		WorldMap();
+		ChooseLevel1();
+		for (int level = 1; level <= 4; level++)
+		{
+			// the debug tools' quick win (key Return), then "Next" opens the next level's info box
+			PlayLevel();
+			Run("frames 30", "key Return");
+			Until(() => AdditiveUI.IsUIOpen("GameDebrief"));
+			Run("frames 200", "click ButtonRight", "frames 200");
+		}
+		Assert.Equal(2, Currency.ExperienceData.Level);
+		int soft = Currency.SoftCurrency;
+		Assert.Contains("Label: Hire for free", Run("click ButtonClose", "frames 30", "click ButtonSidekickShop", "frames 30", "show"));
+		Run("click ButtonHire");
+		Until(() => AdditiveUI.IsUIOpen(HP.Scenes.PopupSidekickUnlock));
+		Assert.Contains("Header: New sidekick!", Run("show"));
+		Assert.Equal(soft, Currency.SoftCurrency);
+		Assert.Single(ClientHandler.Instance.SidekickClient.CurrentSidekickShopData.PlayerSidekicks);
+		// the sidekick is offered to equip (nothing in the scripts sends the choice: SidekickClientHandler.Activate has no caller)
+		Assert.Contains("Label: Equip", Run("click ButtonClose", "frames 10", "click Button", "frames 10", "show"));
+	}
+
+	[Fact]
+	public void APlayerWhoAskedForAGiftIsInTheFriendList()
+	{
+		WorldMap();
+		string friend = (string)Post("pmf_create_guest_account", null, null)["Session"];
+		Assert.True((bool)Post("requestGift", friend, new { Text = PMF.Instance.ActiveUser.UserId })["Success"]);
+
+		WorldMap();
+		Assert.Contains("Level: 1", Run("click ButtonFriends", "frames 30", "show"));
+		Assert.Single(UnityEngine.Object.FindObjectsOfType<UIFriendItem>());
 	}
 
 	/// <summary>Another player's request, sent past this client.</summary>
