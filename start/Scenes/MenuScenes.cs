@@ -488,6 +488,8 @@ public static class MenuScenes
 			UIButton button = Button("Button" + side, panel);
 			Set(debrief, "m_button" + side, button);
 			Set(debrief, "m_labelBtn" + side, button.transform.Find("Label").GetComponent<UILabel>());
+			if (side == "Left")
+				Notify(button, TutorialUIHandler.UIElement.WorldMapDebriefButton);
 		}
 
 		GameObject won = Go("Won", panel);

@@ -281,4 +281,31 @@ public class MainGameJobsTests : IDisposable
 		Assert.True(flushed);
 		Assert.Null(BlockWith<Joker>());
 	}
+
+	[Fact]
+	public void Job10_TheTutorialsOfLevels1And2AndOfTheDebrief()
+	{
+		// Level 1: forced chains, the enemy's and the avatar's damage, the first combo block, then the debrief's.
+		Assert.Contains("FirstBubble_Tooltip", Run("show"));
+		Assert.Contains("FirstLongerChain_Tooltip", Run(FirstChain, "frames 200", "show"));
+		Assert.Contains("FirstPlug_Tooltip", Run(TutorialLevel1Chains[2], TutorialLevel1Chains[3], "show"));
+		Assert.Contains("FirstComboblock_Tooltip", Run("touch 100 100", "frames 30", "show"));
+		Assert.Contains("AfterComboblock_Tooltip", Run(TutorialLevel1Cleaner[0], TutorialLevel1Cleaner[1], "show"));
+		// The debrief's tutorial leaves only its world-map button open (its tooltip queues behind one still shown).
+		Run(TutorialLevel1Cleaner.Skip(2).ToArray());
+		Assert.True(AdditiveUI.IsUIOpen("GameDebrief"));
+		Assert.True(TutorialUIHandler.Instance.Script.InputLocked);
+		Assert.True(HPTutorialFramework.Instance.IsSolved(GameMainTutorialHandler.MaingameGameplayTutorialKey));
+
+		// Level 2: the Joker's, with a legendary Joker brought in at the top and only its chain allowed.
+		Assert.Contains("FirstJoker_Tooltip", Run("click ButtonRight", "frames 200", "click ButtonPlay", "frames 200", "show"));
+		Assert.IsType<Joker>(CoreGameplay.Instance.Grid.GetBlock(3, 5).Behaviour);
+		Assert.Contains(Items.Type.Joker, CoreGameplay.Instance.AvatarDataProvider.ActiveItems);
+		ChainOf(3);
+		Assert.Equal(0, ScoreHandler.Instance.Score);
+		Assert.Equal(CombatHandler.Instance.Enemies.Current.MaxHitPoints, CombatHandler.Instance.Enemies.Current.HitPoints);
+		Assert.False(HPTutorialFramework.Instance.IsSolved(GameMainTutorialHandler.Level2JokerIntroduce));
+		Run("key Return", "frames 300");
+		Assert.True(HPTutorialFramework.Instance.IsSolved(GameMainTutorialHandler.Level2JokerIntroduce));
+	}
 }
