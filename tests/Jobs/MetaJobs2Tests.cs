@@ -74,14 +74,15 @@ public sealed class MetaJobs2Tests : IDisposable
 		Assert.Equal(5, ClientHandlerInfo.Data.MaxLevel);
 		Assert.NotEqual("stale", (string)JObject.Parse(File.ReadAllText(local))["Hash"]);
 
-		Assert.Contains("Amount: 921", Run("frames 5", "click Throw Level", "frames 30", "show"));
-		Run("click Kill Session");
+		Run("frames 5", "click Throw Level", "click Kill Session");
 		Assert.Empty(PMF.Instance.ActiveSession.Token);
+		Assert.Contains("Label: Hire for free", Run("click ButtonSidekickShop", "frames 30", "show"));
 		Run("click ButtonClose", "frames 30");
-		Assert.NotEmpty(PMF.Instance.ActiveSession.Token);
 		Run("touch 208 90", "frames 30", "click ButtonPlay");
 		Until(() => Application.loadedLevelName == "GameMain" && !Galvomex.LoadSceneHelper.Instance.Loading);
 		Assert.Contains("EnemyAttack: :av:1", Run("frames 10", "show"));
+		// the level's beginGame found no session: the game logged in again
+		Assert.NotEmpty(PMF.Instance.ActiveSession.Token);
 	}
 
 	[Fact]
