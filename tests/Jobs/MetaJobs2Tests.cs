@@ -116,6 +116,26 @@ public sealed class MetaJobs2Tests : IDisposable
 		Assert.Equal(4, (int)Post("loginGame", PMF.Instance.ActiveSession.Token, new { DirectoryChecksums = new { } })["Data"]["getCurrency"]["PlayEnergyData"]["PlayEnergy"]);
 	}
 
+	[Fact]
+	public void TheLevelsInterstitialHasNoAdAndTheLevelGoesOn_TrackingReachesItsServices_AWinIsShared()
+	{
+		WorldMap();
+		bool noAd = false;
+		Ads.GetSelector(AdTypes.Interstitial).NoAdAvailable += () => noAd = true;
+		Run("touch 208 90", "frames 30", "click ButtonPlay");
+		Until(() => Application.loadedLevelName == "GameMain" && !Galvomex.LoadSceneHelper.Instance.Loading);
+		Assert.True(noAd);
+		// the debug tools' quick win
+		Run("frames 30", "key Return");
+		Until(() => AdditiveUI.IsUIOpen("GameDebrief"));
+		Assert.Contains(com.adjust.sdk.Adjust.TrackedEvents, e => e.EventToken.EndsWith("LevelStart"));
+		Assert.Contains(MixPanel.Events, e => e.EventId == "LevelEnd" && e.UserId == PMF.Instance.ActiveUser.UserId);
+
+		Assert.Contains("Text: Could not log in to Twitter.", Run("frames 200", "click ButtonTwitter", "frames 30", "show"));
+		Run("click ButtonConfirm", "click ButtonFacebook", "frames 30");
+		Assert.Contains(MixPanel.Events, e => e.EventId == "FBRequestTriggered");
+	}
+
 	/// <summary>A request sent past this client, as another device would.</summary>
 	JObject Post(string action, string session, object body)
 	{
