@@ -817,7 +817,7 @@ namespace GameServerStub
 				sk["Cooldown"] = Sleeps(p, id, now) ? p.FriendSidekickSleepsUntil[id] : 0;
 				friends[id.ToString()] = sk;
 			}
-			return new JObject
+			var shop = new JObject
 			{
 				["ActiveSidekick"] = p.ActiveSidekick, ["ActiveFriend"] = ActiveFriend(p), ["CooldownTime"] = b["Sidekicks"]["CooldownTime"],
 				["Sidekicks"] = new JArray(p.Sidekicks),
@@ -826,6 +826,10 @@ namespace GameServerStub
 				["FriendSidekicks"] = friends,
 				["HireTrade"] = content.Trade("HireSidekick"), ["WakeupTrade"] = content.Trade("WakeupSidekick")
 			};
+			// the first sidekick is hired for free (the meta tutorial's hire)
+			if (p.Sidekicks.Count == 0 && p.Inbox.Any(m => (string)m["Category"] == "levelup"))
+				shop["HireTrade"]["Price"] = 0;
+			return shop;
 		}
 
 		// ---- messages, gifts, challenge, tournament

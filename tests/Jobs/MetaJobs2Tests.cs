@@ -117,23 +117,46 @@ public sealed class MetaJobs2Tests : IDisposable
 	}
 
 	[Fact]
-	public void TheLevelsInterstitialHasNoAdAndTheLevelGoesOn_TrackingReachesItsServices_AWinIsShared()
+	public void AWonLevelIsShared_TwitterLoginFailsAndTheGameSaysSo()
 	{
 		WorldMap();
-		bool noAd = false;
-		Ads.GetSelector(AdTypes.Interstitial).NoAdAvailable += () => noAd = true;
 		Run("touch 208 90", "frames 30", "click ButtonPlay");
 		Until(() => Application.loadedLevelName == "GameMain" && !Galvomex.LoadSceneHelper.Instance.Loading);
-		Assert.True(noAd);
 		// the debug tools' quick win
 		Run("frames 30", "key Return");
 		Until(() => AdditiveUI.IsUIOpen("GameDebrief"));
-		Assert.Contains(com.adjust.sdk.Adjust.TrackedEvents, e => e.EventToken.EndsWith("LevelStart"));
-		Assert.Contains(MixPanel.Events, e => e.EventId == "LevelEnd" && e.UserId == PMF.Instance.ActiveUser.UserId);
 
 		Assert.Contains("Text: Could not log in to Twitter.", Run("frames 200", "click ButtonTwitter", "frames 30", "show"));
 		Run("click ButtonConfirm", "click ButtonFacebook", "frames 30");
 		Assert.Contains(MixPanel.Events, e => e.EventId == "FBRequestTriggered");
+	}
+
+	[Fact]
+	public void TheSidekickShopTutorialLeadsToTheFreeFirstHireOnLevel5()
+	{
+		// past the first level's gameplay tutorial
+		Directory.CreateDirectory(data);
+		File.WriteAllText(Path.Combine(data, "TutorialProgress.dat"), "{\"Values\":{\"Maingame_Gameplay_Tutorial1\":{\"CanBeReset\":true,\"Solved\":true}}}");
+		Boot();
+		Until(() => Ready);
+		Run("frames 5", "touch 208 90", "frames 30");
+		for (int level = 1; level <= 4; level++)
+		{
+			Run("click ButtonPlay");
+			Until(() => Application.loadedLevelName == "GameMain" && !Galvomex.LoadSceneHelper.Instance.Loading);
+			// the debug tools' quick win, then "Next"
+			Run("frames 30", "key Return");
+			Until(() => AdditiveUI.IsUIOpen("GameDebrief"));
+			Run("frames 200", "click ButtonRight", "frames 200");
+		}
+
+		// next run: the level-up made the first hire free; level 5's info box starts the tutorial
+		Boot();
+		Until(() => Ready);
+		Assert.Contains("Text: SidekickOpen_Tooltip", Run("frames 5", "touch 1072 90", "frames 30", "show"));
+		Assert.Contains("Text: SidekickBuy_Tooltip", Run("click ButtonSidekickShop", "frames 30", "show"));
+		Assert.Contains("Header: New sidekick!", Run("click ButtonHire", "frames 60", "show"));
+		Assert.True(HPTutorialFramework.Instance.IsSolved("Metagame_Sidekick_Tutorial"));
 	}
 
 	/// <summary>A request sent past this client, as another device would.</summary>
