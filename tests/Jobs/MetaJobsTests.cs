@@ -4,6 +4,7 @@ using System.Linq;
 using System.Net.Http;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using System.Text.RegularExpressions;
 using System.Threading;
 using Priberen.MobileFramework;
 using UnityEngine;
@@ -220,6 +221,20 @@ public sealed class MetaJobsTests : IDisposable
 		WorldMap();
 		Assert.Contains("Level: 1", Run("click ButtonFriends", "frames 30", "show"));
 		Assert.Single(UnityEngine.Object.FindObjectsOfType<UIFriendItem>());
+	}
+
+	[Fact]
+	public void AnOlderBalancingOnTheDeviceIsReplacedByTheServersAtLogin()
+	{
+		WorldMap();
+		string file = Path.Combine(data, "ClientData", "balancing.json");
+		string served = File.ReadAllText(file);
+		// an older copy: another hash, another value
+		File.WriteAllText(file, Regex.Replace(served, "\"Hash\":\"\\w+\"", "\"Hash\":\"older\"").Replace("100", "101"));
+		Assert.NotEqual(served, File.ReadAllText(file));
+
+		WorldMap();
+		Assert.Equal(served, File.ReadAllText(file));
 	}
 
 	/// <summary>Another player's request, sent past this client.</summary>
