@@ -22,7 +22,13 @@ public static unsafe class Fresh
 		{
 			foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				if (!field.IsLiteral && !field.IsInitOnly)
+				{
+					// an object a static kept for the whole run is never finalized in a real run
+					object kept = field.GetValue(null);
+					if (kept != null && kept.GetType().GetMethod("Finalize", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) != null)
+						GC.SuppressFinalize(kept);
 					field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
+				}
 			// the static initializers run again (reflection's Invoke won't run a type initializer twice)
 			if (type.TypeInitializer != null)
 				((delegate*<void>)type.TypeInitializer.MethodHandle.GetFunctionPointer())();

@@ -308,4 +308,23 @@ public class MainGameJobsTests : IDisposable
 		Run("key Return", "frames 300");
 		Assert.True(HPTutorialFramework.Instance.IsSolved(GameMainTutorialHandler.Level2JokerIntroduce));
 	}
+
+	[Fact]
+	public void Job11_TheSimulatorPlaysByItself_CheatKeysActOnTheGame()
+	{
+		PlayLevel1FromTheWorldMap();
+		Enemy enemy = CombatHandler.Instance.Enemies.Current;
+		Run("key O", "frames 30");
+		Assert.True(enemy.HitPoints < enemy.MaxHitPoints);
+
+		// M: the bot plays at 15 times the speed; M again stops it and leaves through the error screen.
+		Run("key M", "frames 60");
+		Assert.NotNull(GameRepeaterSimulator.Instance);
+		Assert.Equal(15f, Time.timeScale);
+		Assert.True(ScoreHandler.Instance.Score > 0);
+		Run("key M", "frames 10");
+		Assert.Null(GameRepeaterSimulator.Instance);
+		Assert.Equal("MenuError", Application.loadedLevelName);
+		Assert.Equal(1f, Time.timeScale);
+	}
 }
