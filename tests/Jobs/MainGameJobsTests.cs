@@ -327,4 +327,23 @@ public class MainGameJobsTests : IDisposable
 		Assert.Equal("MenuError", Application.loadedLevelName);
 		Assert.Equal(1f, Time.timeScale);
 	}
+
+	[Fact]
+	public void Job6_TheSidekickOfLevel5sTutorialAttacksFromTheBottomRow()
+	{
+		Run(TutorialLevel1);
+		for (int level = 2; level <= 4; level++)
+			Run("click ButtonRight", "frames 200", "click ButtonPlay", "frames 200", "key Return", "frames 300");
+		// The level-up message's reward popup comes first (it has no reward to show).
+		Run("click ButtonRight", "frames 100", "click ButtonClose", "frames 200", "click ButtonPlay", "frames 200");
+		Assert.Equal(5, CoreGameplay.Instance.LevelDataProvider.LevelIndex);
+		Assert.NotNull(BlockWith<SidekickBehaviour>());
+		int sidekickDamage = 0;
+		CombatHandler.Instance.Events.DamageReceivedEvent += (damage, type, enemy) => sidekickDamage += type == CombatHandler.DamageType.SidekickDamage ? damage : 0;
+		// The tutorial's three chains bring the sidekick down to the bottom row.
+		Run("tap 1 4 2 4 3 3 4 3", "frames 100", "tap 0 2 1 2 2 3 2 2 2 1", "frames 100", "tap 1 0 2 0 3 0 3 1 3 2", "frames 200");
+		Assert.True(sidekickDamage > 0);
+		Assert.Null(BlockWith<SidekickBehaviour>());
+		Assert.False(SidekicksHandler.Instance.SidekickCurrentlyAttacking);
+	}
 }
