@@ -13,6 +13,9 @@ public static unsafe class Fresh
 	public static void Start()
 	{
 		EngineHost.Reset();
+		// what the last run left behind is finalized now, while its statics still stand
+		GC.Collect();
+		GC.WaitForPendingFinalizers();
 		var types = new HashSet<Type>();
 		foreach (Assembly assembly in new[] { typeof(CoreGameplay).Assembly, typeof(UIButton).Assembly })
 			foreach (Type type in assembly.GetTypes())
@@ -23,10 +26,9 @@ public static unsafe class Fresh
 			foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				if (!field.IsLiteral && !field.IsInitOnly)
 				{
-					// an object a static kept for the whole run is never finalized in a real run
-					object kept = field.GetValue(null);
-					if (kept != null && kept.GetType().GetMethod("Finalize", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) != null)
-						GC.SuppressFinalize(kept);
+					// an old value's finalizer would run against the fresh statics (SidekickBalancingIO's reaches for the client sync)
+					object old = field.GetValue(null);
+					if (old != null && !field.FieldType.IsValueType) GC.SuppressFinalize(old);
 					field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
 				}
 			// the static initializers run again (reflection's Invoke won't run a type initializer twice)
