@@ -149,7 +149,7 @@ public class MainGameJobsTests : IDisposable
 		Assert.Equal("MenuMain", Application.loadedLevelName);
 	}
 
-	private static Block ComboBlock<T>()
+	private static Block BlockWith<T>()
 	{
 		return GridFinder.AllGridContainer().Select(c => c.Block).FirstOrDefault(b => b != null && b.Behaviour is T);
 	}
@@ -168,7 +168,7 @@ public class MainGameJobsTests : IDisposable
 	{
 		// The tutorial's chain of six spawns a cleaner; its tap clears the blocks around it.
 		Run(TutorialLevel1Chains);
-		Block cleaner = ComboBlock<Cleaner>();
+		Block cleaner = BlockWith<Cleaner>();
 		Assert.NotNull(cleaner);
 		int cleared = 0;
 		CoreGameplay.Instance.Logic.Events.SelectionVisualFlushEvent += (b, source, i, n) => cleared++;
@@ -186,7 +186,7 @@ public class MainGameJobsTests : IDisposable
 		foreach (int length in new[] { 8, 10 })
 		{
 			ChainOf(length);
-			Block combo = length == 8 ? ComboBlock<Darts>() : ComboBlock<Deathstar>();
+			Block combo = length == 8 ? BlockWith<Darts>() : BlockWith<Deathstar>();
 			Assert.NotNull(combo);
 			int score = ScoreHandler.Instance.Score;
 			Run("tap " + combo.BlockPositioner.BoardX + " " + combo.BlockPositioner.BoardY, "frames 100");
@@ -259,5 +259,91 @@ public class MainGameJobsTests : IDisposable
 		Assert.True(AdditiveUI.IsUIOpen("MenuRealmoneyShop"));
 		Assert.Equal(0, CombatHandler.Instance.GlobalStunned);
 		Assert.False(CoreGameplay.Instance.Logic.Events.GameFinished);
+	}
+
+	[Fact]
+	public void Job5_AnItemBoughtInTheInfoBoxComesIntoTheGame_TheJokerMatchesAnyColour()
+	{
+		Run(TutorialLevel1);
+		Run("click ButtonLeft", "frames 200", "touch 208 90", "frames 60");
+		int coins = Coins;
+		Assert.Contains("ItemTooltip: Joker (common)", Run("click ButtonBooster0", "frames 10", "show"));
+		Run("click ButtonPlay", "frames 200");
+		Assert.True(Coins < coins);
+		Assert.Equal(new[] { Items.Type.Joker }, CoreGameplay.Instance.AvatarDataProvider.ActiveItems);
+		Block joker = BlockWith<Joker>();
+		int x = joker.BlockPositioner.BoardX, y = joker.BlockPositioner.BoardY;
+		ColoredBlockBehaviour.ApplyColor(x - 1, y, "Red");
+		ColoredBlockBehaviour.ApplyColor(x + 1, y, "Blue");
+		bool flushed = false;
+		CoreGameplay.Instance.Logic.Events.SelectionFlushEvent += s => flushed = s.Count == 3 && CoreGameplay.Instance.Logic.BlockSelection.CurrentFlushInformation.BlocksFlushed;
+		Run("tap " + (x - 1) + " " + y + " " + x + " " + y + " " + (x + 1) + " " + y, "frames 100");
+		Assert.True(flushed);
+		Assert.Null(BlockWith<Joker>());
+	}
+
+	[Fact]
+	public void Job10_TheTutorialsOfLevels1And2AndOfTheDebrief()
+	{
+		// Level 1: forced chains, the enemy's and the avatar's damage, the first combo block, then the debrief's.
+		Assert.Contains("FirstBubble_Tooltip", Run("show"));
+		Assert.Contains("FirstLongerChain_Tooltip", Run(FirstChain, "frames 200", "show"));
+		Assert.Contains("FirstPlug_Tooltip", Run(TutorialLevel1Chains[2], TutorialLevel1Chains[3], "show"));
+		Assert.Contains("FirstComboblock_Tooltip", Run("touch 100 100", "frames 30", "show"));
+		Assert.Contains("AfterComboblock_Tooltip", Run(TutorialLevel1Cleaner[0], TutorialLevel1Cleaner[1], "show"));
+		// The debrief's tutorial leaves only its world-map button open (its tooltip queues behind one still shown).
+		Run(TutorialLevel1Cleaner.Skip(2).ToArray());
+		Assert.True(AdditiveUI.IsUIOpen("GameDebrief"));
+		Assert.True(TutorialUIHandler.Instance.Script.InputLocked);
+		Assert.True(HPTutorialFramework.Instance.IsSolved(GameMainTutorialHandler.MaingameGameplayTutorialKey));
+
+		// Level 2: the Joker's, with a legendary Joker brought in at the top and only its chain allowed.
+		Assert.Contains("FirstJoker_Tooltip", Run("click ButtonRight", "frames 200", "click ButtonPlay", "frames 200", "show"));
+		Assert.IsType<Joker>(CoreGameplay.Instance.Grid.GetBlock(3, 5).Behaviour);
+		Assert.Contains(Items.Type.Joker, CoreGameplay.Instance.AvatarDataProvider.ActiveItems);
+		ChainOf(3);
+		Assert.Equal(0, ScoreHandler.Instance.Score);
+		Assert.Equal(CombatHandler.Instance.Enemies.Current.MaxHitPoints, CombatHandler.Instance.Enemies.Current.HitPoints);
+		Assert.False(HPTutorialFramework.Instance.IsSolved(GameMainTutorialHandler.Level2JokerIntroduce));
+		Run("key Return", "frames 300");
+		Assert.True(HPTutorialFramework.Instance.IsSolved(GameMainTutorialHandler.Level2JokerIntroduce));
+	}
+
+	[Fact]
+	public void Job11_TheSimulatorPlaysByItself_CheatKeysActOnTheGame()
+	{
+		PlayLevel1FromTheWorldMap();
+		Enemy enemy = CombatHandler.Instance.Enemies.Current;
+		Run("key O", "frames 30");
+		Assert.True(enemy.HitPoints < enemy.MaxHitPoints);
+
+		// M: the bot plays at 15 times the speed; M again stops it and leaves through the error screen.
+		Run("key M", "frames 60");
+		Assert.NotNull(GameRepeaterSimulator.Instance);
+		Assert.Equal(15f, Time.timeScale);
+		Assert.True(ScoreHandler.Instance.Score > 0);
+		Run("key M", "frames 10");
+		Assert.Null(GameRepeaterSimulator.Instance);
+		Assert.Equal("MenuError", Application.loadedLevelName);
+		Assert.Equal(1f, Time.timeScale);
+	}
+
+	[Fact]
+	public void Job6_TheSidekickOfLevel5sTutorialAttacksFromTheBottomRow()
+	{
+		Run(TutorialLevel1);
+		for (int level = 2; level <= 4; level++)
+			Run("click ButtonRight", "frames 200", "click ButtonPlay", "frames 200", "key Return", "frames 300");
+		// The level-up message's reward popup comes first (it has no reward to show).
+		Run("click ButtonRight", "frames 100", "click ButtonClose", "frames 200", "click ButtonPlay", "frames 200");
+		Assert.Equal(5, CoreGameplay.Instance.LevelDataProvider.LevelIndex);
+		Assert.NotNull(BlockWith<SidekickBehaviour>());
+		int sidekickDamage = 0;
+		CombatHandler.Instance.Events.DamageReceivedEvent += (damage, type, enemy) => sidekickDamage += type == CombatHandler.DamageType.SidekickDamage ? damage : 0;
+		// The tutorial's three chains bring the sidekick down to the bottom row.
+		Run("tap 1 4 2 4 3 3 4 3", "frames 100", "tap 0 2 1 2 2 3 2 2 2 1", "frames 100", "tap 1 0 2 0 3 0 3 1 3 2", "frames 200");
+		Assert.True(sidekickDamage > 0);
+		Assert.Null(BlockWith<SidekickBehaviour>());
+		Assert.False(SidekicksHandler.Instance.SidekickCurrentlyAttacking);
 	}
 }
