@@ -334,8 +334,8 @@ public class MainGameJobsTests : IDisposable
 		Run(TutorialLevel1);
 		for (int level = 2; level <= 4; level++)
 			Run("click ButtonRight", "frames 200", "click ButtonPlay", "frames 200", "key Return", "frames 300");
-		// The level-up message's reward popup comes first (it has no reward to show).
-		Run("click ButtonRight", "frames 100", "click ButtonClose", "frames 200", "click ButtonPlay", "frames 200");
+		// The level-up message waits for its free sidekick (the reward popup shows only messages with a reward).
+		Run("click ButtonRight", "frames 200", "click ButtonPlay", "frames 200");
 		Assert.Equal(5, CoreGameplay.Instance.LevelDataProvider.LevelIndex);
 		Assert.NotNull(BlockWith<SidekickBehaviour>());
 		int sidekickDamage = 0;
