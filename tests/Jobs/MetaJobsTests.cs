@@ -237,6 +237,19 @@ public sealed class MetaJobsTests : IDisposable
 		Assert.Equal(served, File.ReadAllText(file));
 	}
 
+	[Fact]
+	public void SharingAWonLevelOnTwitterFailsToLogInAndTheGameSaysSo()
+	{
+		Boot();
+		Until(() => Ready && Application.loadedLevelName == "GameMain");
+		Run("frames 30", "key Return");
+		Until(() => AdditiveUI.IsUIOpen("GameDebrief"));
+		Assert.Contains("Header: Level 1 won!", Run("frames 200", "show"));
+		Run("click ButtonTwitter");
+		Until(() => AdditiveUI.IsUIOpen(HP.Scenes.Popup));
+		Assert.Contains("Text: Could not log in to Twitter.", Run("show"));
+	}
+
 	/// <summary>Another player's request, sent past this client.</summary>
 	JObject Post(string action, string session, object body)
 	{
