@@ -308,4 +308,42 @@ public class MainGameJobsTests : IDisposable
 		Run("key Return", "frames 300");
 		Assert.True(HPTutorialFramework.Instance.IsSolved(GameMainTutorialHandler.Level2JokerIntroduce));
 	}
+
+	[Fact]
+	public void Job11_TheSimulatorPlaysByItself_CheatKeysActOnTheGame()
+	{
+		PlayLevel1FromTheWorldMap();
+		Enemy enemy = CombatHandler.Instance.Enemies.Current;
+		Run("key O", "frames 30");
+		Assert.True(enemy.HitPoints < enemy.MaxHitPoints);
+
+		// M: the bot plays at 15 times the speed; M again stops it and leaves through the error screen.
+		Run("key M", "frames 60");
+		Assert.NotNull(GameRepeaterSimulator.Instance);
+		Assert.Equal(15f, Time.timeScale);
+		Assert.True(ScoreHandler.Instance.Score > 0);
+		Run("key M", "frames 10");
+		Assert.Null(GameRepeaterSimulator.Instance);
+		Assert.Equal("MenuError", Application.loadedLevelName);
+		Assert.Equal(1f, Time.timeScale);
+	}
+
+	[Fact]
+	public void Job6_TheSidekickOfLevel5sTutorialAttacksFromTheBottomRow()
+	{
+		Run(TutorialLevel1);
+		for (int level = 2; level <= 4; level++)
+			Run("click ButtonRight", "frames 200", "click ButtonPlay", "frames 200", "key Return", "frames 300");
+		// The level-up message waits for its free sidekick (the reward popup shows only messages with a reward).
+		Run("click ButtonRight", "frames 200", "click ButtonPlay", "frames 200");
+		Assert.Equal(5, CoreGameplay.Instance.LevelDataProvider.LevelIndex);
+		Assert.NotNull(BlockWith<SidekickBehaviour>());
+		int sidekickDamage = 0;
+		CombatHandler.Instance.Events.DamageReceivedEvent += (damage, type, enemy) => sidekickDamage += type == CombatHandler.DamageType.SidekickDamage ? damage : 0;
+		// The tutorial's three chains bring the sidekick down to the bottom row.
+		Run("tap 1 4 2 4 3 3 4 3", "frames 100", "tap 0 2 1 2 2 3 2 2 2 1", "frames 100", "tap 1 0 2 0 3 0 3 1 3 2", "frames 200");
+		Assert.True(sidekickDamage > 0);
+		Assert.Null(BlockWith<SidekickBehaviour>());
+		Assert.False(SidekicksHandler.Instance.SidekickCurrentlyAttacking);
+	}
 }
