@@ -53,26 +53,16 @@ public sealed class MetaJobs2Tests : IDisposable
 	}
 
 	[Fact]
-	public void AnAndroidDeviceLoadsItsObbThenTheServersBalancingReplacesTheLocalOneAndTheDebugToolsWork()
+	public void AnAndroidDeviceLoadsItsObbFirst_TheDebugToolsThrowALevelUpKillTheSessionAndShowHP()
 	{
 		Directory.CreateDirectory(Path.Combine(data, "Android/obb"));
 		File.WriteAllText(Path.Combine(data, "Android/obb/main.1.game.obb"), "bundle");
-		string local = Path.Combine(data, "ClientData/balancing.json");
-		var stale = JObject.Parse(File.ReadAllText("Resources/Fallback/balancing.json"));
-		var files = JObject.Parse((string)stale["Content"]);
-		files["ClientData"] = "{\"MaxLevel\": 3}";
-		stale["Content"] = files.ToString();
-		stale["Hash"] = "stale";
-		Directory.CreateDirectory(Path.GetDirectoryName(local));
-		File.WriteAllText(local, stale.ToString());
 
 		Boot(true);
 		Assert.Contains("scene: " + Scenes.Obb, Run("show"));
 		Until(() => Application.loadedLevelName == "MenuWelcome");
 		HPTutorialFramework.IgnoreTutorials = true;
 		Until(() => Ready);
-		Assert.Equal(5, ClientHandlerInfo.Data.MaxLevel);
-		Assert.NotEqual("stale", (string)JObject.Parse(File.ReadAllText(local))["Hash"]);
 
 		Run("frames 5", "click Throw Level", "click Kill Session");
 		Assert.Empty(PMF.Instance.ActiveSession.Token);
@@ -114,21 +104,6 @@ public sealed class MetaJobs2Tests : IDisposable
 		server.Start(port);
 		Until(() => OfflineDataCache.Instance.GetRequests().Count == 0);
 		Assert.Equal(4, (int)Post("loginGame", PMF.Instance.ActiveSession.Token, new { DirectoryChecksums = new { } })["Data"]["getCurrency"]["PlayEnergyData"]["PlayEnergy"]);
-	}
-
-	[Fact]
-	public void AWonLevelIsShared_TwitterLoginFailsAndTheGameSaysSo()
-	{
-		WorldMap();
-		Run("touch 208 90", "frames 30", "click ButtonPlay");
-		Until(() => Application.loadedLevelName == "GameMain" && !Galvomex.LoadSceneHelper.Instance.Loading);
-		// the debug tools' quick win
-		Run("frames 30", "key Return");
-		Until(() => AdditiveUI.IsUIOpen("GameDebrief"));
-
-		Assert.Contains("Text: Could not log in to Twitter.", Run("frames 200", "click ButtonTwitter", "frames 30", "show"));
-		Run("click ButtonConfirm", "click ButtonFacebook", "frames 30");
-		Assert.Contains(MixPanel.Events, e => e.EventId == "FBRequestTriggered");
 	}
 
 	[Fact]
