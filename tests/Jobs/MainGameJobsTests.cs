@@ -261,16 +261,40 @@ public class MainGameJobsTests : IDisposable
 		Assert.False(CoreGameplay.Instance.Logic.Events.GameFinished);
 	}
 
+	// The program started again on the same device: the same data folder, the same server.
+	private static void RestartProgram()
+	{
+		string data = EngineHost.PersistentDataPath, server = PMF.ServerAddress;
+		Fresh.Start();
+		EngineHost.PersistentDataPath = data;
+		PMF.ServerAddress = server;
+		Program.Boot();
+		Run("frames 300");
+	}
+
 	[Fact]
-	public void Job5_AnItemBoughtInTheInfoBoxComesIntoTheGame_TheJokerMatchesAnyColour()
+	public void Job5_ItemsFromTheInfoBoxAndTheOfferAtTheStartComeIntoTheGame_TheJokerMatchesAnyColour()
 	{
 		Run(TutorialLevel1);
-		Run("click ButtonLeft", "frames 200", "touch 208 90", "frames 60");
+		for (int level = 2; level <= 3; level++)
+			Run("click ButtonRight", "frames 200", "click ButtonPlay", "frames 200", "key Return", "frames 300");
+		// Level 4's info box: a Joker bought for its slot comes into the game; then the level is left.
 		int coins = Coins;
-		Assert.Contains("ItemTooltip: Joker (common)", Run("click ButtonBooster0", "frames 10", "show"));
+		Assert.Contains("ItemTooltip: Joker (common)", Run("click ButtonRight", "frames 200", "click ButtonBooster0", "frames 10", "show"));
 		Run("click ButtonPlay", "frames 200");
 		Assert.True(Coins < coins);
 		Assert.Equal(new[] { Items.Type.Joker }, CoreGameplay.Instance.AvatarDataProvider.ActiveItems);
+		Run("click ButtonPause", "frames 10", "click ButtonWorldmap", "frames 10", "click ButtonConfirm", "frames 200");
+
+		// Level 4 is the highest at the program's next start: its free offer comes at the level's start.
+		RestartProgram();
+		coins = Coins;
+		Assert.Contains("Title: A free item!", Run("touch 856 90", "frames 60", "click ButtonPlay", "frames 200", "show"));
+		Assert.Null(ItemsHandler.Instance.GetActive(typeof(JokerItemHandler)));
+		Run("click ButtonConfirm", "frames 60");
+		Assert.NotNull(ItemsHandler.Instance.GetActive(typeof(JokerItemHandler)));
+		Assert.Equal(coins, Coins);
+
 		Block joker = BlockWith<Joker>();
 		int x = joker.BlockPositioner.BoardX, y = joker.BlockPositioner.BoardY;
 		ColoredBlockBehaviour.ApplyColor(x - 1, y, "Red");
@@ -279,7 +303,6 @@ public class MainGameJobsTests : IDisposable
 		CoreGameplay.Instance.Logic.Events.SelectionFlushEvent += s => flushed = s.Count == 3 && CoreGameplay.Instance.Logic.BlockSelection.CurrentFlushInformation.BlocksFlushed;
 		Run("tap " + (x - 1) + " " + y + " " + x + " " + y + " " + (x + 1) + " " + y, "frames 100");
 		Assert.True(flushed);
-		Assert.Null(BlockWith<Joker>());
 	}
 
 	[Fact]
