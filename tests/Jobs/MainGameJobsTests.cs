@@ -339,6 +339,13 @@ public class MainGameJobsTests : IDisposable
 		Enemy enemy = CombatHandler.Instance.Enemies.Current;
 		Run("key O", "frames 30");
 		Assert.True(enemy.HitPoints < enemy.MaxHitPoints);
+		// I: the avatar takes 10 (a lethal hit leaves one point while extra moves are on offer);
+		// single taps on the bottom row's cells 0, 2, 4 and 6 heal a quarter.
+		Avatar avatar = CombatHandler.Instance.Avatar;
+		Run("key I", "frames 5");
+		Assert.Equal(1, avatar.HitPoints);
+		Run("tap 0 0", "tap 2 0", "tap 4 0", "tap 6 0", "frames 5");
+		Assert.Equal(1 + avatar.MaxHitPoints / 4, avatar.HitPoints);
 
 		// M: the bot plays at 15 times the speed; M again stops it and leaves through the error screen.
 		Run("key M", "frames 60");
