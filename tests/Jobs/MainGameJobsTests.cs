@@ -356,6 +356,14 @@ public class MainGameJobsTests : IDisposable
 		Assert.Null(GameRepeaterSimulator.Instance);
 		Assert.Equal("MenuError", Application.loadedLevelName);
 		Assert.Equal(1f, Time.timeScale);
+
+		// Comma, in a level of the program started again: the same with the player's own hands, at normal speed, with the HUD.
+		RestartProgram();
+		Run("touch 208 90", "frames 60", "click ButtonPlay", "frames 200", "key Comma", "frames 30");
+		Assert.NotNull(GameRepeaterSimulator.Instance);
+		Assert.Equal(1f, Time.timeScale);
+		Assert.Contains("EnemyCount: 1/1", Run("show"));
+		Assert.Equal(0, ScoreHandler.Instance.Score);
 	}
 
 	[Fact]
