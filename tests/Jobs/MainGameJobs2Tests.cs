@@ -1,0 +1,77 @@
+using System;
+using System.IO;
+using Priberen.MobileFramework;
+using UnityEngine;
+using Xunit;
+
+// More of the main game's jobs as a player does them: a new guest started as the program starts,
+// played with the start's typed commands against the server stand-in.
+public class MainGameJobs2Tests : IDisposable
+{
+	private readonly GameServerStub.Server m_server = new GameServerStub.Server();
+
+	public MainGameJobs2Tests()
+	{
+		Fresh.Start();
+		EngineHost.PersistentDataPath = Directory.CreateTempSubdirectory("jobs2").FullName;
+		PMF.ServerAddress = "http://127.0.0.1:" + m_server.Start(0) + "/";
+		Program.Boot();
+		Run("frames 200");
+	}
+
+	public void Dispose()
+	{
+		m_server.Stop();
+	}
+
+	private static string Run(params string[] lines)
+	{
+		StringWriter output = new StringWriter();
+		foreach (string line in lines)
+			Commands.Execute(line, output);
+		return output.ToString();
+	}
+
+	// Level 1 won at once with the quick-win key, then played again from the world map, where its tutorial is over.
+	private static void ReplayLevel1()
+	{
+		Run("key Return", "frames 300", "click ButtonLeft", "frames 200", "touch 208 90", "frames 60", "click ButtonPlay", "frames 200");
+		Assert.Equal(1, CoreGameplay.Instance.LevelDataProvider.LevelIndex);
+	}
+
+	[Fact]
+	public void Job11_CheatKeysAndTapPatterns_KeyMPlaysGamesByItselfAndPrintsItsLog()
+	{
+		ReplayLevel1();
+		Avatar avatar = CombatHandler.Instance.Avatar;
+		Run("key I", "frames 5");
+		int hp = avatar.HitPoints;
+		Assert.True(hp < avatar.MaxHitPoints);
+		// four single taps along the bottom row heal a quarter
+		Run("tap 0 0", "tap 2 0", "tap 4 0", "tap 6 0", "frames 10");
+		Assert.Equal(hp + avatar.MaxHitPoints / 4, avatar.HitPoints);
+
+		StringWriter log = new StringWriter();
+		TextWriter console = Console.Out;
+		Console.SetOut(log);
+		try
+		{
+			Run("key M");
+			// a tooltip that introduces the first cleaner waits for a tap
+			for (int i = 0; i < 3 && !log.ToString().Contains("Games: 2"); i++)
+				if (EngineHost.RunUntil(() => log.ToString().Contains("Games: 2") || CoreGameplay.Instance.CustomTime.Logic.TimeScale == 0, 3000))
+					Run("touch 100 100");
+			Assert.Contains("Games: 2 Wins: ", log.ToString());
+		}
+		finally
+		{
+			Console.SetOut(console);
+		}
+		Assert.Contains("Simulation started.", log.ToString());
+		Assert.Equal(15f, Time.timeScale);
+		Run("key M", "frames 10");
+		Assert.Equal("MenuError", Application.loadedLevelName);
+		Assert.Null(GameRepeaterSimulator.Instance);
+		Assert.Equal(1f, Time.timeScale);
+	}
+}
