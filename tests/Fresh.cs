@@ -12,6 +12,15 @@ public static unsafe class Fresh
 {
 	public static void Start()
 	{
+		Reset();
+		// the last run's objects are finalized now, not amid the next run (their finalizers reach the singletons)
+		GC.Collect();
+		GC.WaitForPendingFinalizers();
+		Reset();
+	}
+
+	static void Reset()
+	{
 		EngineHost.Reset();
 		var types = new HashSet<Type>();
 		foreach (Assembly assembly in new[] { typeof(CoreGameplay).Assembly, typeof(UIButton).Assembly })
