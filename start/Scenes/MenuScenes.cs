@@ -497,6 +497,7 @@ public static class MenuScenes
 		{
 			UIButton button = Button("Button" + side, panel);
 			Set(debrief, "m_button" + side, button);
+			if (side == "Left") Notify(button, TutorialUIHandler.UIElement.WorldMapDebriefButton);
 			Set(debrief, "m_labelBtn" + side, button.transform.Find("Label").GetComponent<UILabel>());
 		}
 

@@ -74,4 +74,39 @@ public class MainGameJobs2Tests : IDisposable
 		Assert.Null(GameRepeaterSimulator.Instance);
 		Assert.Equal(1f, Time.timeScale);
 	}
+
+	private static readonly string[] NextLevel = { "click ButtonRight", "frames 200", "click ButtonPlay", "frames 300" };
+
+	[Fact]
+	public void Job10_TutorialsOfLevels1235AndTheDebrief()
+	{
+		// Level 1: two forced chains, the combo block's tap, the tooltips closed by taps; a chain off the script is refused.
+		Assert.Contains("FirstBubble_Tooltip", Run("tap 1 1 1 2 2 2", "frames 30", "show"));
+		Assert.Equal(0, ScoreHandler.Instance.Score);
+		Assert.Contains("FirstLongerChain_Tooltip", Run("tap 1 2 2 2 3 1", "frames 200", "show"));
+		Assert.Contains("FirstPlug_Tooltip", Run("tap 1 1 2 1 3 1 4 2 5 2 6 3", "frames 120", "show"));
+		Assert.Contains("FirstComboblock_Tooltip", Run("touch 100 100", "frames 30", "show"));
+		Run("tap 6 3", "frames 150", "touch 100 100", "frames 80", "touch 100 100", "frames 100");
+		// The debrief's tutorial points at the world map button.
+		string debrief = Run("frames 100", "show");
+		Assert.Contains("Header: Level 1 won!", debrief);
+		Assert.Contains("FinishGame_Tooltip", debrief);
+		// Level 2 starts at once from the world map, with its joker at the top of the middle column.
+		Run("click ButtonLeft", "frames 300", "touch 424 90", "frames 100");
+		Assert.Contains("FirstJoker_Tooltip", Run("show"));
+		Assert.IsType<Joker>(CoreGameplay.Instance.Grid.GetBlock(3, 5).Behaviour);
+		Run("key Return", "frames 300");
+		Run(NextLevel);
+		Assert.Contains("FevertimeStart_Tooltip", Run("show"));
+		Assert.True(GameStateHandler.Instance.FeverTime.DontFinishFever);
+		Run("key Return", "frames 300");
+		Run(NextLevel);
+		Run("key Return", "frames 300", "key Escape", "frames 100");
+		Run(NextLevel);
+		// Level 5: the sidekick's tooltip stays over three forced chains.
+		Assert.Equal(5, CoreGameplay.Instance.LevelDataProvider.LevelIndex);
+		Assert.Contains("Sidekick_Tooltip", Run("tap 1 4 2 4 3 3 4 3", "frames 200", "tap 0 2 1 2 2 3 2 2 2 1", "frames 200", "show"));
+		Assert.DoesNotContain("Sidekick_Tooltip", Run("tap 1 0 2 0 3 0 3 1 3 2", "frames 200", "show"));
+		Assert.True(ScoreHandler.Instance.Score > 0);
+	}
 }
