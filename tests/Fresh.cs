@@ -12,16 +12,10 @@ public static unsafe class Fresh
 {
 	public static void Start()
 	{
-		Reset();
-		// the last run's objects are finalized now, not amid the next run (their finalizers reach the singletons)
+		EngineHost.Reset();
+		// what the last run left behind is finalized now, while its statics still stand
 		GC.Collect();
 		GC.WaitForPendingFinalizers();
-		Reset();
-	}
-
-	static void Reset()
-	{
-		EngineHost.Reset();
 		var types = new HashSet<Type>();
 		foreach (Assembly assembly in new[] { typeof(CoreGameplay).Assembly, typeof(UIButton).Assembly })
 			foreach (Type type in assembly.GetTypes())
@@ -31,7 +25,12 @@ public static unsafe class Fresh
 		{
 			foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				if (!field.IsLiteral && !field.IsInitOnly)
+				{
+					// an old value's finalizer would run against the fresh statics (SidekickBalancingIO's reaches for the client sync)
+					object old = field.GetValue(null);
+					if (old != null && !field.FieldType.IsValueType) GC.SuppressFinalize(old);
 					field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
+				}
 			// the static initializers run again (reflection's Invoke won't run a type initializer twice)
 			if (type.TypeInitializer != null)
 				((delegate*<void>)type.TypeInitializer.MethodHandle.GetFunctionPointer())();

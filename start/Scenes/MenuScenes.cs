@@ -38,6 +38,7 @@ public static class MenuScenes
 		EngineHost.RegisterPrefab("MenuWorldmap/WorldmapAvatar", () => BuildWorldmapFriend("WorldmapAvatar"));
 		EngineHost.RegisterPrefab("MenuWorldmap/WorldmapFriend", () => BuildWorldmapFriend("WorldmapFriend"));
 		EngineHost.RegisterPrefab("MenuWorldmap/SidekickCage", BuildSidekickCage);
+		EngineHost.RegisterPrefab("MenuWorldmap/FX/FX_Worldmap_LevelUnlock", () => Go("FX_Worldmap_LevelUnlock"));
 	}
 
 	#region Helpers
@@ -497,8 +498,9 @@ public static class MenuScenes
 		{
 			UIButton button = Button("Button" + side, panel);
 			Set(debrief, "m_button" + side, button);
-			if (side == "Left") Notify(button, TutorialUIHandler.UIElement.WorldMapDebriefButton);
 			Set(debrief, "m_labelBtn" + side, button.transform.Find("Label").GetComponent<UILabel>());
+			if (side == "Left")
+				Notify(button, TutorialUIHandler.UIElement.WorldMapDebriefButton);
 		}
 
 		GameObject won = Go("Won", panel);
