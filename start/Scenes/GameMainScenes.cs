@@ -214,7 +214,7 @@ public static class GameMainScenes
 		EngineHost.SetPrivateField(new GameObject("ItemOffer").AddComponent<ItemOffer>(), "m_shopItemsAtlas", EngineHost.CreatePrefab(() => new GameObject("ShopItemsAtlas").AddComponent<UIAtlas>().gameObject).GetComponent<UIAtlas>());
 		new GameObject("Cheats").AddComponent<GameMainCheatHandler>();
 		// Played from the world map, the scene holds the HUD.
-		if (ClientHandler.Instance != null && ClientHandler.Instance.MainGameClient.LevelToLoad != 0 && GameRepeaterSimulator.Instance == null)
+		if (ClientHandler.Instance != null && ClientHandler.Instance.MainGameClient.LevelToLoad != 0)
 			MenuScenes.BuildGameUI();
 	}
 
