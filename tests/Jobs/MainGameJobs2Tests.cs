@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Priberen.MobileFramework;
 using UnityEngine;
 using Xunit;
@@ -74,7 +75,7 @@ public class MainGameJobs2Tests : IDisposable
 	private static readonly string[] NextLevel = { "click ButtonRight", "frames 200", "click ButtonPlay", "frames 300" };
 
 	[Fact]
-	public void Job10_TheTutorialsOfLevels3And5()
+	public void Job10_Job6_TheTutorialsOfLevels3And5_TheSidekickTheirChainsBringDownAttacks()
 	{
 		// Level 1 and 2 won at once with the quick-win key (their tutorials: the other jobs test).
 		Run("key Return", "frames 300");
@@ -89,8 +90,17 @@ public class MainGameJobs2Tests : IDisposable
 		Run(NextLevel);
 		// Level 5: the sidekick's tooltip stays over three forced chains.
 		Assert.Equal(5, CoreGameplay.Instance.LevelDataProvider.LevelIndex);
+		Block sidekick = GridFinder.AllBlocks().First(b => b.Behaviour is SidekickBehaviour);
+		Enemy enemy = CombatHandler.Instance.Enemies.Current;
+		int attacks = 0, hp = 0;
+		SidekicksHandler.Instance.Events.SideKickStartsAttackEvent += s => { attacks++; hp = enemy.HitPoints; };
 		Assert.Contains("Sidekick_Tooltip", Run("tap 1 4 2 4 3 3 4 3", "frames 200", "tap 0 2 1 2 2 3 2 2 2 1", "frames 200", "show"));
 		Assert.DoesNotContain("Sidekick_Tooltip", Run("tap 1 0 2 0 3 0 3 1 3 2", "frames 200", "show"));
-		Assert.True(ScoreHandler.Instance.Score > 0);
+		// Job 6: the chains brought the sidekick to the bottom row; its attack hit the enemy and the board is free again.
+		Assert.Equal(1, attacks);
+		Assert.False(sidekick);
+		Assert.True(enemy.HitPoints < hp);
+		Assert.False(SidekicksHandler.Instance.SidekickCurrentlyFighting);
+		Assert.False(CoreGameplay.Instance.Logic.BlockSelection.Lock);
 	}
 }
