@@ -103,4 +103,28 @@ public class MainGameJobs2Tests : IDisposable
 		Assert.False(SidekicksHandler.Instance.SidekickCurrentlyFighting);
 		Assert.False(CoreGameplay.Instance.Logic.BlockSelection.Lock);
 	}
+
+	[Fact]
+	public void Job5_AColorKillerBoughtInLevel5sInfoBoxTakesGreenOffTheBoard()
+	{
+		Run("key Return", "frames 300");
+		Run(NextLevel);
+		Run("key Return", "frames 300");
+		Run(NextLevel);
+		Run("key Return", "frames 300");
+		Run(NextLevel);
+		Run("key Return", "frames 300", "key Escape", "frames 100", "click ButtonRight", "frames 200");
+		int coins = ClientHandler.Instance.Currency.CurrentCurrency.SoftCurrency;
+		Assert.Contains("ItemTooltip: Color Killer (common)", Run("click ButtonBooster1", "frames 10", "show"));
+		Run("click ButtonPlay", "frames 300");
+		Assert.Equal(5, CoreGameplay.Instance.LevelDataProvider.LevelIndex);
+		Assert.True(ClientHandler.Instance.Currency.CurrentCurrency.SoftCurrency < coins);
+		Assert.Equal(new[] { Items.Type.ColorKiller }, CoreGameplay.Instance.AvatarDataProvider.ActiveItems);
+		// No green block on the board or falling in, while its munition lasts: each chain uses one.
+		int used = 0;
+		ItemsHandler.Instance.Events.OnColorKillerMunitionChange += (n, max) => used = n;
+		Run("tap 1 4 2 4 3 3 4 3", "frames 200");
+		Assert.Equal(1, used);
+		Assert.DoesNotContain(GridFinder.AllBlocks(), b => b.Color != null && b.Color.Color == BlockColor.ColorTypes.Green);
+	}
 }
