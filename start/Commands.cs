@@ -45,10 +45,15 @@ public static class Commands
 
 	static void Click(string name, TextWriter output)
 	{
-		GameObject button = UnityEngine.Object.FindObjectsOfType<GameObject>().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
+		// the newest of that name: a popup's button before the screen's under it
+		GameObject button = UnityEngine.Object.FindObjectsOfType<GameObject>().LastOrDefault(g => g.name == name && g.activeInHierarchy);
 		if(button == null)
 		{
-			output.WriteLine("no active object named " + name);
+			// else a button the scripts draw with the immediate-mode GUI (OnGUI), found by its text
+			if(!EngineHost.PressGUIButton(name))
+				output.WriteLine("no active object named " + name);
+			else
+				EngineHost.RunFrames(2);
 			return;
 		}
 		// as a touch on it: NGUI buttons run their onClick, dfGUI controls raise Click

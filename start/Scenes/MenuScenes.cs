@@ -11,6 +11,8 @@ public static class MenuScenes
 	// With the orthographic camera (size 5) at 1280x720 that puts level i at screen pixel
 	// (640 + ((i-1)%5 - 2) * 216, 90 + ((i-1)/5%4) * 180): level 1 at (208, 90), level 2 at (424, 90).
 	public const int WorldmapLevels = 40;
+	// The messages the reward popup shows: those with a reward (a level-up waits for its free sidekick, a gift request for its answer).
+	private const MessageInbox.MessageType RewardMessages = MessageInbox.MessageType.Gift | MessageInbox.MessageType.Challenge | MessageInbox.MessageType.Tournament | MessageInbox.MessageType.Other;
 	private const float LevelSpacingZ = 8f;
 
 	public static void Register()
@@ -23,6 +25,7 @@ public static class MenuScenes
 			EngineHost.RegisterPrefab("MenuTutorial/Tutorial/" + tooltip, () => BuildTooltip(tooltip));
 		EngineHost.RegisterPrefab("MenuTutorial/Tutorial/Tutorial_Pointer", BuildPointer);
 		EngineHost.RegisterScene("MenuWelcome", BuildWelcome);
+		EngineHost.RegisterScene(Scenes.Obb, () => Go("ObbDownloader").AddComponent<AndroidObbDownloader>());
 		EngineHost.RegisterScene(HP.Scenes.WorldMap, BuildWorldmap);
 		EngineHost.RegisterScene(HP.Scenes.Shop, BuildShop);
 		EngineHost.RegisterScene(HP.Scenes.GameUI, BuildGameUI);
@@ -191,14 +194,15 @@ public static class MenuScenes
 	{
 		GameObject panel;
 		UISidekickShop shop = AdditiveRoot<UISidekickShop>("SidekickShop", true, false, out panel);
-		TutorialUIElementNotifier opened = panel.AddComponent<TutorialUIElementNotifier>();
-		opened.Element = TutorialUIHandler.UIElement.SidekickSelectArea;
-		opened.SendsEvent = true;
-		opened.Event = TutorialUIHandler.UIEvent.SidekickShopOpen;
 		GameObject sidekicks = Go("Sidekicks", panel);
 		sidekicks.SetActive(false);
 		Set(shop, "sidekicksContainer", sidekicks);
 		BuildSidekickShopContent(sidekicks);
+		// the select area, shown with the sidekicks once the shop has its data (after the buy button)
+		TutorialUIElementNotifier opened = Go("SelectArea", sidekicks).AddComponent<TutorialUIElementNotifier>();
+		opened.Element = TutorialUIHandler.UIElement.SidekickSelectArea;
+		opened.SendsEvent = true;
+		opened.Event = TutorialUIHandler.UIEvent.SidekickShopOpen;
 		Button("ButtonClose", panel, shop.CloseThis);
 	}
 
@@ -230,7 +234,7 @@ public static class MenuScenes
 	{
 		Go("PMF").AddComponent<Priberen.MobileFramework.PMF>();
 		GameObject welcome = Go("Welcome");
-		welcome.AddComponent<OnlineRequestSwitch>();
+		Set(welcome.AddComponent<OnlineRequestSwitch>(), "useOnlineRequest", !Scenes.OfflineCache);
 		welcome.AddComponent<smpGetSavedVolumes>();
 		welcome.AddComponent<WaitForLogIn>();
 		TutorialLevelStarter starter = welcome.AddComponent<TutorialLevelStarter>();
@@ -251,7 +255,7 @@ public static class MenuScenes
 		ui.AddComponent<MainUI>();
 		ui.AddComponent<UIBackButtonFunctionality>();
 		UICheckMessageReward messages = ui.AddComponent<UICheckMessageReward>();
-		Set(messages, "m_messageFlags", Enum.ToObject(typeof(MessageInbox.MessageType), -1));
+		Set(messages, "m_messageFlags", RewardMessages);
 		GameObject hud = Add<UIPanel>("HUD", ui).gameObject;
 		UIMainHandler mainHandler = ui.AddComponent<UIMainHandler>();
 		Set(mainHandler, "m_panels", new GameObject[] { hud });
@@ -447,6 +451,12 @@ public static class MenuScenes
 		combatText.ScoreLabelPrefab = EngineHost.CreatePrefab(() => CombatTextLabel("ScoreText")).GetComponent<UICombatTextLabel>();
 		combatText.EnemyDamageLabelPrefab = EngineHost.CreatePrefab(() => CombatTextLabel("EnemyDamageText")).GetComponent<UICombatTextLabel>();
 		combatText.AvatarDamageLabelPrefab = EngineHost.CreatePrefab(() => CombatTextLabel("AvatarDamageText")).GetComponent<UICombatTextLabel>();
+		foreach (string debug in CheatHandler.ActiveDebug ? new[] { "AvatarHP", "EnemyHP", "EnemyAttack" } : new string[0])
+		{
+			UIHPDebug hp = Label(debug, gamePanel.gameObject).gameObject.AddComponent<UIHPDebug>();
+			hp.IsAvatar = debug == "AvatarHP";
+			hp.ShowAttack = debug == "EnemyAttack";
+		}
 		UIGlowHandler glow = gamePanel.gameObject.AddComponent<UIGlowHandler>();
 		glow.GlowToActivate = Go("LowHealthGlow", gamePanel.gameObject);
 		glow.GlowToActivate.SetActive(false);
@@ -492,7 +502,7 @@ public static class MenuScenes
 		GameObject panel;
 		UIDebrief debrief = AdditiveRoot<UIDebrief>("Debrief", false, false, out panel);
 		UICheckMessageReward messages = debrief.gameObject.AddComponent<UICheckMessageReward>();
-		Set(messages, "m_messageFlags", Enum.ToObject(typeof(MessageInbox.MessageType), -1));
+		Set(messages, "m_messageFlags", RewardMessages);
 		Set(debrief, "m_labelHeader", Label("Header", panel));
 		foreach (string side in new[] { "Left", "Center", "Right" })
 		{

@@ -1,0 +1,150 @@
+using System;
+using System.IO;
+using System.Threading;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using Priberen.MobileFramework;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// More of the meta game's jobs played from the start: its scenes and typed commands, the server stand-in in-process.
+/// </summary>
+public sealed class MetaJobs2Tests : IDisposable
+{
+	readonly GameServerStub.Server server = new GameServerStub.Server();
+	readonly string data = Path.Combine(Path.GetTempPath(), "metajobs2-" + Guid.NewGuid().ToString("N"));
+	int port;
+
+	/// <summary>The program starts on this device (persistentDataPath) against the server; debug as with --debug.</summary>
+	void Boot(bool debug = false)
+	{
+		Fresh.Start();
+		EngineHost.PersistentDataPath = data;
+		CheatHandler.ActiveDebug = debug;
+		if (port == 0)
+			port = server.Start(0);
+		PMF.ServerAddress = "http://127.0.0.1:" + port + "/";
+		Program.Boot();
+	}
+
+	static string Run(params string[] lines)
+	{
+		var output = new StringWriter();
+		foreach (string line in lines)
+			Assert.True(Commands.Execute(line, output));
+		return output.ToString();
+	}
+
+	static void Until(Func<bool> done)
+	{
+		Assert.True(EngineHost.RunUntil(() => { Thread.Sleep(1); return done(); }, 5000));
+	}
+
+	static bool Ready { get { return Application.loadedLevelName == HP.Scenes.WorldMap && ClientHandler.Instance != null && ClientHandler.Instance.AvailableToUse && UnityEngine.Object.FindObjectOfType<WorldMapPreLoader>() == null; } }
+
+	/// <summary>A player past the first level's tutorial, on the world map.</summary>
+	void WorldMap(bool debug = false)
+	{
+		Boot(debug);
+		HPTutorialFramework.IgnoreTutorials = true;
+		Until(() => Ready);
+		EngineHost.RunFrames(5);
+	}
+
+	[Fact]
+	public void AnAndroidDeviceLoadsItsObbFirst_TheDebugToolsThrowALevelUpKillTheSessionAndShowHP()
+	{
+		Directory.CreateDirectory(Path.Combine(data, "Android/obb"));
+		File.WriteAllText(Path.Combine(data, "Android/obb/main.1.game.obb"), "bundle");
+
+		Boot(true);
+		Assert.Contains("scene: " + Scenes.Obb, Run("show"));
+		Until(() => Application.loadedLevelName == "MenuWelcome");
+		HPTutorialFramework.IgnoreTutorials = true;
+		Until(() => Ready);
+
+		Run("frames 5", "click Throw Level", "click Kill Session");
+		Assert.Empty(PMF.Instance.ActiveSession.Token);
+		Assert.Contains("Label: Hire for free", Run("click ButtonSidekickShop", "frames 30", "show"));
+		Run("click ButtonClose", "frames 30");
+		Run("touch 208 90", "frames 30", "click ButtonPlay");
+		Until(() => Application.loadedLevelName == "GameMain" && !Galvomex.LoadSceneHelper.Instance.Loading);
+		Assert.Contains("EnemyAttack: :av:1", Run("frames 10", "show"));
+		// the level's beginGame found no session: the game logged in again
+		Assert.NotEmpty(PMF.Instance.ActiveSession.Token);
+	}
+
+	[Fact]
+	public void TheGameSpeaksItsPoFilesLocaleAndTellsTheServer_SoundSwitchedOffStaysOffNextRun()
+	{
+		WorldMap();
+		Assert.Equal("en_US", (string)Post("loginGame", PMF.Instance.ActiveSession.Token, new { DirectoryChecksums = new { } })["Data"]["getUserInfo"]["Locale"]);
+		Assert.Contains("Level 1", Run("touch 208 90", "frames 30", "show"));
+		Run("key Escape", "frames 10", "click ButtonOptions", "frames 10", "click ToggleSoundeffects");
+
+		WorldMap();
+		Assert.Equal(0f, SoundManager.GetVolumeSFX());
+		Assert.Equal(1f, SoundManager.GetVolumeMusic());
+		Assert.Contains("Label: Off", Run("click ButtonOptions", "frames 10", "show"));
+	}
+
+	[Fact]
+	public void OfflineTheLevelBeginsFromTheCacheAndSyncsWhenTheServerIsBack()
+	{
+		Scenes.OfflineCache = true;
+		WorldMap();
+		server.Stop();
+		Run("touch 208 90", "frames 30", "click ButtonPlay");
+		Until(() => Application.loadedLevelName == "GameMain" && !Galvomex.LoadSceneHelper.Instance.Loading);
+		Assert.Contains("EnemyCount: 1/1", Run("frames 10", "show"));
+		Assert.Contains(OfflineDataCache.Instance.GetRequests(), r => r.action == "beginGame");
+		Assert.Equal(4, ClientHandler.Instance.Currency.CurrentCurrency.PlayEnergyData.CurrentEnergy);
+
+		server.Start(port);
+		Until(() => OfflineDataCache.Instance.GetRequests().Count == 0);
+		Assert.Equal(4, (int)Post("loginGame", PMF.Instance.ActiveSession.Token, new { DirectoryChecksums = new { } })["Data"]["getCurrency"]["PlayEnergyData"]["PlayEnergy"]);
+	}
+
+	[Fact]
+	public void TheSidekickShopTutorialLeadsToTheFreeFirstHireOnLevel5()
+	{
+		// past the first level's gameplay tutorial
+		Directory.CreateDirectory(data);
+		File.WriteAllText(Path.Combine(data, "TutorialProgress.dat"), "{\"Values\":{\"Maingame_Gameplay_Tutorial1\":{\"CanBeReset\":true,\"Solved\":true}}}");
+		Boot();
+		Until(() => Ready);
+		Run("frames 5", "touch 208 90", "frames 30");
+		for (int level = 1; level <= 4; level++)
+		{
+			Run("click ButtonPlay");
+			Until(() => Application.loadedLevelName == "GameMain" && !Galvomex.LoadSceneHelper.Instance.Loading);
+			// the debug tools' quick win, then "Next"
+			Run("frames 30", "key Return");
+			Until(() => AdditiveUI.IsUIOpen("GameDebrief"));
+			Run("frames 200", "click ButtonRight", "frames 200");
+		}
+
+		// next run: the level-up made the first hire free; level 5's info box starts the tutorial
+		Boot();
+		Until(() => Ready);
+		Assert.Contains("Text: SidekickOpen_Tooltip", Run("frames 5", "touch 1072 90", "frames 30", "show"));
+		Assert.Contains("Text: SidekickBuy_Tooltip", Run("click ButtonSidekickShop", "frames 30", "show"));
+		Assert.Contains("Header: New sidekick!", Run("click ButtonHire", "frames 60", "show"));
+		Assert.True(HPTutorialFramework.Instance.IsSolved("Metagame_Sidekick_Tutorial"));
+	}
+
+	/// <summary>A request sent past this client, as another device would.</summary>
+	JObject Post(string action, string session, object body)
+	{
+		using (var http = new System.Net.Http.HttpClient())
+			return JObject.Parse(http.PostAsync(PMF.ServerAddress, new System.Net.Http.StringContent(JsonConvert.SerializeObject(new { Action = action, Session = session, Data = body }))).Result.Content.ReadAsStringAsync().Result);
+	}
+
+	public void Dispose()
+	{
+		server.Stop();
+		Scenes.OfflineCache = false;
+		try { Directory.Delete(data, true); } catch (IOException) { }
+	}
+}

@@ -1,0 +1,265 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using System.Text.RegularExpressions;
+using System.Threading;
+using Priberen.MobileFramework;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The meta game's jobs played from the start: the start's scenes and commands, the server stand-in in-process.
+/// </summary>
+public sealed class MetaJobsTests : IDisposable
+{
+	readonly GameServerStub.Server server = new GameServerStub.Server();
+	readonly string data = Path.Combine(Path.GetTempPath(), "metajobs-" + Guid.NewGuid().ToString("N"));
+	readonly StringWriter output = new StringWriter();
+	int port;
+
+	/// <summary>The program starts on this device (persistentDataPath) against the server.</summary>
+	void Boot()
+	{
+		Fresh.Start();
+		EngineHost.PersistentDataPath = data;
+		if (port == 0)
+			port = server.Start(0);
+		PMF.ServerAddress = "http://127.0.0.1:" + port + "/";
+		Program.Boot();
+	}
+
+	/// <summary>Typed commands, as the player gives them; returns what they printed.</summary>
+	string Run(params string[] lines)
+	{
+		output.GetStringBuilder().Clear();
+		foreach (string line in lines)
+			Assert.True(Commands.Execute(line, output));
+		return output.ToString();
+	}
+
+	/// <summary>Frames go by (the player waits) until the server's answer is in.</summary>
+	void Until(Func<bool> done)
+	{
+		Assert.True(EngineHost.RunUntil(() => { Thread.Sleep(1); return done(); }, 5000));
+	}
+
+	/// <summary>Logged in and ready, as WorldMapPreLoader leaves the client.</summary>
+	bool Ready { get { return ClientHandler.Instance != null && ClientHandler.Instance.AvailableToUse && UnityEngine.Object.FindObjectOfType<WorldMapPreLoader>() == null; } }
+
+	[Fact]
+	public void NewGuestStartsInTheFirstLevelAndTheNextRunLogsIntoTheSameAccount()
+	{
+		Boot();
+		Until(() => Ready && Application.loadedLevelName == "GameMain");
+		string user = PMF.Instance.ActiveUser.UserId;
+		Assert.Contains("scene: GameMain", Run("frames 2", "show"));
+		Assert.Equal(1, ClientHandler.Instance.MainGameClient.LevelToLoad);
+
+		Boot();
+		Until(() => Ready);
+		Assert.Equal(user, PMF.Instance.ActiveUser.UserId);
+	}
+
+	/// <summary>A player past the first level's tutorial, on the world map.</summary>
+	void WorldMap()
+	{
+		Boot();
+		HPTutorialFramework.IgnoreTutorials = true;
+		Until(() => Ready && Application.loadedLevelName == HP.Scenes.WorldMap);
+		EngineHost.RunFrames(5);
+	}
+
+	static ResponseCurrencyData Currency { get { return ClientHandler.Instance.Currency.CurrentCurrency; } }
+
+	/// <summary>The player taps level 1 on the world map; its info box (the item shop) opens.</summary>
+	string ChooseLevel1()
+	{
+		string shown = Run("touch 208 90", "frames 30", "show");
+		Assert.True(AdditiveUI.IsUIOpen(HP.Scenes.Shop));
+		return shown;
+	}
+
+	void PlayLevel()
+	{
+		Run("click ButtonPlay");
+		Until(() => Application.loadedLevelName == "GameMain" && !Galvomex.LoadSceneHelper.Instance.Loading);
+	}
+
+	[Fact]
+	public void EachLevelBegunSpendsPlayEnergyAndWithNoneLeftTheRefillDialogBuysIt()
+	{
+		Boot();
+		Until(() => Ready && Application.loadedLevelName == "GameMain");
+		Assert.Equal(4, Currency.PlayEnergyData.CurrentEnergy);
+		for (int energy = 3; energy >= 0; energy--)
+		{
+			Run("frames 30", "key Escape", "frames 10", "click ButtonRestart", "frames 10");
+			Until(() => !Galvomex.LoadSceneHelper.Instance.Loading && Currency.PlayEnergyData.CurrentEnergy == energy);
+		}
+		Assert.Contains("Price: 300", Run("frames 30", "key Escape", "frames 10", "click ButtonRestart", "frames 10", "show"));
+		Assert.True(AdditiveUI.IsUIOpen(HP.Scenes.MenuPlayenergy));
+		Run("click ButtonRefill");
+		Until(() => Currency.PlayEnergyData.CurrentEnergy == 5);
+		Assert.Equal(200, Currency.SoftCurrency);
+	}
+
+	[Fact]
+	public void ABoosterSlotChosenInTheItemShopIsPaidWhenTheLevelBegins()
+	{
+		WorldMap();
+		int soft = Currency.SoftCurrency;
+		Assert.Contains("Level 1", ChooseLevel1());
+		string shop = Run("click ButtonBooster0", "show");
+		Assert.Contains("Price: 150", shop);
+		Assert.True(ClientHandler.Instance.ShopClient.CurrentShopData.GetSlot(0).Active);
+		PlayLevel();
+		Assert.Equal(soft - 150, Currency.SoftCurrency);
+		Assert.Contains(ClientHandler.Instance.MainGameClient.CurrentlyActiveItems, item => item.Type == Items.Type.Joker);
+	}
+
+	[Fact]
+	public void ASidekickTooDearToHireSendsThePlayerToTheCoinShop()
+	{
+		WorldMap();
+		string shop = Run("click ButtonSidekickShop", "frames 30", "click ButtonHire", "frames 10", "show");
+		Assert.Contains("SidekickCount: 0 of 1 sidekicks", shop);
+		Assert.Contains("Hire for :sc:1,500", shop);
+		Run("click ButtonConfirm", "frames 30");
+		Assert.True(AdditiveUI.IsUIOpen(HP.Scenes.RealMoneyShop));
+		Assert.Empty(ClientHandler.Instance.SidekickClient.CurrentSidekickShopData.PlayerSidekicks);
+	}
+
+	[Fact]
+	public void ACoinPurchaseStaysUnpaidAndTheGameSaysSo()
+	{
+		WorldMap();
+		int soft = Currency.SoftCurrency;
+		Assert.Contains("Amount: :sc:120", Run("click ButtonRealmoneyShop", "frames 30", "show"));
+		Assert.Contains("Title: Purchase failed", Run("click ButtonBuy", "frames 30", "show"));
+		Assert.Equal(soft, Currency.SoftCurrency);
+	}
+
+	[Fact]
+	public void OptionsSaveTheSoundTheBackKeyClosesEachScreenAndAFatalErrorShowsTheErrorScene()
+	{
+		WorldMap();
+		Assert.Contains("Label: Off", Run("click ButtonOptions", "frames 10", "click ToggleMusic", "show"));
+		Assert.Equal(0f, PlayerPrefs.GetFloat("VolumeMusic", -1));
+		Run("key Escape", "frames 10", "click ButtonSidekickShop", "frames 10", "key Escape", "frames 10");
+		Assert.Empty(AdditiveUI.GetAllOpenUIs());
+		Assert.Contains("Title: Leave the game?", Run("key Escape", "frames 10", "show"));
+
+		server.Stop();
+		Boot();
+		Until(() => Application.loadedLevelName == HP.Scenes.Error);
+		Assert.Contains("Description: Something went wrong.", Run("frames 2", "show"));
+	}
+
+	[Fact]
+	public void AGiftFromAnotherPlayerIsShownInTheRewardPopupAndAcceptedOnClose()
+	{
+		WorldMap();
+		string friend = (string)Post("pmf_create_guest_account", null, null)["Session"];
+		Assert.True((bool)Post("sendGift", friend, new { Text = PMF.Instance.ActiveUser.UserId })["Success"]);
+
+		WorldMap();
+		Assert.Contains("Header: Reward", Run("show"));
+		Assert.True(AdditiveUI.IsUIOpen(HP.Scenes.PopupReward));
+		Run("click ButtonClose");
+		Until(() => Currency.PlayEnergyData.CurrentEnergy == 6);
+		Assert.Empty(ClientHandler.Instance.Messaging.Inbox.GetMessages(MessageInbox.MessageType.Gift));
+	}
+
+	[Fact]
+	public void TheLevelStartInterstitialFindsNoAdTheLevelGoesOnAndTheTrackingServicesHearOfIt()
+	{
+		WorldMap();
+		int noAd = 0;
+		Ads.GetSelector(AdTypes.Interstitial).NoAdAvailable += () => noAd++;
+		ChooseLevel1();
+		PlayLevel();
+		Until(() => noAd == 1);
+		Assert.Contains(com.adjust.sdk.Adjust.TrackedEvents, e => e.EventToken == "YOUR_ADJUST_TOKEN_LevelStart");
+		Assert.Contains(MixPanel.Events, e => e.EventId == "LevelStart" && e.UserId == PMF.Instance.ActiveUser.UserId);
+	}
+
+	[Fact]
+	public void AfterALevelUpASidekickIsHiredForFree()
+	{
+		WorldMap();
+		ChooseLevel1();
+		for (int level = 1; level <= 4; level++)
+		{
+			// the debug tools' quick win (key Return), then "Next" opens the next level's info box
+			PlayLevel();
+			Run("frames 30", "key Return");
+			Until(() => AdditiveUI.IsUIOpen("GameDebrief"));
+			Run("frames 200", "click ButtonRight", "frames 200");
+		}
+		Assert.Equal(2, Currency.ExperienceData.Level);
+		int soft = Currency.SoftCurrency;
+		Assert.Contains("Label: Hire for free", Run("click ButtonClose", "frames 30", "click ButtonSidekickShop", "frames 30", "show"));
+		Run("click ButtonHire");
+		Until(() => AdditiveUI.IsUIOpen(HP.Scenes.PopupSidekickUnlock));
+		Assert.Contains("Header: New sidekick!", Run("show"));
+		Assert.Equal(soft, Currency.SoftCurrency);
+		Assert.Single(ClientHandler.Instance.SidekickClient.CurrentSidekickShopData.PlayerSidekicks);
+		// the sidekick is offered to equip (nothing in the scripts sends the choice: SidekickClientHandler.Activate has no caller)
+		Assert.Contains("Label: Equip", Run("click ButtonClose", "frames 10", "click Button", "frames 10", "show"));
+	}
+
+	[Fact]
+	public void APlayerWhoAskedForAGiftIsInTheFriendList()
+	{
+		WorldMap();
+		string friend = (string)Post("pmf_create_guest_account", null, null)["Session"];
+		Assert.True((bool)Post("requestGift", friend, new { Text = PMF.Instance.ActiveUser.UserId })["Success"]);
+
+		WorldMap();
+		Assert.Contains("Level: 1", Run("click ButtonFriends", "frames 30", "show"));
+		Assert.Single(UnityEngine.Object.FindObjectsOfType<UIFriendItem>());
+	}
+
+	[Fact]
+	public void AnOlderBalancingOnTheDeviceIsReplacedByTheServersAtLogin()
+	{
+		WorldMap();
+		string file = Path.Combine(data, "ClientData", "balancing.json");
+		string served = File.ReadAllText(file);
+		// an older copy: another hash, another value
+		File.WriteAllText(file, Regex.Replace(served, "\"Hash\":\"\\w+\"", "\"Hash\":\"older\"").Replace("100", "101"));
+		Assert.NotEqual(served, File.ReadAllText(file));
+
+		WorldMap();
+		Assert.Equal(served, File.ReadAllText(file));
+	}
+
+	[Fact]
+	public void SharingAWonLevelOnTwitterFailsToLogInAndTheGameSaysSo()
+	{
+		Boot();
+		Until(() => Ready && Application.loadedLevelName == "GameMain");
+		Run("frames 30", "key Return");
+		Until(() => AdditiveUI.IsUIOpen("GameDebrief"));
+		Assert.Contains("Header: Level 1 won!", Run("frames 200", "show"));
+		Run("click ButtonTwitter");
+		Until(() => AdditiveUI.IsUIOpen(HP.Scenes.Popup));
+		Assert.Contains("Text: Could not log in to Twitter.", Run("show"));
+	}
+
+	/// <summary>Another player's request, sent past this client.</summary>
+	JObject Post(string action, string session, object body)
+	{
+		using (var http = new HttpClient())
+			return JObject.Parse(http.PostAsync(PMF.ServerAddress, new StringContent(JsonConvert.SerializeObject(new { Action = action, Session = session, Data = body }))).Result.Content.ReadAsStringAsync().Result);
+	}
+
+	public void Dispose()
+	{
+		server.Stop();
+		try { Directory.Delete(data, true); } catch (IOException) { }
+	}
+}
