@@ -86,7 +86,7 @@ public class MainGameJobs2Tests : IDisposable
 		Assert.True(GameStateHandler.Instance.FeverTime.DontFinishFever);
 		Run("key Return", "frames 300");
 		Run(NextLevel);
-		Run("key Return", "frames 300", "key Escape", "frames 100");
+		Run("key Return", "frames 300");
 		Run(NextLevel);
 		// Level 5: the sidekick's tooltip stays over three forced chains.
 		Assert.Equal(5, CoreGameplay.Instance.LevelDataProvider.LevelIndex);
@@ -113,7 +113,7 @@ public class MainGameJobs2Tests : IDisposable
 		Run(NextLevel);
 		Run("key Return", "frames 300");
 		Run(NextLevel);
-		Run("key Return", "frames 300", "key Escape", "frames 100", "click ButtonRight", "frames 200");
+		Run("key Return", "frames 300", "click ButtonRight", "frames 200");
 		int coins = ClientHandler.Instance.Currency.CurrentCurrency.SoftCurrency;
 		Assert.Contains("ItemTooltip: Color Killer (common)", Run("click ButtonBooster1", "frames 10", "show"));
 		Run("click ButtonPlay", "frames 300");
