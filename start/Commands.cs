@@ -103,6 +103,7 @@ public static class Commands
 	static void Show(TextWriter output)
 	{
 		output.WriteLine("scene: " + Application.loadedLevelName + " (loaded: " + string.Join(", ", Galvomex.LoadSceneHelper.Instance.LoadedScenes) + ")");
+		ShowBoard(output);
 		foreach(UILabel label in UnityEngine.Object.FindObjectsOfType<UILabel>())
 			ShowText(label, label.text, output);
 		foreach(dfLabel label in UnityEngine.Object.FindObjectsOfType<dfLabel>())
@@ -111,6 +112,24 @@ public static class Commands
 			ShowText(button, button.Text, output);
 		foreach(tk2dTextMesh mesh in UnityEngine.Object.FindObjectsOfType<tk2dTextMesh>())
 			ShowText(mesh, mesh.text, output);
+	}
+
+	/// <summary>The board as the player sees it, top row first: each cell's colour initial, '*' after a block that isn't a plain coloured one, '.' for an empty cell.</summary>
+	static void ShowBoard(TextWriter output)
+	{
+		if(CoreGameplay.Instance == null || !CoreGameplay.Instance.Grid.Initialized)
+			return;
+		LevelDataProvider level = CoreGameplay.Instance.LevelDataProvider;
+		for(int y = level.Rows - 1; y >= 0; y--)
+		{
+			var cells = new List<string>();
+			for(int x = 0; x < level.Columns; x++)
+			{
+				Block block = CoreGameplay.Instance.Grid.GetBlock(x, y);
+				cells.Add(block == null || block.Color == null ? "." : block.Color.Color.ToString().Substring(0, 1) + (block.Behaviour is ColoredBlockBehaviour ? "" : "*"));
+			}
+			output.WriteLine("  row " + y + ": " + string.Join(" ", cells));
+		}
 	}
 
 	static void ShowText(Component widget, string text, TextWriter output)
