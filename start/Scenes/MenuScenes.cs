@@ -193,14 +193,15 @@ public static class MenuScenes
 	{
 		GameObject panel;
 		UISidekickShop shop = AdditiveRoot<UISidekickShop>("SidekickShop", true, false, out panel);
-		TutorialUIElementNotifier opened = panel.AddComponent<TutorialUIElementNotifier>();
-		opened.Element = TutorialUIHandler.UIElement.SidekickSelectArea;
-		opened.SendsEvent = true;
-		opened.Event = TutorialUIHandler.UIEvent.SidekickShopOpen;
 		GameObject sidekicks = Go("Sidekicks", panel);
 		sidekicks.SetActive(false);
 		Set(shop, "sidekicksContainer", sidekicks);
 		BuildSidekickShopContent(sidekicks);
+		// the select area turns on with the sidekicks, after the hire button it tells the tutorial of
+		TutorialUIElementNotifier opened = Go("SelectArea", sidekicks).AddComponent<TutorialUIElementNotifier>();
+		opened.Element = TutorialUIHandler.UIElement.SidekickSelectArea;
+		opened.SendsEvent = true;
+		opened.Event = TutorialUIHandler.UIEvent.SidekickShopOpen;
 		Button("ButtonClose", panel, shop.CloseThis);
 	}
 

@@ -808,6 +808,17 @@ namespace GameServerStub
 				["messages"] = Messages(p), ["sidekickShopData"] = SidekickShop(p, c.Now) };
 		}
 
+		/// <summary>The hire's trade; free (price 0) while a level-up message is pending.</summary>
+		JObject HireTrade(Player p)
+		{
+			JObject trade = (JObject)content.Trade("HireSidekick").DeepClone();
+			if (p.Inbox.Any(m => (string)m["Category"] == "levelup"))
+			{
+				trade["Price"] = 0;
+			}
+			return trade;
+		}
+
 		JObject SidekickShop(Player p, long now)
 		{
 			var friends = new JObject();
@@ -824,7 +835,7 @@ namespace GameServerStub
 				["ShopSidekicks"] = new JArray(content.ShopSidekicks.Select(s => new JObject { ["SidekickId"] = s["SidekickId"], ["Chance"] = s["Chance"],
 					["UnlockLevel"] = s["UnlockLevel"], ["Prerequisite"] = s["Prerequisite"] })),
 				["FriendSidekicks"] = friends,
-				["HireTrade"] = content.Trade("HireSidekick"), ["WakeupTrade"] = content.Trade("WakeupSidekick")
+				["HireTrade"] = HireTrade(p), ["WakeupTrade"] = content.Trade("WakeupSidekick")
 			};
 		}
 

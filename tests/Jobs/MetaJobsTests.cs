@@ -250,6 +250,34 @@ public sealed class MetaJobsTests : IDisposable
 		Assert.Contains("Text: Could not log in to Twitter.", Run("show"));
 	}
 
+	/// <summary>A new player wins the first levels by the debug tools' quick win (key Return), going on by "Next".</summary>
+	void WinFirstLevels(int count)
+	{
+		Boot();
+		Until(() => Ready && Application.loadedLevelName == "GameMain");
+		for (int level = 1; level <= count; level++)
+		{
+			if (level > 1)
+				Run("click ButtonPlay", "frames 200");
+			Run("frames 30", "key Return");
+			Until(() => AdditiveUI.IsUIOpen("GameDebrief"));
+			Run("frames 200", "click ButtonRight", "frames 200");
+		}
+	}
+
+	[Fact]
+	public void TheMetaSidekickTutorialLeadsAFreeHireAtLevel5()
+	{
+		WinFirstLevels(4);
+		Boot();
+		Until(() => Ready && Application.loadedLevelName == HP.Scenes.WorldMap);
+		Assert.Contains("Text: SidekickOpen_Tooltip", Run("frames 10", "touch 1072 90", "frames 60", "show"));
+		Assert.Contains("Text: SidekickBuy_Tooltip", Run("click ButtonSidekickShop", "frames 60", "show"));
+		Run("click ButtonHire", "frames 60");
+		Assert.True(HPTutorialFramework.Instance.IsSolved("Metagame_Sidekick_Tutorial"));
+		Assert.Single(ClientHandler.Instance.SidekickClient.CurrentSidekickShopData.PlayerSidekicks);
+	}
+
 	/// <summary>Another player's request, sent past this client.</summary>
 	JObject Post(string action, string session, object body)
 	{
