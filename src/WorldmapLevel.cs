@@ -250,6 +250,9 @@ public class WorldmapLevel : WorldmapInputPoint
 	{
 		if( UnlockedState == State.Locked )
 		{
+			// The next level behind an area's duck gate offers the area's unlock trade.
+			if( ID == ClientHandler.Instance.CurrentSavegame.HighestUnlockedLevel + 1 && ClientHandler.Instance.CurrentSavegame.DucksToUnlock( ID ) > 0 )
+				AdditiveUI.Open( HP.Scenes.PopupAreaUnlock );
 			return;
 		}
 
