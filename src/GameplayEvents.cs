@@ -72,17 +72,17 @@ public class GameplayEvents
 	}
 
 	/// <summary>
-	/// Only the first win or loss counts: the debrief is made, then the win and finished events
-	/// are raised once; later calls do nothing.
+	/// Only the first win or loss counts: the win event is raised (the challenge metrics it sets go
+	/// with the debrief), then the debrief is made and the finished event raised; later calls do nothing.
 	/// </summary>
 	public void NotifyWinEvent(int score)
 	{
 		if (GameFinished)
 			return;
 		GameFinished = true;
-		MainGameDebriefData.Create(true);
 		if (WinEvent != null)
 			WinEvent(score);
+		MainGameDebriefData.Create(true);
 		if (OnGameFinished != null)
 			OnGameFinished(true);
 	}
@@ -92,9 +92,9 @@ public class GameplayEvents
 		if (GameFinished)
 			return;
 		GameFinished = true;
-		MainGameDebriefData.Create(false);
 		if (LoseEvent != null)
 			LoseEvent();
+		MainGameDebriefData.Create(false);
 		if (OnGameFinished != null)
 			OnGameFinished(false);
 	}

@@ -13,7 +13,8 @@ using Xunit;
 public sealed class LateJobsTests : IDisposable
 {
 	readonly GameServerStub.Server server = new GameServerStub.Server();
-	readonly string data = Path.Combine(Path.GetTempPath(), "latejobs-" + Guid.NewGuid().ToString("N"));
+	readonly string root = Path.Combine(Path.GetTempPath(), "latejobs-" + Guid.NewGuid().ToString("N"));
+	string data;
 	readonly StringWriter output = new StringWriter();
 	int port;
 
@@ -52,6 +53,7 @@ public sealed class LateJobsTests : IDisposable
 	[Fact]
 	public void Job9_TheLockedLevelBehindTheFirstAreaGateOffersTheUnlockTrade()
 	{
+		data = root;
 		Boot();
 		// levels 1..20 won with one duck each (20 experience, the gate to level 21 asks 45)
 		for (int level = 1; level <= 20; level++)
@@ -69,9 +71,29 @@ public sealed class LateJobsTests : IDisposable
 		Assert.False(AdditiveUI.IsUIOpen(HP.Scenes.PopupAreaUnlock));
 	}
 
+	[Fact]
+	public void Job7_AWonLevelMovesTheChallengesProgress()
+	{
+		// a new guest until the server's random challenge tracks the points a quick win makes
+		int guest = 0;
+		do
+		{
+			data = Path.Combine(root, (guest++).ToString());
+			Boot();
+		}
+		while (guest < 40 && (string)Post("getChallenge", null)["Data"]["getChallenge"]["TrackedMetric"] != "PointsAchieved");
+		Until(() => Application.loadedLevelName == HP.Scenes.WorldMap);
+		Run("frames 5", "touch 208 90", "frames 30", "click ButtonPlay");
+		Until(() => Application.loadedLevelName == "GameMain" && !Galvomex.LoadSceneHelper.Instance.Loading);
+		Run("frames 30", "key Return");
+		JToken challenge = null;
+		Until(() => (int)(challenge = Post("getChallenge", null)["Data"]["getChallenge"])["Progress"] > 0);
+		Assert.Equal(Math.Min((int)challenge["Goal"], ScoreHandler.Instance.Score), (int)challenge["Progress"]);
+	}
+
 	public void Dispose()
 	{
 		server.Stop();
-		try { Directory.Delete(data, true); } catch (IOException) { }
+		try { Directory.Delete(root, true); } catch (IOException) { }
 	}
 }
