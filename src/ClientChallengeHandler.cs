@@ -151,6 +151,9 @@ public class ClientChallengeHandler {
                 if (OnlineRequestSwitch.UseOnlineRequest)
                 {
                         var challenge = Challenge.Create(data.reportChallengeProgress);
+                        // Challenge.Progress reads the game state's challenge, so the reported progress goes there.
+                        if(GameData.Instance.Challenge != null)
+                                GameData.Instance.Challenge.Progress = data.reportChallengeProgress.Progress;
                         InternChallengeData = challenge;
                         m_challengeUpdatePending = false;
                         if(OnChallengeChanged != null) {

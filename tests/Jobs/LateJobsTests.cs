@@ -89,6 +89,9 @@ public sealed class LateJobsTests : IDisposable
 		JToken challenge = null;
 		Until(() => (int)(challenge = Post("getChallenge", null)["Data"]["getChallenge"])["Progress"] > 0);
 		Assert.Equal(Math.Min((int)challenge["Goal"], ScoreHandler.Instance.Score), (int)challenge["Progress"]);
+		Run("frames 200", "click ButtonLeft");
+		Until(() => Application.loadedLevelName == HP.Scenes.WorldMap && !Galvomex.LoadSceneHelper.Instance.Loading);
+		Assert.Equal((int)challenge["Progress"], ClientHandler.Instance.Challenge.CurrentChallenge.Progress);
 	}
 
 	public void Dispose()
