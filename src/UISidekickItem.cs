@@ -52,6 +52,7 @@ public class UISidekickItem : MonoBehaviour
 	{
 		if (val)
 		{
+			SidekickClientHandler.Instance.Activate(sidekick.ID);
 			m_spriteCheck.spriteName = "Icon_LoadingCircle";
 			UpdateValues();
 		}

@@ -207,7 +207,7 @@ public sealed class MetaJobsTests : IDisposable
 		Assert.Contains("Header: New sidekick!", Run("show"));
 		Assert.Equal(soft, Currency.SoftCurrency);
 		Assert.Single(ClientHandler.Instance.SidekickClient.CurrentSidekickShopData.PlayerSidekicks);
-		// the sidekick is offered to equip (nothing in the scripts sends the choice: SidekickClientHandler.Activate has no caller)
+		// the sidekick is offered to equip
 		Assert.Contains("Label: Equip", Run("click ButtonClose", "frames 10", "click Button", "frames 10", "show"));
 	}
 

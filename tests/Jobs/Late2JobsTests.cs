@@ -1,0 +1,88 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using Priberen.MobileFramework;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Late joins played from the start: its scenes and typed commands, the server stand-in in-process.
+/// </summary>
+public sealed class Late2JobsTests : IDisposable
+{
+	readonly GameServerStub.Server server = new GameServerStub.Server();
+	readonly string data = Path.Combine(Path.GetTempPath(), "late2jobs-" + Guid.NewGuid().ToString("N"));
+
+	/// <summary>The program starts on this device against the server, on the world map past the first level's tutorial.</summary>
+	void WorldMap()
+	{
+		Fresh.Start();
+		EngineHost.PersistentDataPath = data;
+		PMF.ServerAddress = "http://127.0.0.1:" + server.Start(0) + "/";
+		Program.Boot();
+		HPTutorialFramework.IgnoreTutorials = true;
+		Until(() => Application.loadedLevelName == HP.Scenes.WorldMap && ClientHandler.Instance.AvailableToUse && UnityEngine.Object.FindObjectOfType<WorldMapPreLoader>() == null);
+		EngineHost.RunFrames(5);
+	}
+
+	static string Run(params string[] lines)
+	{
+		var output = new StringWriter();
+		foreach (string line in lines)
+			Assert.True(Commands.Execute(line, output));
+		return output.ToString();
+	}
+
+	static void Until(Func<bool> done)
+	{
+		Assert.True(EngineHost.RunUntil(() => { Thread.Sleep(1); return done(); }, 5000));
+	}
+
+	[Fact]
+	public void AnEquippedSidekickIsSentToTheServerAndJoinsTheNextLevel()
+	{
+		WorldMap();
+		Run("touch 208 90", "frames 30");
+		for (int level = 1; level <= 4; level++)
+		{
+			// the debug tools' quick win (key Return), then "Next" opens the next level's info box
+			Run("click ButtonPlay");
+			Until(() => Application.loadedLevelName == "GameMain" && !Galvomex.LoadSceneHelper.Instance.Loading);
+			Run("frames 30", "key Return");
+			Until(() => AdditiveUI.IsUIOpen("GameDebrief"));
+			Run("frames 200", "click ButtonRight", "frames 200");
+		}
+		// the level-up makes the first hire free
+		Run("click ButtonClose", "frames 30", "click ButtonSidekickShop", "frames 30", "click ButtonHire");
+		Until(() => AdditiveUI.IsUIOpen(HP.Scenes.PopupSidekickUnlock));
+		RsSidekickShopInfo shop = ClientHandler.Instance.SidekickClient.CurrentSidekickShopData;
+		string hired = shop.PlayerSidekicks.Single().SidekickId;
+		Assert.Null(shop.ActiveSidekickType);
+
+		Assert.Contains("Label: Equip", Run("click ButtonClose", "frames 10", "click Button", "frames 10", "show"));
+		Run("click ButtonConfirm");
+		Until(() => ClientHandler.Instance.SidekickClient.CurrentSidekickShopData.ActiveSidekickType == hired);
+		Assert.Equal(hired, (string)Post("loginGame", new { DirectoryChecksums = new { } })["Data"]["getSidekickShopData"]["ActiveSidekick"]);
+
+		Assert.Contains("Header: Level 5", Run("key Escape", "frames 10", "touch 1072 90", "frames 30", "show"));
+		Run("click ButtonPlay");
+		Until(() => Application.loadedLevelName == "GameMain" && !Galvomex.LoadSceneHelper.Instance.Loading);
+		Assert.Equal(hired, ClientHandler.Instance.MainGameClient.ActiveSidekick.SidekickId);
+	}
+
+	/// <summary>A request of this player's session, sent past the client.</summary>
+	JObject Post(string action, object body)
+	{
+		using (var http = new System.Net.Http.HttpClient())
+			return JObject.Parse(http.PostAsync(PMF.ServerAddress, new System.Net.Http.StringContent(JsonConvert.SerializeObject(new { Action = action, Session = PMF.Instance.ActiveSession.Token, Data = body }))).Result.Content.ReadAsStringAsync().Result);
+	}
+
+	public void Dispose()
+	{
+		server.Stop();
+		try { Directory.Delete(data, true); } catch (IOException) { }
+	}
+}
