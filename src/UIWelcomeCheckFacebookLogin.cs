@@ -21,5 +21,18 @@ public class UIWelcomeCheckFacebookLogin : MonoBehaviour
         m_goContainer.SetActive(false);
 
         m_goContainer.SetActive(PMF.Instance.ShowCustomLoginButton);
+        m_buttonConnect.onClick.Add(new EventDelegate(ButtonConnect_OnClick));
+    }
+
+    /// <summary>
+    /// Links the account to Facebook; a failed login is told in a popup.
+    /// </summary>
+    void ButtonConnect_OnClick()
+    {
+        ClientHandler.FacebookConnection.Add(ClientHandler.FacebookConnection.UserRequestHandler, (success) =>
+        {
+            if (!success)
+                UIPopup.OpenGeneric(UIPopup.PopupType.Confirmation, "popup/loginFacebookFail/header", "popup/loginFacebookFail/text", "popup/loginFacebookFail/button", "Icon_Error_Default", null, null);
+        });
     }
 }

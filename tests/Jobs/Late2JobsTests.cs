@@ -73,6 +73,19 @@ public sealed class Late2JobsTests : IDisposable
 		Assert.Equal(hired, ClientHandler.Instance.MainGameClient.ActiveSidekick.SidekickId);
 	}
 
+	[Fact]
+	public void FacebookConnectOnTheWelcomeScreenFailsThroughTheSignInAndTheGameSaysSo()
+	{
+		Fresh.Start();
+		EngineHost.PersistentDataPath = data;
+		PMF.ServerAddress = "http://127.0.0.1:" + server.Start(0) + "/";
+		Program.Boot();
+		// the welcome screen, as it starts, offers to connect a guest to Facebook
+		Run("frames 1", "click ButtonConnect");
+		Until(() => AdditiveUI.IsUIOpen(HP.Scenes.Popup));
+		Assert.Contains("Text: Could not log in to Facebook.", Run("show"));
+	}
+
 	/// <summary>A request of this player's session, sent past the client.</summary>
 	JObject Post(string action, object body)
 	{
