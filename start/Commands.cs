@@ -112,6 +112,13 @@ public static class Commands
 			ShowText(button, button.Text, output);
 		foreach(tk2dTextMesh mesh in UnityEngine.Object.FindObjectsOfType<tk2dTextMesh>())
 			ShowText(mesh, mesh.text, output);
+		// the world map's level icons (a lock or an open level)
+		foreach(WorldmapLevel level in UnityEngine.Object.FindObjectsOfType<WorldmapLevel>().OrderBy(l => l.ID))
+			if(level.gameObject.activeInHierarchy)
+				output.WriteLine("  level " + level.ID + ": " + level.UnlockedState);
+		// what a click can reach, by the names that the click command takes
+		IEnumerable<Component> buttons = UnityEngine.Object.FindObjectsOfType<UIButton>().Where(b => b.isEnabled).Cast<Component>().Concat(UnityEngine.Object.FindObjectsOfType<dfButton>());
+		output.WriteLine("  buttons: " + string.Join(", ", buttons.Where(b => b.gameObject.activeInHierarchy).Select(b => b.name).Distinct()));
 	}
 
 	/// <summary>The board as the player sees it, top row first: each cell's colour initial, '*' after a block that isn't a plain coloured one, '.' for an empty cell.</summary>
