@@ -113,9 +113,9 @@ public static class Commands
 		foreach(tk2dTextMesh mesh in UnityEngine.Object.FindObjectsOfType<tk2dTextMesh>())
 			ShowText(mesh, mesh.text, output);
 		// the world map's level icons (a lock or an open level)
-		foreach(WorldmapLevel level in UnityEngine.Object.FindObjectsOfType<WorldmapLevel>().OrderBy(l => l.ID))
-			if(level.gameObject.activeInHierarchy)
-				output.WriteLine("  level " + level.ID + ": " + level.UnlockedState);
+		IEnumerable<WorldmapLevel> levels = UnityEngine.Object.FindObjectsOfType<WorldmapLevel>().Where(l => l.gameObject.activeInHierarchy).OrderBy(l => l.ID);
+		if(levels.Any())
+			output.WriteLine("  levels: " + string.Join(", ", levels.Select(l => l.ID + " " + l.UnlockedState)));
 		// what a click can reach, by the names that the click command takes
 		IEnumerable<Component> buttons = UnityEngine.Object.FindObjectsOfType<UIButton>().Where(b => b.isEnabled).Cast<Component>().Concat(UnityEngine.Object.FindObjectsOfType<dfButton>());
 		output.WriteLine("  buttons: " + string.Join(", ", buttons.Where(b => b.gameObject.activeInHierarchy).Select(b => b.name).Distinct()));
