@@ -72,17 +72,18 @@ public class GameplayEvents
 	}
 
 	/// <summary>
-	/// Only the first win or loss counts: the debrief is made, then the win and finished events
-	/// are raised once; later calls do nothing.
+	/// Only the first win or loss counts: the win (or loss) event is raised (what its listeners add,
+	/// e.g. the challenge metrics, goes with the result), then the debrief is made and sent, then the
+	/// finished event; later calls do nothing.
 	/// </summary>
 	public void NotifyWinEvent(int score)
 	{
 		if (GameFinished)
 			return;
 		GameFinished = true;
-		MainGameDebriefData.Create(true);
 		if (WinEvent != null)
 			WinEvent(score);
+		MainGameDebriefData.Create(true);
 		if (OnGameFinished != null)
 			OnGameFinished(true);
 	}
@@ -92,9 +93,9 @@ public class GameplayEvents
 		if (GameFinished)
 			return;
 		GameFinished = true;
-		MainGameDebriefData.Create(false);
 		if (LoseEvent != null)
 			LoseEvent();
+		MainGameDebriefData.Create(false);
 		if (OnGameFinished != null)
 			OnGameFinished(false);
 	}

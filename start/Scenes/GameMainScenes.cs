@@ -213,6 +213,7 @@ public static class GameMainScenes
 		new GameObject("GameStart").AddComponent<GameStartEffectHandler>().ToActivate = startText;
 		EngineHost.SetPrivateField(new GameObject("ItemOffer").AddComponent<ItemOffer>(), "m_shopItemsAtlas", EngineHost.CreatePrefab(() => new GameObject("ShopItemsAtlas").AddComponent<UIAtlas>().gameObject).GetComponent<UIAtlas>());
 		new GameObject("Cheats").AddComponent<GameMainCheatHandler>();
+		new GameObject("Challenge").AddComponent<ChallengeHandler>();
 		// Played from the world map, the scene holds the HUD.
 		if (ClientHandler.Instance != null && ClientHandler.Instance.MainGameClient.LevelToLoad != 0 && GameRepeaterSimulator.Instance == null)
 			MenuScenes.BuildGameUI();

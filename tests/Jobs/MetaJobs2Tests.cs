@@ -134,6 +134,26 @@ public sealed class MetaJobs2Tests : IDisposable
 		Assert.True(HPTutorialFramework.Instance.IsSolved("Metagame_Sidekick_Tutorial"));
 	}
 
+	[Fact]
+	public void TheChallengesProgressGoesWithTheLevelsResult_TheTournamentAsksToConnect()
+	{
+		WorldMap();
+		Challenge challenge = ClientHandler.Instance.Challenge.CurrentChallenge;
+		Run("touch 208 90", "frames 30", "click ButtonPlay");
+		Until(() => Application.loadedLevelName == "GameMain" && !Galvomex.LoadSceneHelper.Instance.Loading);
+		// the debug tools' quick win
+		Run("frames 30", "key Return");
+		Until(() => AdditiveUI.IsUIOpen("GameDebrief"));
+		var counted = (System.Collections.Generic.Dictionary<string, int>)typeof(ChallengeHandler).GetField("m_metrics", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+			.GetValue(UnityEngine.Object.FindObjectOfType<ChallengeHandler>());
+		Assert.Equal(ScoreHandler.Instance.Score, counted[ChallengeHandler.PointsAchieved]);
+		int expected = counted.ContainsKey(challenge.MetricID) ? Math.Min(challenge.Goal, counted[challenge.MetricID]) : 0;
+
+		Assert.Contains("TournamentHeader: Connect to see how your friends did", Run("frames 100", "show"));
+		Assert.Equal(expected, ClientHandler.Instance.Challenge.CurrentChallenge.Progress);
+		Assert.Equal(expected, (int)Post("loginGame", PMF.Instance.ActiveSession.Token, new { DirectoryChecksums = new { } })["Data"]["getChallenge"]["Progress"]);
+	}
+
 	/// <summary>A request sent past this client, as another device would.</summary>
 	JObject Post(string action, string session, object body)
 	{
