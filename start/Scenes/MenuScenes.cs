@@ -25,7 +25,6 @@ public static class MenuScenes
 			EngineHost.RegisterPrefab("MenuTutorial/Tutorial/" + tooltip, () => BuildTooltip(tooltip));
 		EngineHost.RegisterPrefab("MenuTutorial/Tutorial/Tutorial_Pointer", BuildPointer);
 		EngineHost.RegisterScene("MenuWelcome", BuildWelcome);
-		EngineHost.RegisterScene(Scenes.Obb, () => Go("ObbDownloader").AddComponent<AndroidObbDownloader>());
 		EngineHost.RegisterScene(HP.Scenes.WorldMap, BuildWorldmap);
 		EngineHost.RegisterScene(HP.Scenes.Shop, BuildShop);
 		EngineHost.RegisterScene(HP.Scenes.GameUI, BuildGameUI);
@@ -198,7 +197,7 @@ public static class MenuScenes
 		sidekicks.SetActive(false);
 		Set(shop, "sidekicksContainer", sidekicks);
 		BuildSidekickShopContent(sidekicks);
-		// the select area, shown with the sidekicks once the shop has its data (after the buy button)
+		// the select area turns on with the sidekicks, after the hire button it tells the tutorial of
 		TutorialUIElementNotifier opened = Go("SelectArea", sidekicks).AddComponent<TutorialUIElementNotifier>();
 		opened.Element = TutorialUIHandler.UIElement.SidekickSelectArea;
 		opened.SendsEvent = true;
@@ -234,7 +233,7 @@ public static class MenuScenes
 	{
 		Go("PMF").AddComponent<Priberen.MobileFramework.PMF>();
 		GameObject welcome = Go("Welcome");
-		Set(welcome.AddComponent<OnlineRequestSwitch>(), "useOnlineRequest", !Scenes.OfflineCache);
+		welcome.AddComponent<OnlineRequestSwitch>();
 		welcome.AddComponent<smpGetSavedVolumes>();
 		welcome.AddComponent<WaitForLogIn>();
 		TutorialLevelStarter starter = welcome.AddComponent<TutorialLevelStarter>();
@@ -451,12 +450,6 @@ public static class MenuScenes
 		combatText.ScoreLabelPrefab = EngineHost.CreatePrefab(() => CombatTextLabel("ScoreText")).GetComponent<UICombatTextLabel>();
 		combatText.EnemyDamageLabelPrefab = EngineHost.CreatePrefab(() => CombatTextLabel("EnemyDamageText")).GetComponent<UICombatTextLabel>();
 		combatText.AvatarDamageLabelPrefab = EngineHost.CreatePrefab(() => CombatTextLabel("AvatarDamageText")).GetComponent<UICombatTextLabel>();
-		foreach (string debug in CheatHandler.ActiveDebug ? new[] { "AvatarHP", "EnemyHP", "EnemyAttack" } : new string[0])
-		{
-			UIHPDebug hp = Label(debug, gamePanel.gameObject).gameObject.AddComponent<UIHPDebug>();
-			hp.IsAvatar = debug == "AvatarHP";
-			hp.ShowAttack = debug == "EnemyAttack";
-		}
 		UIGlowHandler glow = gamePanel.gameObject.AddComponent<UIGlowHandler>();
 		glow.GlowToActivate = Go("LowHealthGlow", gamePanel.gameObject);
 		glow.GlowToActivate.SetActive(false);
