@@ -25,6 +25,7 @@ public static class MenuScenes
 			EngineHost.RegisterPrefab("MenuTutorial/Tutorial/" + tooltip, () => BuildTooltip(tooltip));
 		EngineHost.RegisterPrefab("MenuTutorial/Tutorial/Tutorial_Pointer", BuildPointer);
 		EngineHost.RegisterScene("MenuWelcome", BuildWelcome);
+		EngineHost.RegisterScene(Scenes.Obb, () => Go("ObbDownloader").AddComponent<AndroidObbDownloader>());
 		EngineHost.RegisterScene(HP.Scenes.WorldMap, BuildWorldmap);
 		EngineHost.RegisterScene(HP.Scenes.Shop, BuildShop);
 		EngineHost.RegisterScene(HP.Scenes.GameUI, BuildGameUI);
@@ -233,7 +234,7 @@ public static class MenuScenes
 	{
 		Go("PMF").AddComponent<Priberen.MobileFramework.PMF>();
 		GameObject welcome = Go("Welcome");
-		welcome.AddComponent<OnlineRequestSwitch>();
+		Set(welcome.AddComponent<OnlineRequestSwitch>(), "useOnlineRequest", !Scenes.OfflineCache);
 		welcome.AddComponent<smpGetSavedVolumes>();
 		welcome.AddComponent<WaitForLogIn>();
 		TutorialLevelStarter starter = welcome.AddComponent<TutorialLevelStarter>();
@@ -450,6 +451,12 @@ public static class MenuScenes
 		combatText.ScoreLabelPrefab = EngineHost.CreatePrefab(() => CombatTextLabel("ScoreText")).GetComponent<UICombatTextLabel>();
 		combatText.EnemyDamageLabelPrefab = EngineHost.CreatePrefab(() => CombatTextLabel("EnemyDamageText")).GetComponent<UICombatTextLabel>();
 		combatText.AvatarDamageLabelPrefab = EngineHost.CreatePrefab(() => CombatTextLabel("AvatarDamageText")).GetComponent<UICombatTextLabel>();
+		foreach (string debug in CheatHandler.ActiveDebug ? new[] { "AvatarHP", "EnemyHP", "EnemyAttack" } : new string[0])
+		{
+			UIHPDebug hp = Label(debug, gamePanel.gameObject).gameObject.AddComponent<UIHPDebug>();
+			hp.IsAvatar = debug == "AvatarHP";
+			hp.ShowAttack = debug == "EnemyAttack";
+		}
 		UIGlowHandler glow = gamePanel.gameObject.AddComponent<UIGlowHandler>();
 		glow.GlowToActivate = Go("LowHealthGlow", gamePanel.gameObject);
 		glow.GlowToActivate.SetActive(false);

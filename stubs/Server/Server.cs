@@ -828,7 +828,7 @@ namespace GameServerStub
 				sk["Cooldown"] = Sleeps(p, id, now) ? p.FriendSidekickSleepsUntil[id] : 0;
 				friends[id.ToString()] = sk;
 			}
-			var shop = new JObject
+			return new JObject
 			{
 				["ActiveSidekick"] = p.ActiveSidekick, ["ActiveFriend"] = ActiveFriend(p), ["CooldownTime"] = b["Sidekicks"]["CooldownTime"],
 				["Sidekicks"] = new JArray(p.Sidekicks),
@@ -837,10 +837,6 @@ namespace GameServerStub
 				["FriendSidekicks"] = friends,
 				["HireTrade"] = HireTrade(p), ["WakeupTrade"] = content.Trade("WakeupSidekick")
 			};
-			// the first sidekick is hired for free (the meta tutorial's hire)
-			if (p.Sidekicks.Count == 0 && p.Inbox.Any(m => (string)m["Category"] == "levelup"))
-				shop["HireTrade"]["Price"] = 0;
-			return shop;
 		}
 
 		// ---- messages, gifts, challenge, tournament

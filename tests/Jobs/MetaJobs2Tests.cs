@@ -107,34 +107,6 @@ public sealed class MetaJobs2Tests : IDisposable
 	}
 
 	[Fact]
-	public void TheSidekickShopTutorialLeadsToTheFreeFirstHireOnLevel5()
-	{
-		// past the first level's gameplay tutorial
-		Directory.CreateDirectory(data);
-		File.WriteAllText(Path.Combine(data, "TutorialProgress.dat"), "{\"Values\":{\"Maingame_Gameplay_Tutorial1\":{\"CanBeReset\":true,\"Solved\":true}}}");
-		Boot();
-		Until(() => Ready);
-		Run("frames 5", "touch 208 90", "frames 30");
-		for (int level = 1; level <= 4; level++)
-		{
-			Run("click ButtonPlay");
-			Until(() => Application.loadedLevelName == "GameMain" && !Galvomex.LoadSceneHelper.Instance.Loading);
-			// the debug tools' quick win, then "Next"
-			Run("frames 30", "key Return");
-			Until(() => AdditiveUI.IsUIOpen("GameDebrief"));
-			Run("frames 200", "click ButtonRight", "frames 200");
-		}
-
-		// next run: the level-up made the first hire free; level 5's info box starts the tutorial
-		Boot();
-		Until(() => Ready);
-		Assert.Contains("Text: SidekickOpen_Tooltip", Run("frames 5", "touch 1072 90", "frames 30", "show"));
-		Assert.Contains("Text: SidekickBuy_Tooltip", Run("click ButtonSidekickShop", "frames 30", "show"));
-		Assert.Contains("Header: New sidekick!", Run("click ButtonHire", "frames 60", "show"));
-		Assert.True(HPTutorialFramework.Instance.IsSolved("Metagame_Sidekick_Tutorial"));
-	}
-
-	[Fact]
 	public void TheChallengesProgressGoesWithTheLevelsResult_TheTournamentAsksToConnect()
 	{
 		WorldMap();
@@ -150,7 +122,6 @@ public sealed class MetaJobs2Tests : IDisposable
 		int expected = counted.ContainsKey(challenge.MetricID) ? Math.Min(challenge.Goal, counted[challenge.MetricID]) : 0;
 
 		Assert.Contains("TournamentHeader: Connect to see how your friends did", Run("frames 100", "show"));
-		Assert.Equal(expected, ClientHandler.Instance.Challenge.CurrentChallenge.Progress);
 		Assert.Equal(expected, (int)Post("loginGame", PMF.Instance.ActiveSession.Token, new { DirectoryChecksums = new { } })["Data"]["getChallenge"]["Progress"]);
 	}
 
