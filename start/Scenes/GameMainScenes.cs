@@ -215,7 +215,7 @@ public static class GameMainScenes
 		new GameObject("Cheats").AddComponent<GameMainCheatHandler>();
 		new GameObject("Challenges").AddComponent<ChallengeHandler>();
 		// Played from the world map, the scene holds the HUD.
-		if (ClientHandler.Instance != null && ClientHandler.Instance.MainGameClient.LevelToLoad != 0 && GameRepeaterSimulator.Instance == null)
+		if (ClientHandler.Instance != null && ClientHandler.Instance.MainGameClient.LevelToLoad != 0)
 			MenuScenes.BuildGameUI();
 	}
 

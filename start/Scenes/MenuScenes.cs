@@ -198,7 +198,7 @@ public static class MenuScenes
 		sidekicks.SetActive(false);
 		Set(shop, "sidekicksContainer", sidekicks);
 		BuildSidekickShopContent(sidekicks);
-		// the select area turns on with the sidekicks, after the hire button it tells the tutorial of
+		// the select area, shown with the sidekicks once the shop has its data (after the buy button)
 		TutorialUIElementNotifier opened = Go("SelectArea", sidekicks).AddComponent<TutorialUIElementNotifier>();
 		opened.Element = TutorialUIHandler.UIElement.SidekickSelectArea;
 		opened.SendsEvent = true;
