@@ -44,9 +44,9 @@ public sealed class MetaJobs2Tests : IDisposable
 	static bool Ready { get { return Application.loadedLevelName == HP.Scenes.WorldMap && ClientHandler.Instance != null && ClientHandler.Instance.AvailableToUse && UnityEngine.Object.FindObjectOfType<WorldMapPreLoader>() == null; } }
 
 	/// <summary>A player past the first level's tutorial, on the world map.</summary>
-	void WorldMap(bool debug = false)
+	void WorldMap()
 	{
-		Boot(debug);
+		Boot();
 		HPTutorialFramework.IgnoreTutorials = true;
 		Until(() => Ready);
 		EngineHost.RunFrames(5);
