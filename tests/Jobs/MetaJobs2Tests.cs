@@ -44,9 +44,9 @@ public sealed class MetaJobs2Tests : IDisposable
 	static bool Ready { get { return Application.loadedLevelName == HP.Scenes.WorldMap && ClientHandler.Instance != null && ClientHandler.Instance.AvailableToUse && UnityEngine.Object.FindObjectOfType<WorldMapPreLoader>() == null; } }
 
 	/// <summary>A player past the first level's tutorial, on the world map.</summary>
-	void WorldMap(bool debug = false)
+	void WorldMap()
 	{
-		Boot(debug);
+		Boot();
 		HPTutorialFramework.IgnoreTutorials = true;
 		Until(() => Ready);
 		EngineHost.RunFrames(5);
@@ -107,31 +107,22 @@ public sealed class MetaJobs2Tests : IDisposable
 	}
 
 	[Fact]
-	public void TheSidekickShopTutorialLeadsToTheFreeFirstHireOnLevel5()
+	public void TheChallengesProgressGoesWithTheLevelsResult_TheTournamentAsksToConnect()
 	{
-		// past the first level's gameplay tutorial
-		Directory.CreateDirectory(data);
-		File.WriteAllText(Path.Combine(data, "TutorialProgress.dat"), "{\"Values\":{\"Maingame_Gameplay_Tutorial1\":{\"CanBeReset\":true,\"Solved\":true}}}");
-		Boot();
-		Until(() => Ready);
-		Run("frames 5", "touch 208 90", "frames 30");
-		for (int level = 1; level <= 4; level++)
-		{
-			Run("click ButtonPlay");
-			Until(() => Application.loadedLevelName == "GameMain" && !Galvomex.LoadSceneHelper.Instance.Loading);
-			// the debug tools' quick win, then "Next"
-			Run("frames 30", "key Return");
-			Until(() => AdditiveUI.IsUIOpen("GameDebrief"));
-			Run("frames 200", "click ButtonRight", "frames 200");
-		}
+		WorldMap();
+		Challenge challenge = ClientHandler.Instance.Challenge.CurrentChallenge;
+		Run("touch 208 90", "frames 30", "click ButtonPlay");
+		Until(() => Application.loadedLevelName == "GameMain" && !Galvomex.LoadSceneHelper.Instance.Loading);
+		// the debug tools' quick win
+		Run("frames 30", "key Return");
+		Until(() => AdditiveUI.IsUIOpen("GameDebrief"));
+		var counted = (System.Collections.Generic.Dictionary<string, int>)typeof(ChallengeHandler).GetField("m_metrics", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+			.GetValue(UnityEngine.Object.FindObjectOfType<ChallengeHandler>());
+		Assert.Equal(ScoreHandler.Instance.Score, counted[ChallengeHandler.PointsAchieved]);
+		int expected = counted.ContainsKey(challenge.MetricID) ? Math.Min(challenge.Goal, counted[challenge.MetricID]) : 0;
 
-		// next run: the level-up made the first hire free; level 5's info box starts the tutorial
-		Boot();
-		Until(() => Ready);
-		Assert.Contains("Text: SidekickOpen_Tooltip", Run("frames 5", "touch 1072 90", "frames 30", "show"));
-		Assert.Contains("Text: SidekickBuy_Tooltip", Run("click ButtonSidekickShop", "frames 30", "show"));
-		Assert.Contains("Header: New sidekick!", Run("click ButtonHire", "frames 60", "show"));
-		Assert.True(HPTutorialFramework.Instance.IsSolved("Metagame_Sidekick_Tutorial"));
+		Assert.Contains("TournamentHeader: Connect to see how your friends did", Run("frames 100", "show"));
+		Assert.Equal(expected, (int)Post("loginGame", PMF.Instance.ActiveSession.Token, new { DirectoryChecksums = new { } })["Data"]["getChallenge"]["Progress"]);
 	}
 
 	/// <summary>A request sent past this client, as another device would.</summary>
