@@ -11,36 +11,8 @@ using Xunit;
 /// <summary>
 /// Late joins played from the start: its scenes and typed commands, the server stand-in in-process.
 /// </summary>
-public sealed class Late2JobsTests : IDisposable
+public sealed class Late2JobsTests : StartedGame
 {
-	readonly GameServerStub.Server server = new GameServerStub.Server();
-	readonly string data = Path.Combine(Path.GetTempPath(), "late2jobs-" + Guid.NewGuid().ToString("N"));
-
-	/// <summary>The program starts on this device against the server, on the world map past the first level's tutorial.</summary>
-	void WorldMap()
-	{
-		Fresh.Start();
-		EngineHost.PersistentDataPath = data;
-		PMF.ServerAddress = "http://127.0.0.1:" + server.Start(0) + "/";
-		Program.Boot();
-		HPTutorialFramework.IgnoreTutorials = true;
-		Until(() => Application.loadedLevelName == HP.Scenes.WorldMap && ClientHandler.Instance.AvailableToUse && UnityEngine.Object.FindObjectOfType<WorldMapPreLoader>() == null);
-		EngineHost.RunFrames(5);
-	}
-
-	static string Run(params string[] lines)
-	{
-		var output = new StringWriter();
-		foreach (string line in lines)
-			Assert.True(Commands.Execute(line, output));
-		return output.ToString();
-	}
-
-	static void Until(Func<bool> done)
-	{
-		Assert.True(EngineHost.RunUntil(() => { Thread.Sleep(1); return done(); }, 5000));
-	}
-
 	[Fact]
 	public void AnEquippedSidekickIsSentToTheServerAndJoinsTheNextLevel()
 	{
@@ -93,9 +65,4 @@ public sealed class Late2JobsTests : IDisposable
 			return JObject.Parse(http.PostAsync(PMF.ServerAddress, new System.Net.Http.StringContent(JsonConvert.SerializeObject(new { Action = action, Session = PMF.Instance.ActiveSession.Token, Data = body }))).Result.Content.ReadAsStringAsync().Result);
 	}
 
-	public void Dispose()
-	{
-		server.Stop();
-		try { Directory.Delete(data, true); } catch (IOException) { }
-	}
 }

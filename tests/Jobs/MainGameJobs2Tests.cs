@@ -7,30 +7,12 @@ using Xunit;
 
 // More of the main game's jobs as a player does them: a new guest started as the program starts,
 // played with the start's typed commands against the server stand-in.
-public class MainGameJobs2Tests : IDisposable
+public class MainGameJobs2Tests : StartedGame
 {
-	private readonly GameServerStub.Server m_server = new GameServerStub.Server();
-
 	public MainGameJobs2Tests()
 	{
-		Fresh.Start();
-		EngineHost.PersistentDataPath = Directory.CreateTempSubdirectory("jobs2").FullName;
-		PMF.ServerAddress = "http://127.0.0.1:" + m_server.Start(0) + "/";
-		Program.Boot();
+		Boot();
 		Run("frames 200");
-	}
-
-	public void Dispose()
-	{
-		m_server.Stop();
-	}
-
-	private static string Run(params string[] lines)
-	{
-		StringWriter output = new StringWriter();
-		foreach (string line in lines)
-			Commands.Execute(line, output);
-		return output.ToString();
 	}
 
 	// Level 1 won at once with the quick-win key, then played again from the world map, where its tutorial is over.

@@ -7,31 +7,13 @@ using Xunit;
 
 // The main game's jobs as a player does them: a new guest started as the program starts, played
 // with the start's typed commands against the server stand-in.
-public class MainGameJobsTests : IDisposable
+public class MainGameJobsTests : StartedGame
 {
-	private readonly GameServerStub.Server m_server = new GameServerStub.Server();
-
 	public MainGameJobsTests()
 	{
-		Fresh.Start();
-		EngineHost.PersistentDataPath = Directory.CreateTempSubdirectory("jobs").FullName;
-		PMF.ServerAddress = "http://127.0.0.1:" + m_server.Start(0) + "/";
-		Program.Boot();
+		Boot();
 		// A new guest goes straight into level 1, whose tutorial is unsolved.
 		Run("frames 200");
-	}
-
-	public void Dispose()
-	{
-		m_server.Stop();
-	}
-
-	private static string Run(params string[] lines)
-	{
-		StringWriter output = new StringWriter();
-		foreach (string line in lines)
-			Commands.Execute(line, output);
-		return output.ToString();
 	}
 
 	private const string FirstChain = "tap 1 2 2 2 3 1";

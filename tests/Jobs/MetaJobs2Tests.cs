@@ -10,48 +10,8 @@ using Xunit;
 /// <summary>
 /// More of the meta game's jobs played from the start: its scenes and typed commands, the server stand-in in-process.
 /// </summary>
-public sealed class MetaJobs2Tests : IDisposable
+public sealed class MetaJobs2Tests : StartedGame
 {
-	readonly GameServerStub.Server server = new GameServerStub.Server();
-	readonly string data = Path.Combine(Path.GetTempPath(), "metajobs2-" + Guid.NewGuid().ToString("N"));
-	int port;
-
-	/// <summary>The program starts on this device (persistentDataPath) against the server; debug as with --debug.</summary>
-	void Boot(bool debug = false)
-	{
-		Fresh.Start();
-		EngineHost.PersistentDataPath = data;
-		CheatHandler.ActiveDebug = debug;
-		if (port == 0)
-			port = server.Start(0);
-		PMF.ServerAddress = "http://127.0.0.1:" + port + "/";
-		Program.Boot();
-	}
-
-	static string Run(params string[] lines)
-	{
-		var output = new StringWriter();
-		foreach (string line in lines)
-			Assert.True(Commands.Execute(line, output));
-		return output.ToString();
-	}
-
-	static void Until(Func<bool> done)
-	{
-		Assert.True(EngineHost.RunUntil(() => { Thread.Sleep(1); return done(); }, 5000));
-	}
-
-	static bool Ready { get { return Application.loadedLevelName == HP.Scenes.WorldMap && ClientHandler.Instance != null && ClientHandler.Instance.AvailableToUse && UnityEngine.Object.FindObjectOfType<WorldMapPreLoader>() == null; } }
-
-	/// <summary>A player past the first level's tutorial, on the world map.</summary>
-	void WorldMap()
-	{
-		Boot();
-		HPTutorialFramework.IgnoreTutorials = true;
-		Until(() => Ready);
-		EngineHost.RunFrames(5);
-	}
-
 	[Fact]
 	public void AnAndroidDeviceLoadsItsObbFirst_TheDebugToolsThrowALevelUpKillTheSessionAndShowHP()
 	{
@@ -132,10 +92,9 @@ public sealed class MetaJobs2Tests : IDisposable
 			return JObject.Parse(http.PostAsync(PMF.ServerAddress, new System.Net.Http.StringContent(JsonConvert.SerializeObject(new { Action = action, Session = session, Data = body }))).Result.Content.ReadAsStringAsync().Result);
 	}
 
-	public void Dispose()
+	public override void Dispose()
 	{
-		server.Stop();
 		Scenes.OfflineCache = false;
-		try { Directory.Delete(data, true); } catch (IOException) { }
+		base.Dispose();
 	}
 }

@@ -13,42 +13,8 @@ using Xunit;
 /// <summary>
 /// The meta game's jobs played from the start: the start's scenes and commands, the server stand-in in-process.
 /// </summary>
-public sealed class MetaJobsTests : IDisposable
+public sealed class MetaJobsTests : StartedGame
 {
-	readonly GameServerStub.Server server = new GameServerStub.Server();
-	readonly string data = Path.Combine(Path.GetTempPath(), "metajobs-" + Guid.NewGuid().ToString("N"));
-	readonly StringWriter output = new StringWriter();
-	int port;
-
-	/// <summary>The program starts on this device (persistentDataPath) against the server.</summary>
-	void Boot()
-	{
-		Fresh.Start();
-		EngineHost.PersistentDataPath = data;
-		if (port == 0)
-			port = server.Start(0);
-		PMF.ServerAddress = "http://127.0.0.1:" + port + "/";
-		Program.Boot();
-	}
-
-	/// <summary>Typed commands, as the player gives them; returns what they printed.</summary>
-	string Run(params string[] lines)
-	{
-		output.GetStringBuilder().Clear();
-		foreach (string line in lines)
-			Assert.True(Commands.Execute(line, output));
-		return output.ToString();
-	}
-
-	/// <summary>Frames go by (the player waits) until the server's answer is in.</summary>
-	void Until(Func<bool> done)
-	{
-		Assert.True(EngineHost.RunUntil(() => { Thread.Sleep(1); return done(); }, 5000));
-	}
-
-	/// <summary>Logged in and ready, as WorldMapPreLoader leaves the client.</summary>
-	bool Ready { get { return ClientHandler.Instance != null && ClientHandler.Instance.AvailableToUse && UnityEngine.Object.FindObjectOfType<WorldMapPreLoader>() == null; } }
-
 	[Fact]
 	public void NewGuestStartsInTheFirstLevelAndTheNextRunLogsIntoTheSameAccount()
 	{
@@ -61,15 +27,6 @@ public sealed class MetaJobsTests : IDisposable
 		Boot();
 		Until(() => Ready);
 		Assert.Equal(user, PMF.Instance.ActiveUser.UserId);
-	}
-
-	/// <summary>A player past the first level's tutorial, on the world map.</summary>
-	void WorldMap()
-	{
-		Boot();
-		HPTutorialFramework.IgnoreTutorials = true;
-		Until(() => Ready && Application.loadedLevelName == HP.Scenes.WorldMap);
-		EngineHost.RunFrames(5);
 	}
 
 	static ResponseCurrencyData Currency { get { return ClientHandler.Instance.Currency.CurrentCurrency; } }
@@ -285,9 +242,4 @@ public sealed class MetaJobsTests : IDisposable
 			return JObject.Parse(http.PostAsync(PMF.ServerAddress, new StringContent(JsonConvert.SerializeObject(new { Action = action, Session = session, Data = body }))).Result.Content.ReadAsStringAsync().Result);
 	}
 
-	public void Dispose()
-	{
-		server.Stop();
-		try { Directory.Delete(data, true); } catch (IOException) { }
-	}
 }

@@ -1,0 +1,62 @@
+using System;
+using System.IO;
+using System.Threading;
+using Priberen.MobileFramework;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The program as a player starts it, for the jobs' tests: a device (persistentDataPath) of its own, the server
+/// stand-in in-process, the start's scenes and typed commands.
+/// </summary>
+public abstract class StartedGame : IDisposable
+{
+	protected readonly GameServerStub.Server server = new GameServerStub.Server();
+	protected readonly string data = Directory.CreateTempSubdirectory("device").FullName;
+	protected int port;
+
+	/// <summary>The program starts on this device against the server (called again, it is the next run); debug as with --debug.</summary>
+	protected void Boot(bool debug = false)
+	{
+		Fresh.Start();
+		EngineHost.PersistentDataPath = data;
+		CheatHandler.ActiveDebug = debug;
+		if (port == 0)
+			port = server.Start(0);
+		PMF.ServerAddress = "http://127.0.0.1:" + port + "/";
+		Program.Boot();
+	}
+
+	/// <summary>Typed commands, as the player gives them; returns what they printed.</summary>
+	protected static string Run(params string[] lines)
+	{
+		var output = new StringWriter();
+		foreach (string line in lines)
+			Assert.True(Commands.Execute(line, output));
+		return output.ToString();
+	}
+
+	/// <summary>Frames go by (the player waits) until the server's answer is in.</summary>
+	protected static void Until(Func<bool> done)
+	{
+		Assert.True(EngineHost.RunUntil(() => { Thread.Sleep(1); return done(); }, 5000));
+	}
+
+	/// <summary>Logged in and ready, as WorldMapPreLoader leaves the client.</summary>
+	protected static bool Ready { get { return ClientHandler.Instance != null && ClientHandler.Instance.AvailableToUse && UnityEngine.Object.FindObjectOfType<WorldMapPreLoader>() == null; } }
+
+	/// <summary>A player past the first level's tutorial, on the world map.</summary>
+	protected void WorldMap()
+	{
+		Boot();
+		HPTutorialFramework.IgnoreTutorials = true;
+		Until(() => Ready && Application.loadedLevelName == HP.Scenes.WorldMap);
+		EngineHost.RunFrames(5);
+	}
+
+	public virtual void Dispose()
+	{
+		server.Stop();
+		try { Directory.Delete(data, true); } catch (IOException) { }
+	}
+}
