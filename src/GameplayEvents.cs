@@ -72,8 +72,9 @@ public class GameplayEvents
 	}
 
 	/// <summary>
-	/// Only the first win or loss counts: the win event is raised (the challenge metrics it sets go
-	/// with the debrief), then the debrief is made and the finished event raised; later calls do nothing.
+	/// Only the first win or loss counts: the win (or loss) event is raised (what its listeners add,
+	/// e.g. the challenge metrics, goes with the result), then the debrief is made and sent, then the
+	/// finished event; later calls do nothing.
 	/// </summary>
 	public void NotifyWinEvent(int score)
 	{
