@@ -57,12 +57,4 @@ public sealed class Late2JobsTests : StartedGame
 		Until(() => AdditiveUI.IsUIOpen(HP.Scenes.Popup));
 		Assert.Contains("Text: Could not log in to Facebook.", Run("show"));
 	}
-
-	/// <summary>A request of this player's session, sent past the client.</summary>
-	JObject Post(string action, object body)
-	{
-		using (var http = new System.Net.Http.HttpClient())
-			return JObject.Parse(http.PostAsync(PMF.ServerAddress, new System.Net.Http.StringContent(JsonConvert.SerializeObject(new { Action = action, Session = PMF.Instance.ActiveSession.Token, Data = body }))).Result.Content.ReadAsStringAsync().Result);
-	}
-
 }

@@ -10,55 +10,16 @@ using Xunit;
 /// <summary>
 /// Late jobs of the meta game played from the start: the start's scenes and commands, the server stand-in in-process.
 /// </summary>
-public sealed class LateJobsTests : IDisposable
+public sealed class LateJobsTests : StartedGame
 {
-	readonly GameServerStub.Server server = new GameServerStub.Server();
-	readonly string root = Path.Combine(Path.GetTempPath(), "latejobs-" + Guid.NewGuid().ToString("N"));
-	string data;
-	readonly StringWriter output = new StringWriter();
-	int port;
-
-	void Boot()
-	{
-		Fresh.Start();
-		EngineHost.PersistentDataPath = data;
-		if (port == 0)
-			port = server.Start(0);
-		PMF.ServerAddress = "http://127.0.0.1:" + port + "/";
-		Program.Boot();
-		HPTutorialFramework.IgnoreTutorials = true;
-		Until(() => ClientHandler.Instance != null && ClientHandler.Instance.AvailableToUse && UnityEngine.Object.FindObjectOfType<WorldMapPreLoader>() == null);
-	}
-
-	string Run(params string[] lines)
-	{
-		output.GetStringBuilder().Clear();
-		foreach (string line in lines)
-			Assert.True(Commands.Execute(line, output));
-		return output.ToString();
-	}
-
-	void Until(Func<bool> done)
-	{
-		Assert.True(EngineHost.RunUntil(() => { Thread.Sleep(1); return done(); }, 5000));
-	}
-
-	/// <summary>A request sent past this client, as another device of the same account would.</summary>
-	JObject Post(string action, object body)
-	{
-		using (var http = new System.Net.Http.HttpClient())
-			return JObject.Parse(http.PostAsync(PMF.ServerAddress, new System.Net.Http.StringContent(JsonConvert.SerializeObject(new { Action = action, Session = PMF.Instance.ActiveSession.Token, Data = body }))).Result.Content.ReadAsStringAsync().Result);
-	}
-
 	[Fact]
 	public void Job9_TheLockedLevelBehindTheFirstAreaGateOffersTheUnlockTrade()
 	{
-		data = root;
-		Boot();
+		WorldMap();
 		// levels 1..20 won with one duck each (20 experience, the gate to level 21 asks 45)
 		for (int level = 1; level <= 20; level++)
 			Assert.True((bool)Post("finishGame", new { Level = level, Ducks = 1, Score = 100 })["Success"]);
-		Boot();
+		WorldMap();
 		Until(() => Application.loadedLevelName == HP.Scenes.WorldMap);
 		Assert.Equal(20, ClientHandler.Instance.CurrentSavegame.HighestUnlockedLevel);
 		// level 20 scrolls the map to it (its info box opens: closed with the back key); level 21 sits above it
@@ -79,7 +40,7 @@ public sealed class LateJobsTests : IDisposable
 		do
 		{
 			data = Path.Combine(root, (guest++).ToString());
-			Boot();
+			WorldMap();
 		}
 		while (guest < 40 && (string)Post("getChallenge", null)["Data"]["getChallenge"]["TrackedMetric"] != "PointsAchieved");
 		Until(() => Application.loadedLevelName == HP.Scenes.WorldMap);
@@ -94,9 +55,4 @@ public sealed class LateJobsTests : IDisposable
 		Assert.Equal((int)challenge["Progress"], ClientHandler.Instance.Challenge.CurrentChallenge.Progress);
 	}
 
-	public void Dispose()
-	{
-		server.Stop();
-		try { Directory.Delete(root, true); } catch (IOException) { }
-	}
 }

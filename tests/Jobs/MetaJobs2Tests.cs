@@ -39,7 +39,7 @@ public sealed class MetaJobs2Tests : StartedGame
 	public void TheGameSpeaksItsPoFilesLocaleAndTellsTheServer_SoundSwitchedOffStaysOffNextRun()
 	{
 		WorldMap();
-		Assert.Equal("en_US", (string)Post("loginGame", PMF.Instance.ActiveSession.Token, new { DirectoryChecksums = new { } })["Data"]["getUserInfo"]["Locale"]);
+		Assert.Equal("en_US", (string)Post("loginGame", new { DirectoryChecksums = new { } })["Data"]["getUserInfo"]["Locale"]);
 		Assert.Contains("Level 1", Run("touch 208 90", "frames 30", "show"));
 		Run("key Escape", "frames 10", "click ButtonOptions", "frames 10", "click ToggleSoundeffects");
 
@@ -63,7 +63,7 @@ public sealed class MetaJobs2Tests : StartedGame
 
 		server.Start(port);
 		Until(() => OfflineDataCache.Instance.GetRequests().Count == 0);
-		Assert.Equal(4, (int)Post("loginGame", PMF.Instance.ActiveSession.Token, new { DirectoryChecksums = new { } })["Data"]["getCurrency"]["PlayEnergyData"]["PlayEnergy"]);
+		Assert.Equal(4, (int)Post("loginGame", new { DirectoryChecksums = new { } })["Data"]["getCurrency"]["PlayEnergyData"]["PlayEnergy"]);
 	}
 
 	[Fact]
@@ -82,16 +82,10 @@ public sealed class MetaJobs2Tests : StartedGame
 		int expected = counted.ContainsKey(challenge.MetricID) ? Math.Min(challenge.Goal, counted[challenge.MetricID]) : 0;
 
 		Assert.Contains("TournamentHeader: Connect to see how your friends did", Run("frames 100", "show"));
-		Assert.Equal(expected, (int)Post("loginGame", PMF.Instance.ActiveSession.Token, new { DirectoryChecksums = new { } })["Data"]["getChallenge"]["Progress"]);
+		Assert.Equal(expected, (int)Post("loginGame", new { DirectoryChecksums = new { } })["Data"]["getChallenge"]["Progress"]);
 	}
 
 	/// <summary>A request sent past this client, as another device would.</summary>
-	JObject Post(string action, string session, object body)
-	{
-		using (var http = new System.Net.Http.HttpClient())
-			return JObject.Parse(http.PostAsync(PMF.ServerAddress, new System.Net.Http.StringContent(JsonConvert.SerializeObject(new { Action = action, Session = session, Data = body }))).Result.Content.ReadAsStringAsync().Result);
-	}
-
 	public override void Dispose()
 	{
 		Scenes.OfflineCache = false;

@@ -1,6 +1,9 @@
 using System;
 using System.IO;
+using System.Net.Http;
 using System.Threading;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using Priberen.MobileFramework;
 using UnityEngine;
 using Xunit;
@@ -12,8 +15,15 @@ using Xunit;
 public abstract class StartedGame : IDisposable
 {
 	protected readonly GameServerStub.Server server = new GameServerStub.Server();
-	protected readonly string data = Directory.CreateTempSubdirectory("device").FullName;
+	protected readonly string root = Directory.CreateTempSubdirectory("device").FullName;
+	/// <summary>The device's storage: the root folder, or another under it for another device.</summary>
+	protected string data;
 	protected int port;
+
+	protected StartedGame()
+	{
+		data = root;
+	}
 
 	/// <summary>The program starts on this device against the server (called again, it is the next run); debug as with --debug.</summary>
 	protected void Boot(bool debug = false)
@@ -42,6 +52,13 @@ public abstract class StartedGame : IDisposable
 		Assert.True(EngineHost.RunUntil(() => { Thread.Sleep(1); return done(); }, 5000));
 	}
 
+	/// <summary>A request sent past this client in its session, as another device of the same account would.</summary>
+	protected static JObject Post(string action, object body)
+	{
+		using (var http = new HttpClient())
+			return JObject.Parse(http.PostAsync(PMF.ServerAddress, new StringContent(JsonConvert.SerializeObject(new { Action = action, Session = PMF.Instance.ActiveSession.Token, Data = body }))).Result.Content.ReadAsStringAsync().Result);
+	}
+
 	/// <summary>Logged in and ready, as WorldMapPreLoader leaves the client.</summary>
 	protected static bool Ready { get { return ClientHandler.Instance != null && ClientHandler.Instance.AvailableToUse && UnityEngine.Object.FindObjectOfType<WorldMapPreLoader>() == null; } }
 
@@ -57,6 +74,6 @@ public abstract class StartedGame : IDisposable
 	public virtual void Dispose()
 	{
 		server.Stop();
-		try { Directory.Delete(data, true); } catch (IOException) { }
+		try { Directory.Delete(root, true); } catch (IOException) { }
 	}
 }
