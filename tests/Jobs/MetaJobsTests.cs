@@ -153,7 +153,7 @@ public sealed class MetaJobsTests : StartedGame
 			// the debug tools' quick win (key Return), then "Next" opens the next level's info box
 			PlayLevel();
 			Run("frames 30", "key Return");
-			Until(() => AdditiveUI.IsUIOpen("GameDebrief"));
+			Until(() => AdditiveUI.IsUIOpen("GameDebrief") && PMF.Instance.IsRequestPending("finishGame") == 0);
 			Run("frames 200", "click ButtonRight", "frames 200");
 		}
 		Assert.Equal(2, Currency.ExperienceData.Level);
