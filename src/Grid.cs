@@ -76,7 +76,8 @@ public class Grid
 		{
 			for (int y = 0; y < Rows; y++)
 			{
-				SetBlock(x, y, true);
+				// the level's cells are random ones (as the editor's random tiles), where start items may go
+				((ColoredBlockBehaviour)SetBlock(x, y, true).Behaviour).RandomEditor = true;
 			}
 		}
 

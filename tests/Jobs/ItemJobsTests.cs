@@ -26,4 +26,42 @@ public sealed class ItemJobsTests : StartedGame
 		Assert.IsType<MoreGreen>(CoreGameplay.Instance.Grid.ColorChooser.Target);
 		Assert.True(CombatHandler.Instance.Avatar.CanStillDodge());
 	}
+
+	[Fact]
+	public void Job5_ThePaidOfferAtALevelsStart_CriticalDamageAndStartItems()
+	{
+		WorldMap();
+		for (int level = 1; level <= 20; level++)
+			Assert.True((bool)Post("finishGame", new { Level = level, Ducks = 1, Score = 100 })["Success"]);
+		// the offer picks one of its two items at random: level 20 played again until both came
+		bool crit = false, startItems = false;
+		for (int game = 0; game < 12 && !(crit && startItems); game++)
+		{
+			// six games won without items (on another device) force the paid offer at the next start
+			for (int i = 0; i < 6; i++)
+				Assert.True((bool)Post("beginGame", new { Level = 1 })["Success"] && (bool)Post("finishGame", new { Level = 1, Ducks = 1, Score = 100 })["Success"]);
+			WorldMap();
+			Until(() => Application.loadedLevelName == HP.Scenes.WorldMap);
+			string shown = Run("frames 30", "touch 1072 630", "frames 60", "click ButtonPlay", "frames 300", "show");
+			Assert.Contains("Title: Special offer", shown);
+			int coins = ClientHandler.Instance.Currency.CurrentCurrency.SoftCurrency;
+			int combos = GridFinder.AllBlocks().Count(b => b.Behaviour.GetType() != typeof(ColoredBlockBehaviour));
+			Run("click ButtonConfirm", "frames 100");
+			if (shown.Contains("Critical Damage"))
+			{
+				crit = true;
+				Assert.Equal(coins - 350, ClientHandler.Instance.Currency.CurrentCurrency.SoftCurrency);
+				Assert.NotNull(ItemsHandler.Instance.GetActive(typeof(CriticalDamage)));
+				Assert.NotNull(GameObject.Find(CriticalDamage.GridElementName));
+			}
+			else
+			{
+				startItems = true;
+				Assert.Equal(coins - 120, ClientHandler.Instance.Currency.CurrentCurrency.SoftCurrency);
+				// its combo blocks are set on the board
+				Assert.True(GridFinder.AllBlocks().Count(b => b.Behaviour.GetType() != typeof(ColoredBlockBehaviour)) > combos);
+			}
+		}
+		Assert.True(crit && startItems);
+	}
 }
