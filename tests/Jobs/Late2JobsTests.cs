@@ -31,7 +31,7 @@ public sealed class Late2JobsTests : StartedGame
 		Run("click ButtonClose", "frames 30", "click ButtonSidekickShop", "frames 30", "click ButtonHire");
 		Until(() => AdditiveUI.IsUIOpen(HP.Scenes.PopupSidekickUnlock));
 		RsSidekickShopInfo shop = ClientHandler.Instance.SidekickClient.CurrentSidekickShopData;
-		string hired = shop.PlayerSidekicks.Single().SidekickId;
+		string hired = shop.PlayerSidekicks.Single(s => s.SidekickId != "SK_ape_00").SidekickId; // the hired one, first in the grid; the other came from the level-3 cage
 		Assert.Null(shop.ActiveSidekickType);
 
 		Assert.Contains("Label: Equip", Run("click ButtonClose", "frames 10", "click Button", "frames 10", "show"));

@@ -82,7 +82,7 @@ public sealed class MetaJobsTests : StartedGame
 	{
 		WorldMap();
 		string shop = Run("click ButtonSidekickShop", "frames 30", "click ButtonHire", "frames 10", "show");
-		Assert.Contains("SidekickCount: 0 of 1 sidekicks", shop);
+		Assert.Contains("SidekickCount: 0 of 2 sidekicks", shop);
 		Assert.Contains("Hire for :sc:1,500", shop);
 		Run("click ButtonConfirm", "frames 30");
 		Assert.True(AdditiveUI.IsUIOpen(HP.Scenes.RealMoneyShop));
@@ -163,7 +163,7 @@ public sealed class MetaJobsTests : StartedGame
 		Until(() => AdditiveUI.IsUIOpen(HP.Scenes.PopupSidekickUnlock));
 		Assert.Contains("Header: New sidekick!", Run("show"));
 		Assert.Equal(soft, Currency.SoftCurrency);
-		Assert.Single(ClientHandler.Instance.SidekickClient.CurrentSidekickShopData.PlayerSidekicks);
+		Assert.Equal(2, ClientHandler.Instance.SidekickClient.CurrentSidekickShopData.PlayerSidekicks.Length); // the hired one and the level-3 cage's
 		// the sidekick is offered to equip
 		Assert.Contains("Label: Equip", Run("click ButtonClose", "frames 10", "click Button", "frames 10", "show"));
 	}
@@ -232,7 +232,7 @@ public sealed class MetaJobsTests : StartedGame
 		Assert.Contains("Text: SidekickBuy_Tooltip", Run("click ButtonSidekickShop", "frames 60", "show"));
 		Run("click ButtonHire", "frames 60");
 		Assert.True(HPTutorialFramework.Instance.IsSolved("Metagame_Sidekick_Tutorial"));
-		Assert.Single(ClientHandler.Instance.SidekickClient.CurrentSidekickShopData.PlayerSidekicks);
+		Assert.Equal(2, ClientHandler.Instance.SidekickClient.CurrentSidekickShopData.PlayerSidekicks.Length); // the hired one and the level-3 cage's
 	}
 
 	/// <summary>Another player's request, sent past this client.</summary>

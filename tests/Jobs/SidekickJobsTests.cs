@@ -43,4 +43,18 @@ public sealed class SidekickJobsTests : StartedGame
 		Until(() => Currency.SoftCurrency == soft - 100);
 		Assert.False(SidekickClientHandler.Instance.CurrentFriendActive.Sleeping);
 	}
+
+	[Fact]
+	public void TheWorldMapsCageOpensAfterItsLevelAndTheSidekickJoins()
+	{
+		WorldMap();
+		for (int level = 1; level <= 3; level++)
+			Assert.True((bool)Post("finishGame", new { Level = level, Ducks = 1, Score = 100 })["Success"]);
+
+		WorldMap();
+		Until(() => AdditiveUI.IsUIOpen(HP.Scenes.PopupSidekickUnlock));
+		Assert.Contains("Header: New sidekick!", Run("show"));
+		Assert.Equal(3, PlayerPrefs.GetInt("RewardedLevel", 0));
+		Assert.Contains(ClientHandler.Instance.SidekickClient.CurrentSidekickShopData.PlayerSidekicks, s => s.SidekickId == "SK_ape_00");
+	}
 }
