@@ -57,4 +57,26 @@ public sealed class SidekickJobsTests : StartedGame
 		Assert.Equal(3, PlayerPrefs.GetInt("RewardedLevel", 0));
 		Assert.Contains(ClientHandler.Instance.SidekickClient.CurrentSidekickShopData.PlayerSidekicks, s => s.SidekickId == "SK_ape_00");
 	}
+
+	/// <summary>A new player wins level 1 through its tutorial, has won the next ones on another device and starts again.</summary>
+	void ReachLevel(int highest)
+	{
+		Boot();
+		Until(() => Ready && Application.loadedLevelName == "GameMain");
+		Run("frames 30", "key Return");
+		Until(() => AdditiveUI.IsUIOpen("GameDebrief"));
+		for (int level = 2; level < highest; level++)
+			Assert.True((bool)Post("finishGame", new { Level = level, Ducks = 1, Score = 100 })["Success"]);
+		Boot();
+		Until(() => Ready && Application.loadedLevelName == HP.Scenes.WorldMap);
+	}
+
+	[Fact]
+	public void AtLevel6TheFreeSidekickTutorialLeadsToTheSidekickShop()
+	{
+		ReachLevel(6);
+		Assert.Contains("Text: FreeSidekick_Tooltip", Run("frames 30", "show"));
+		Run("click ButtonSidekickShop", "frames 30");
+		Assert.True(HPTutorialFramework.Instance.IsSolved("Free_Sidekick_Tutorial"));
+	}
 }
