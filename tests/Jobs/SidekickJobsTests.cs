@@ -79,4 +79,14 @@ public sealed class SidekickJobsTests : StartedGame
 		Run("click ButtonSidekickShop", "frames 30");
 		Assert.True(HPTutorialFramework.Instance.IsSolved("Free_Sidekick_Tutorial"));
 	}
+
+	[Fact]
+	public void AtLevel8TheFriendListTutorialOpensTheFriendListAndExplainsIt()
+	{
+		ReachLevel(8);
+		Assert.Contains("Text: FriendList_Tooltip", Run("frames 90", "show"));
+		Assert.Contains("Text: FLExplain_Tooltip", Run("click ButtonFriends", "frames 30", "show"));
+		Run("touch 10 10", "frames 5");
+		Assert.True(HPTutorialFramework.Instance.IsSolved(FriendlistTutorialHook.Key));
+	}
 }
