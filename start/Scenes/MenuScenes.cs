@@ -303,6 +303,7 @@ public static class MenuScenes
 		fx.SkyPlane.AddComponent<MeshRenderer>();
 		fx.CloudsController = fx.gameObject.AddComponent<WorldmapCloudsController>();
 		fx.CloudsController.SkyPlane = fx.SkyPlane.transform;
+		fx.CloudsController.CloudsSettings = new CloudSettings(Color.white, Color.white, Color.white);
 		fx.CloudsController.CloudsPrefabs = new List<GameObject> { EngineHost.CreatePrefab(BuildCloud) };
 		fx.ParticleController = fx.gameObject.AddComponent<WorldmapParticleController>();
 		fx.SkyObjectsController = fx.gameObject.AddComponent<WorldmapSkyObjectsController>();
