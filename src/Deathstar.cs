@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -21,6 +22,19 @@ public class Deathstar : ComboBlockBehaviour
     protected override void BlockVisualFlushedBehaviour(Block block, BlockBehaviour source, int indexOfSelection, int sizeOfSelection)
     {
         base.BlockVisualFlushedBehaviour(block, source, indexOfSelection, sizeOfSelection);
+
+        // The shark sweeps up the deathstar's column from its bottom cell and takes the blocks it passes.
+        int x = block.BlockPositioner.BoardX;
+        var blocks = new List<Block>();
+        for (int y = 0; y < CoreGameplay.Instance.LevelDataProvider.Rows; y++)
+        {
+            Block other = CoreGameplay.Instance.Grid.GetContainer(x, y).Block;
+            if (other != block && Behaviours.CanBeDismantledByComboblock(other))
+            {
+                blocks.Add(other);
+            }
+        }
+        Object.FindObjectOfType<DeathstarSharkEffect>().HandleEffect(CoreGameplay.Instance.Grid.GetContainer(x, 0), CoreGameplay.Instance.Grid.GetContainer(x, 1), blocks, this);
     }
 
     /// <summary>

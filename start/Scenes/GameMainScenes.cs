@@ -205,7 +205,9 @@ public static class GameMainScenes
 		EngineHost.SetPrivateField(tutorialEffects, "fingerPrefabName", "Finger");
 		EngineHost.SetPrivateField(tutorialEffects, "damagePrefabName", "Damage");
 
-		new GameObject("FeedbackEffects").AddComponent<SharkDiveEffectHandler>();
+		GameObject feedback = new GameObject("FeedbackEffects");
+		feedback.AddComponent<SharkDiveEffectHandler>();
+		feedback.AddComponent<DeathstarSharkEffect>();
 		new GameObject("Sound").AddComponent<MainGameSoundHandler>();
 		GameObject startText = new GameObject("StartFadeText");
 		startText.AddComponent<tk2dTextMesh>();

@@ -64,4 +64,28 @@ public sealed class ItemJobsTests : StartedGame
 		}
 		Assert.True(crit && startItems);
 	}
+
+	[Fact]
+	public void Job5_TheFreeOffersOfLevels7And9_SidekickPowerupAndRespawn()
+	{
+		WorldMap();
+		for (int level = 1; level <= 6; level++)
+			Assert.True((bool)Post("finishGame", new { Level = level, Ducks = 3, Score = 100 })["Success"]);
+		string id = (string)Post("buySidekick", new { isFree = true }).SelectTokens("$..SidekickId").First();
+		Assert.True((bool)Post("activateSidekick", new { Text = id })["Success"]);
+		WorldMap();
+		Assert.Contains("Sidekick Power-up (rare)", Run("frames 30", "touch 424 270", "frames 60", "click ButtonPlay", "frames 300", "show"));
+		Run("click ButtonConfirm", "frames 100");
+		// the power-up doubles the equipped sidekick's attack
+		SidekickBehaviour sidekick = (SidekickBehaviour)GridFinder.AllBlocks().First(b => b.Behaviour is SidekickBehaviour).Behaviour;
+		Assert.Equal(2 * CoreGameplay.Instance.AvatarDataProvider.SidekickAttackStrength[0], sidekick.AttackDamage);
+
+		for (int level = 7; level <= 8; level++)
+			Assert.True((bool)Post("finishGame", new { Level = level, Ducks = 1, Score = 100 })["Success"]);
+		WorldMap();
+		Assert.Contains("Sidekick Respawn (rare)", Run("frames 30", "touch 856 270", "frames 60", "click ButtonPlay", "frames 300", "show"));
+		Run("click ButtonConfirm", "frames 100");
+		// the rare respawn brings the sidekick back twice after its first life
+		Assert.Equal(1 + 2, SidekicksHandler.Instance.SidekickRespawning);
+	}
 }

@@ -165,15 +165,19 @@ public class MainGameJobsTests : StartedGame
 		Run(TutorialLevel1Cleaner.Skip(2).ToArray());
 		Run("click ButtonLeft", "frames 200", "touch 208 90", "frames 60", "click ButtonPlay", "frames 200");
 		CombatHandler.Instance.Enemies.Current.HitPoints = 10000;
+		CoreGameplay.Instance.Logic.Events.SelectionVisualFlushEvent += (b, source, i, n) => cleared++;
 		foreach (int length in new[] { 8, 10 })
 		{
 			ChainOf(length);
 			Block combo = length == 8 ? BlockWith<Darts>() : BlockWith<Deathstar>();
 			Assert.NotNull(combo);
 			int score = ScoreHandler.Instance.Score;
+			cleared = 0;
 			Run("tap " + combo.BlockPositioner.BoardX + " " + combo.BlockPositioner.BoardY, "frames 100");
 			Assert.False(combo);
 			Assert.True(ScoreHandler.Instance.Score > score);
+			// the deathstar's shark takes its whole column
+			Assert.Equal(length == 8 ? 1 : CoreGameplay.Instance.LevelDataProvider.Rows, cleared);
 		}
 	}
 
