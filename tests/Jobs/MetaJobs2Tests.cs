@@ -91,4 +91,26 @@ public sealed class MetaJobs2Tests : StartedGame
 		Scenes.OfflineCache = false;
 		base.Dispose();
 	}
+
+	[Fact]
+	public void AfterTheTournamentsWeekItsRankAndRewardComeInTheRewardPopup()
+	{
+		WorldMap();
+		Assert.True((bool)Post("beginGame", new { Level = 1 })["Success"] && (bool)Post("finishGame", new { Level = 1, Ducks = 3, Score = 900 })["Success"]);
+		// the week goes by: the tournament this player scored in is last week's
+		var players = (System.Collections.IDictionary)typeof(GameServerStub.Server).GetField("players", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(server);
+		((GameServerStub.Player)players[long.Parse(PMF.Instance.ActiveUser.UserId)]).TournamentStart -= 7 * 86400;
+
+		WorldMap();
+		ResponseCurrencyData currency = ClientHandler.Instance.Currency.CurrentCurrency;
+		int soft = currency.SoftCurrency, hard = currency.HardCurrency;
+		string shown = Run("show");
+		Assert.Contains("RankingText: Your rank", shown);
+		Assert.Contains("Ranks: of 1 players", shown);
+		Assert.True(AdditiveUI.IsUIOpen(HP.Scenes.PopupReward));
+		// closing the popup accepts the first rank's reward
+		Run("click ButtonClose");
+		Until(() => ClientHandler.Instance.Currency.CurrentCurrency.HardCurrency == hard + 10);
+		Assert.Equal(soft + 1000, ClientHandler.Instance.Currency.CurrentCurrency.SoftCurrency);
+	}
 }
