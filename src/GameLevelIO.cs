@@ -43,6 +43,7 @@ public class GameLevelIO
 		
 		public string[] ColorBlocks = new string[] { "Red" };
 		public int[] DuckGoals = new int[] { 1, 2, 3 };
+		public string[] Board;
 	}
 	
 	public const string LevelClientDataDirectory = "balancing";
@@ -111,6 +112,7 @@ public class GameLevelIO
 		}
 		
 		levelProvider.BlockNames = data.ColorBlocks;
+		levelProvider.Board = data.Board;
 		
 		// Needs at least three DuckGoals entries or indexing throws; any extras are ignored.
 		levelProvider.ScoreGoal = new int[]

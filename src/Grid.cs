@@ -72,12 +72,21 @@ public class Grid
 			}
 		}
 
+		string[] board = CoreGameplay.Instance.LevelDataProvider.Board;
 		for (int x = 0; x < Columns; x++)
 		{
 			for (int y = 0; y < Rows; y++)
 			{
-				// the level's cells are random ones (as the editor's random tiles), where start items may go
-				((ColoredBlockBehaviour)SetBlock(x, y, true).Behaviour).RandomEditor = true;
+				char cell = board == null ? '.' : board[Rows - 1 - y][x];
+				if (cell == '.')
+				{
+					// a random cell (as the editor's random tiles), where start items may go
+					((ColoredBlockBehaviour)SetBlock(x, y, true).Behaviour).RandomEditor = true;
+				}
+				else
+				{
+					ColoredBlockBehaviour.ApplyColor(x, y, System.Array.Find(CoreGameplay.Instance.LevelDataProvider.BlockNames, name => name[0] == cell));
+				}
 			}
 		}
 

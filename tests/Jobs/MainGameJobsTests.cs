@@ -313,7 +313,13 @@ public class MainGameJobsTests : StartedGame
 		ChainOf(3);
 		Assert.Equal(0, ScoreHandler.Instance.Score);
 		Assert.Equal(CombatHandler.Instance.Enemies.Current.MaxHitPoints, CombatHandler.Instance.Enemies.Current.HitPoints);
-		Assert.False(HPTutorialFramework.Instance.IsSolved(GameMainTutorialHandler.Level2JokerIntroduce));
+		// the level's designed board holds the chain of nine over the Joker; it spawns the combo block that is tapped next
+		Assert.Contains("FirstPuffer_Tooltip", Run("tap 0 3 0 4 1 4 2 5 3 5 4 5 5 4 6 4 6 3", "frames 300", "show"));
+		Assert.True(ScoreHandler.Instance.Score > 0);
+		Assert.True(CoreGameplay.Instance.Grid.GetBlock(6, 3).Behaviour is ComboBlockBehaviour);
+		Assert.DoesNotContain("FirstPuffer_Tooltip", Run("tap 6 3", "frames 300", "show"));
+		Assert.False(CoreGameplay.Instance.Logic.BlockSelection.Lock);
+		// solved with the level won
 		Run("key Return", "frames 300");
 		Assert.True(HPTutorialFramework.Instance.IsSolved(GameMainTutorialHandler.Level2JokerIntroduce));
 	}
