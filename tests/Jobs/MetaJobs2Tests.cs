@@ -113,4 +113,20 @@ public sealed class MetaJobs2Tests : StartedGame
 		Until(() => ClientHandler.Instance.Currency.CurrentCurrency.HardCurrency == hard + 10);
 		Assert.Equal(soft + 1000, ClientHandler.Instance.Currency.CurrentCurrency.SoftCurrency);
 	}
+
+	[Fact]
+	public void AChallengeReachedComesInTheRewardPopupWithItsBadgeAndReward()
+	{
+		WorldMap();
+		Challenge challenge = ClientHandler.Instance.Challenge.CurrentChallenge;
+		var metrics = new System.Collections.Generic.Dictionary<string, int> { [challenge.MetricID] = challenge.Goal };
+		Assert.True((bool)Post("beginGame", new { Level = 1 })["Success"] && (bool)Post("finishGame", new { Level = 1, Ducks = 1, Score = 100, Metrics = metrics })["Success"]);
+
+		WorldMap();
+		int soft = ClientHandler.Instance.Currency.CurrentCurrency.SoftCurrency;
+		Assert.Contains("Badge: Done!", Run("show"));
+		Run("click ButtonClose");
+		Until(() => ClientHandler.Instance.Currency.CurrentCurrency.SoftCurrency > soft);
+		Assert.Empty(ClientHandler.Instance.Messaging.Inbox.GetMessages(MessageInbox.MessageType.Challenge));
+	}
 }
