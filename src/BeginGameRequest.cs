@@ -1,12 +1,10 @@
-using System;
 using System.Collections.Generic;
-using Priberen.MobileFramework;
 
 /// <summary>
 /// Collects what the next game starts with and sends it as "beginGame" (queued while offline); the
 /// server takes the play energy and the slots' price. After Send the next game's data starts empty.
 /// </summary>
-public class BeginGameRequest
+public class BeginGameRequest : GameRequest<BeginGameRequestData, BeginGameRequestResponse>
 {
 	public const string BeginGameAction = "beginGame";
 
@@ -23,8 +21,6 @@ public class BeginGameRequest
 			return m_instance;
 		}
 	}
-
-	public event Action<bool, BeginGameRequestResponse> ResponseReceived;
 
 	BeginGameRequestData m_data = new BeginGameRequestData();
 
@@ -56,31 +52,6 @@ public class BeginGameRequest
 		BeginGameRequestData data = m_data;
 		m_data = new BeginGameRequestData();
 
-		if (OnlineRequestSwitch.UseOnlineRequest)
-		{
-			var request = new PMFNetRequest<BeginGameRequestData, BeginGameRequestResponse>(BeginGameAction, response =>
-			{
-				if (response.Success)
-				{
-					ClientHandler.Instance.UpdateMessages(response.Data.getMessages);
-				}
-				NotifyResponse(response.Success, response.Data);
-			}, data);
-			request.Send();
-		}
-		else
-		{
-			OfflineDataCache.Instance.AddRequest(BeginGameAction, data);
-			new GameDataSync();
-			NotifyResponse(true, null);
-		}
-	}
-
-	void NotifyResponse(bool success, BeginGameRequestResponse data)
-	{
-		if (ResponseReceived != null)
-		{
-			ResponseReceived(success, data);
-		}
+		Send(BeginGameAction, data, response => response.getMessages);
 	}
 }

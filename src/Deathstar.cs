@@ -28,7 +28,7 @@ public class Deathstar : ComboBlockBehaviour
         var blocks = new List<Block>();
         for (int y = 0; y < CoreGameplay.Instance.LevelDataProvider.Rows; y++)
         {
-            Block other = CoreGameplay.Instance.Grid.GetContainer(x, y).Block;
+            Block other = CoreGameplay.Instance.Grid.GetBlock(x, y);
             if (other != block && Behaviours.CanBeDismantledByComboblock(other))
             {
                 blocks.Add(other);

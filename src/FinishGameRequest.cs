@@ -1,12 +1,10 @@
-using System;
 using System.Collections.Generic;
-using Priberen.MobileFramework;
 
 /// <summary>
 /// Sends a finished game as "finishGame" (queued while offline), with the challenge progress made
 /// in it; the server stores stars and score and pays the soft currency.
 /// </summary>
-public class FinishGameRequest
+public class FinishGameRequest : GameRequest<FinishGameRequestData, FinishGameRequestResponse>
 {
 	public const string FinishGameAction = "finishGame";
 
@@ -23,8 +21,6 @@ public class FinishGameRequest
 			return m_instance;
 		}
 	}
-
-	public event Action<bool, FinishGameRequestResponse> ResponseReceived;
 
 	FinishGameRequestData m_gameData;
 	RequestChallengeProgress m_challengeProgress;
@@ -51,31 +47,6 @@ public class FinishGameRequest
 		}
 		m_challengeProgress = null;
 
-		if (OnlineRequestSwitch.UseOnlineRequest)
-		{
-			var request = new PMFNetRequest<FinishGameRequestData, FinishGameRequestResponse>(FinishGameAction, response =>
-			{
-				if (response.Success)
-				{
-					ClientHandler.Instance.UpdateMessages(response.Data.getMessages);
-				}
-				NotifyResponse(response.Success, response.Data);
-			}, data);
-			request.Send();
-		}
-		else
-		{
-			OfflineDataCache.Instance.AddRequest(FinishGameAction, data);
-			new GameDataSync();
-			NotifyResponse(true, null);
-		}
-	}
-
-	void NotifyResponse(bool success, FinishGameRequestResponse data)
-	{
-		if (ResponseReceived != null)
-		{
-			ResponseReceived(success, data);
-		}
+		Send(FinishGameAction, data, response => response.getMessages);
 	}
 }

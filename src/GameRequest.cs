@@ -1,0 +1,44 @@
+using System;
+using Priberen.MobileFramework;
+
+/// <summary>
+/// The shared send of beginGame and finishGame: online, the answer's messages go to the inbox before
+/// ResponseReceived; offline, the request is queued in the offline cache and counts as answered at
+/// once, without data.
+/// </summary>
+public abstract class GameRequest<TData, TResponse>
+	where TData : PMFNetRequestData
+	where TResponse : PMFNetResponseData
+{
+	public event Action<bool, TResponse> ResponseReceived;
+
+	protected void Send(string action, TData data, Func<TResponse, ResponseMessageList> messages)
+	{
+		if (OnlineRequestSwitch.UseOnlineRequest)
+		{
+			var request = new PMFNetRequest<TData, TResponse>(action, response =>
+			{
+				if (response.Success)
+				{
+					ClientHandler.Instance.UpdateMessages(messages(response.Data));
+				}
+				NotifyResponse(response.Success, response.Data);
+			}, data);
+			request.Send();
+		}
+		else
+		{
+			OfflineDataCache.Instance.AddRequest(action, data);
+			new GameDataSync();
+			NotifyResponse(true, null);
+		}
+	}
+
+	void NotifyResponse(bool success, TResponse data)
+	{
+		if (ResponseReceived != null)
+		{
+			ResponseReceived(success, data);
+		}
+	}
+}
