@@ -35,10 +35,19 @@ public class UIMainUINotifier : MonoBehaviour
     private void Start()
     {
         m_lastStarted = this.gameObject;
+        ClientHandler.Instance.Currency.OnCurrencyUpdate += ShowCurrency;
+        ShowCurrency(ClientHandler.Instance.Currency.CurrentCurrency);
+    }
+
+    private void ShowCurrency(ResponseCurrencyData currency)
+    {
+        currencyLabel.GetComponent<UILabel>().text = LocText.Instance.GetFormattedNumber(currency.CurrentSoftCurrency);
     }
 
     private void OnDestroy()
     {
+        if (ClientHandler.Instance != null)
+            ClientHandler.Instance.Currency.OnCurrencyUpdate -= ShowCurrency;
         // The field is cleared only if it still points at this object, so a newer notifier is not
         // forgotten.
         if (m_lastStarted == this.gameObject)

@@ -260,7 +260,7 @@ public static class MenuScenes
 		UIMainHandler mainHandler = ui.AddComponent<UIMainHandler>();
 		Set(mainHandler, "m_panels", new GameObject[] { hud });
 		Set(mainHandler, "m_cameras", new UICamera[] { ui.AddComponent<UICamera>() });
-		TopBar(hud);
+		TopBar(ui);
 		UIPlayEnergy energy = Add<UIPlayEnergy>("PlayEnergy", hud);
 		Set(energy, "m_label", energy.gameObject.AddComponent<UILabel>());
 		Notify(OpenButton("ButtonSidekickShop", hud, HP.Scenes.SidekickShop), TutorialUIHandler.UIElement.SidekickShopButton);
@@ -422,7 +422,7 @@ public static class MenuScenes
 		ui.AddComponent<UIBackButtonFunctionality>();
 		UIPanel gamePanel = Add<UIPanel>("GamePanel", ui);
 		Set(ui.AddComponent<UIShowDebrief>(), "m_gamePanel", gamePanel);
-		TopBar(gamePanel.gameObject);
+		TopBar(ui);
 		UIGamePauseButton pause = Button("ButtonPause", gamePanel.gameObject).gameObject.AddComponent<UIGamePauseButton>();
 		Set(pause, "m_sceneName", HP.Scenes.Pause);
 		Add<UILabel>("Score", gamePanel.gameObject).gameObject.AddComponent<UIScorePointsLabel>();

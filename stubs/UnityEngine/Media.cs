@@ -199,8 +199,8 @@ namespace UnityEngine
 	{
 		public bool enableEmission { get; set; }
 		public float emissionRate { get; set; }
-		public float startLifetime { get; set; }
-		public float startSpeed { get; set; }
+		public float startLifetime { get; set; } = 5f;
+		public float startSpeed { get; set; } = 5f;
 		public float startSize { get; set; }
 		public Color startColor { get; set; }
 		public float duration { get; set; }

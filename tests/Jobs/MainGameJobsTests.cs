@@ -70,9 +70,12 @@ public class MainGameJobsTests : StartedGame
 		Assert.True(result.AmountOfSoftCurrency > 0);
 		Assert.Contains("Score: " + result.Score.ToString("N0"), debrief);
 		Assert.Equal(coins + result.AmountOfSoftCurrency, ClientHandler.Instance.Currency.CurrentCurrency.SoftCurrency);
+		// the coins fly to the balance, which counts up to the new one; the world map shows it too
+		string balance = "SoftCurrency: " + (coins + result.AmountOfSoftCurrency).ToString("N0");
+		Assert.Contains(balance, debrief);
 		Assert.Equal(2, ClientHandler.Instance.CurrentSavegame.HighestUnlockedLevel);
 
-		Run("click ButtonRight", "frames 200");
+		Assert.Contains(balance, Run("click ButtonRight", "frames 200", "show"));
 		Assert.Equal("MenuMain", Application.loadedLevelName);
 		Assert.True(AdditiveUI.IsUIOpen("MenuShop"));
 		Assert.Equal(2, Game.LevelToLoad);
