@@ -61,6 +61,17 @@ public sealed class MetaJobsTests : StartedGame
 		Run("click ButtonRefill");
 		Until(() => Currency.PlayEnergyData.CurrentEnergy == 5);
 		Assert.Equal(200, Currency.SoftCurrency);
+
+		// at 0 energy again (five levels begun on another device) the info box's Play opens the dialog; 200 coins are too few
+		for (int level = 0; level < 5; level++)
+			Assert.True((bool)Post("beginGame", new { Level = 1 })["Success"]);
+		WorldMap();
+		ChooseLevel1();
+		Run("click ButtonPlay", "frames 10");
+		Assert.True(AdditiveUI.IsUIOpen(HP.Scenes.MenuPlayenergy));
+		Run("click ButtonRefill");
+		Until(() => AdditiveUI.IsUIOpen(HP.Scenes.RealMoneyShop));
+		Assert.Equal(0, Currency.PlayEnergyData.CurrentEnergy);
 	}
 
 	[Fact]
