@@ -34,7 +34,11 @@ public class UIAreaUnlock : AdditiveUI
 		ClientHandler.Instance.CurrentSavegame.UnlockNextArea(success =>
 		{
 			if (success)
+			{
+				// The map's levels refresh as after a sync, so the unlocked area opens at once.
+				NotificationCenter.Post(NotificationType.SyncCompleted);
 				CloseThis();
+			}
 		});
 	}
 }

@@ -30,6 +30,11 @@ public sealed class LateJobsTests : StartedGame
 		Until(() => ClientHandler.Instance.CurrentSavegame.HighestUnlockedLevel == 21);
 		Run("frames 30");
 		Assert.False(AdditiveUI.IsUIOpen(HP.Scenes.PopupAreaUnlock));
+		// the map shows level 21 open at once (under the area's reward popup), and it starts from its info box
+		Assert.Contains("21 Unlocked", Run("show"));
+		Run("click ButtonClose", "frames 30", "touch 208 90", "frames 60", "click ButtonPlay");
+		Until(() => Application.loadedLevelName == "GameMain" && !Galvomex.LoadSceneHelper.Instance.Loading);
+		Assert.Equal(21, ClientHandler.Instance.MainGameClient.LevelToLoad);
 	}
 
 	[Fact]
