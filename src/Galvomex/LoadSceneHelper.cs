@@ -124,6 +124,13 @@ namespace Galvomex
 				PreLoadDelegate = null;
 				foreach (Func<IEnumerator> step in middleware)
 					yield return StartCoroutine(step());
+				// A critical error the middleware raised (a failed login) goes to the error scene instead.
+				ClientErrorHandler errors = ClientErrorHandler.Instance;
+				if (errors != null && !errors.HandleSoft && errors.CurrentError != null)
+				{
+					errors.HandleFatalError();
+					yield break;
+				}
 			}
 
 			SetState(State.LoadingScene);
