@@ -730,7 +730,7 @@ public static class MenuScenes
 		Set(friend, "m_buttonSidekick", Button("ButtonFriendSidekickView", friend.gameObject));
 		Set(friend, "m_spriteSidekick", Sprite("FriendSidekick", friend.gameObject));
 		Set(friend, "m_buttonWakeUp", Button("ButtonWakeUp", friend.gameObject));
-		Set(friend, "m_spriteSleepTimer", Sprite("SleepTimer", friend.gameObject));
+		Set(friend, "m_spriteSleepTimer", Sprite("SleepTimer", Go("SleepTimerFrame", friend.gameObject)));
 		Set(friend, "m_goSleepAnimation", Go("SleepAnimation", friend.gameObject));
 		Set(friend, "m_labelPrice", Label("WakeUpPrice", friend.gameObject));
 
