@@ -289,7 +289,7 @@ public static class MenuScenes
 				WorldmapTile worldmapTile = tile.AddComponent<WorldmapTile>();
 				worldmapTile.Area = i / 20;
 				worldmapTile.Tile = i / 5 % 4;
-				tile.AddComponent<WorldmapTileFX>();
+				tile.AddComponent<WorldmapTileFX>().HeroSkyMaterial = new Material(Shader.Find("Sky"));
 			}
 			Vector3 position = new Vector3((i % 5 - 2) * 3f, -3.75f + (i / 5 % 4) * 2.5f, i * LevelSpacingZ);
 			BuildLevel(i + 1, tile, position);
