@@ -31,10 +31,11 @@ public sealed class Late2JobsTests : StartedGame
 		Run("click ButtonClose", "frames 30", "click ButtonSidekickShop", "frames 30", "click ButtonHire");
 		Until(() => AdditiveUI.IsUIOpen(HP.Scenes.PopupSidekickUnlock));
 		RsSidekickShopInfo shop = ClientHandler.Instance.SidekickClient.CurrentSidekickShopData;
-		string hired = shop.PlayerSidekicks.Single(s => s.SidekickId != "SK_ape_00").SidekickId; // the hired one, first in the grid; the other came from the level-3 cage
+		string hired = shop.PlayerSidekicks.Single(s => s.SidekickId != "SK_ape_00").SidekickId; // the other came from the level-3 cage
 		Assert.Null(shop.ActiveSidekickType);
 
-		Assert.Contains("Label: Equip", Run("click ButtonClose", "frames 10", "click Button", "frames 10", "show"));
+		Run("click ButtonClose", "frames 10");
+		Assert.Contains("Label: Equip", ClickSidekickCell(hired));
 		Run("click ButtonConfirm");
 		Until(() => ClientHandler.Instance.SidekickClient.CurrentSidekickShopData.ActiveSidekickType == hired);
 		Assert.Equal(hired, (string)Post("loginGame", new { DirectoryChecksums = new { } })["Data"]["getSidekickShopData"]["ActiveSidekick"]);

@@ -93,11 +93,23 @@ public sealed class MetaJobsTests : StartedGame
 	{
 		WorldMap();
 		string shop = Run("click ButtonSidekickShop", "frames 30", "click ButtonHire", "frames 10", "show");
-		Assert.Contains("SidekickCount: 0 of 2 sidekicks", shop);
+		Assert.Contains("SidekickCount: 0 of 7 sidekicks", shop);
 		Assert.Contains("Hire for :sc:1,500", shop);
 		Run("click ButtonConfirm", "frames 30");
 		Assert.True(AdditiveUI.IsUIOpen(HP.Scenes.RealMoneyShop));
 		Assert.Empty(ClientHandler.Instance.SidekickClient.CurrentSidekickShopData.PlayerSidekicks);
+
+		// with coins enough (a game of big combos on another device) three hires in a row each bring a new sidekick
+		Assert.True((bool)Post("finishGame", new { Level = 1, Ducks = 1, Score = 100, Combos = new[] { new[] { 8, 450 } } })["Success"]);
+		WorldMap();
+		Run("click ButtonSidekickShop", "frames 30");
+		for (int hires = 1; hires <= 3; hires++)
+		{
+			Run("click ButtonHire", "frames 10", "click ButtonConfirm");
+			Until(() => AdditiveUI.IsUIOpen(HP.Scenes.PopupSidekickUnlock));
+			Run("click ButtonClose", "frames 10");
+			Assert.Equal(hires, ClientHandler.Instance.SidekickClient.CurrentSidekickShopData.PlayerSidekicks.Select(s => s.SidekickId).Distinct().Count());
+		}
 	}
 
 	[Fact]
@@ -174,9 +186,11 @@ public sealed class MetaJobsTests : StartedGame
 		Until(() => AdditiveUI.IsUIOpen(HP.Scenes.PopupSidekickUnlock));
 		Assert.Contains("Header: New sidekick!", Run("show"));
 		Assert.Equal(soft, Currency.SoftCurrency);
-		Assert.Equal(2, ClientHandler.Instance.SidekickClient.CurrentSidekickShopData.PlayerSidekicks.Length); // the hired one and the level-3 cage's
+		RsSidekickShopInfo.Sidekick[] owned = ClientHandler.Instance.SidekickClient.CurrentSidekickShopData.PlayerSidekicks;
+		Assert.Equal(2, owned.Length); // the hired one and the level-3 cage's
 		// the sidekick is offered to equip
-		Assert.Contains("Label: Equip", Run("click ButtonClose", "frames 10", "click Button", "frames 10", "show"));
+		Run("click ButtonClose", "frames 10");
+		Assert.Contains("Label: Equip", ClickSidekickCell(owned.Single(s => s.SidekickId != "SK_ape_00").SidekickId));
 	}
 
 	[Fact]
