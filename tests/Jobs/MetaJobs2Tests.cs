@@ -54,16 +54,20 @@ public sealed class MetaJobs2Tests : StartedGame
 	{
 		Scenes.OfflineCache = true;
 		WorldMap();
+		// the next run loads the stored game data back
+		WorldMap();
 		server.Stop();
 		Run("touch 208 90", "frames 30", "click ButtonPlay");
 		Until(() => Application.loadedLevelName == "GameMain" && !Galvomex.LoadSceneHelper.Instance.Loading);
 		Assert.Contains("EnemyCount: 1/1", Run("frames 10", "show"));
 		Assert.Contains(OfflineDataCache.Instance.GetRequests(), r => r.action == "beginGame");
 		Assert.Equal(4, ClientHandler.Instance.Currency.CurrentCurrency.PlayEnergyData.CurrentEnergy);
+		// won offline, the debrief's Next opens the next level
+		Assert.Contains("Header: Level 2", Run("key Return", "frames 300", "click ButtonRight", "frames 200", "show"));
 
 		server.Start(port);
 		Until(() => OfflineDataCache.Instance.GetRequests().Count == 0);
-		Assert.Equal(4, (int)Post("loginGame", new { DirectoryChecksums = new { } })["Data"]["getCurrency"]["PlayEnergyData"]["PlayEnergy"]);
+		Assert.Equal(2, (int)Post("loginGame", new { DirectoryChecksums = new { } })["Data"]["loadGame"]["HighestLevel"]);
 	}
 
 	[Fact]

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
@@ -92,7 +93,8 @@ namespace Priberen.MobileFramework
 
 		/// <summary>
 		/// A stored object whose class has no parameterless constructor is rebuilt from its fields
-		/// alone: its constructor is not run again on loading.
+		/// alone: its constructor is not run again on loading. A member that can't be set back (a
+		/// computed property) is neither stored nor read.
 		/// </summary>
 		class StoredObjectResolver : DefaultContractResolver
 		{
@@ -104,6 +106,13 @@ namespace Priberen.MobileFramework
 					contract.DefaultCreator = () => RuntimeHelpers.GetUninitializedObject(objectType);
 				}
 				return contract;
+			}
+
+			protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization)
+			{
+				JsonProperty property = base.CreateProperty(member, memberSerialization);
+				property.Ignored |= !property.Writable;
+				return property;
 			}
 		}
 	}

@@ -142,6 +142,11 @@ namespace Priberen.MobileFramework
 			}
 			m_instance = this;
 			m_customLogin = PMFCredStore.CustomLogin;
+			// A stored guest login's user is the active one from the start, before it logs in again.
+			if (!m_customLogin && PMFCredStore.GuestToken != null)
+			{
+				ActiveUser = new PMFUser(PMFCredStore.GuestToken.Split('x')[0]);
+			}
 			DontDestroyOnLoad(gameObject);
 			if (OnPMFCreation != null)
 			{
