@@ -1,7 +1,7 @@
 /// <summary>
 /// Shows the ads of one type through the selector that Ads holds for it. ShowAd says that ads of
 /// this type are wanted; each AdRequested then asks the selector for one, if the display allows it
-/// at that moment.
+/// at that moment. An ad shown only if preloaded is preloaded there for the next request.
 /// </summary>
 public class AdDisplay
 {
@@ -46,6 +46,10 @@ public class AdDisplay
 		if(this.adWanted && this.IsAllowedToDisplayAd())
 		{
 			this.Listen().ShowAd(this.showOnlyIfPreloaded);
+			if(this.showOnlyIfPreloaded)
+			{
+				this.PreloadAd();
+			}
 		}
 	}
 

@@ -136,9 +136,13 @@ public sealed class MetaJobsTests : StartedGame
 		WorldMap();
 		int noAd = 0;
 		Ads.GetSelector(AdTypes.Interstitial).NoAdAvailable += () => noAd++;
+		string noFill = null;
+		AdMobAndroidManager.interstitialFailedToReceiveAdEvent += error => noFill = error;
 		ChooseLevel1();
 		PlayLevel();
-		Until(() => noAd == 1);
+		// none preloaded to show; the one preloaded for the next level start finds no fill at AdMob
+		Until(() => noAd == 2);
+		Assert.Equal("no fill for YOUR_ADMOB_INTERSTITIAL_AD_UNIT_ID", noFill);
 		Assert.Contains(com.adjust.sdk.Adjust.TrackedEvents, e => e.EventToken == "YOUR_ADJUST_TOKEN_LevelStart");
 		Assert.Contains(MixPanel.Events, e => e.EventId == "LevelStart" && e.UserId == PMF.Instance.ActiveUser.UserId);
 	}

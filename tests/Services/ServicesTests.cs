@@ -45,7 +45,8 @@ public class ServicesTests
 	[Fact]
 	public void LevelStartInterstitialIsAskedForAndTheGameGoesOnWithoutAd()
 	{
-		Assert.Equal(1, NoAdAnswersAtLevelStart(false));
+		// none preloaded to show, and the one preloaded for the next level start finds none
+		Assert.Equal(2, NoAdAnswersAtLevelStart(false));
 	}
 
 	[Fact]
