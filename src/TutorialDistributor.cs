@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Galvomex;
+using HeroPuzzle.TutorialChallenge;
 using UnityEngine;
 
 /// <summary>
@@ -17,7 +18,8 @@ public class TutorialDistributor : MonoBehaviour
 		new ShopTutorialHook(),
 		new FreeSidekickByStarsTutorialHook(),
 		new FriendlistTutorialHook(),
-		new FriendSidekickTutorialHook()
+		new FriendSidekickTutorialHook(),
+		new TutorialChallengeHook()
 	};
 
 	private bool m_sceneLoaded;

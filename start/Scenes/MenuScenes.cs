@@ -152,7 +152,8 @@ public static class MenuScenes
 	private static readonly string[] Tooltips =
 	{
 		"FLExplain_Tooltip", "FreeSidekick_Tooltip", "FriendList_Tooltip", "FriendSidekickActivate_Tooltip",
-		"FriendSidekickHelp_Tooltip", "FriendSidekickOpen_Tooltip", "SidekickBuy_Tooltip", "SidekickOpen_Tooltip"
+		"FriendSidekickHelp_Tooltip", "FriendSidekickOpen_Tooltip", "SidekickBuy_Tooltip", "SidekickOpen_Tooltip",
+		"Challenge_Tooltip"
 	};
 
 	private static void BuildTutorial()

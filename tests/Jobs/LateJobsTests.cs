@@ -33,18 +33,24 @@ public sealed class LateJobsTests : StartedGame
 	}
 
 	[Fact]
-	public void Job7_AWonLevelMovesTheChallengesProgress()
+	public void Job7_AtLevel8TheChallengeIsExplained_ThenAWonLevelMovesItsProgress()
 	{
-		// a new guest until the server's random challenge tracks the points a quick win makes
+		// a new guest at level 8 until the server's random challenge tracks the points a quick win makes
 		int guest = 0;
 		do
 		{
 			data = Path.Combine(root, (guest++).ToString());
-			WorldMap();
+			ReachLevel(8);
 		}
 		while (guest < 40 && (string)Post("getChallenge", null)["Data"]["getChallenge"]["TrackedMetric"] != "PointsAchieved");
-		Until(() => Application.loadedLevelName == HP.Scenes.WorldMap);
-		Run("frames 5", "touch 208 90", "frames 30", "click ButtonPlay");
+		// level 1 was won before the challenge's tutorial: not counted
+		Assert.Equal(0, (int)Post("getChallenge", null)["Data"]["getChallenge"]["Progress"]);
+		// the friend list's tutorial comes first; the next run explains the challenge, closed with a tap
+		Run("frames 90", "click ButtonFriends", "frames 30", "touch 10 10", "frames 5");
+		Boot();
+		Until(() => Ready && Application.loadedLevelName == HP.Scenes.WorldMap);
+		Assert.Contains("Text: Challenge_Tooltip", Run("frames 30", "show"));
+		Run("touch 10 10", "frames 5", "touch 640 270", "frames 30", "click ButtonPlay");
 		Until(() => Application.loadedLevelName == "GameMain" && !Galvomex.LoadSceneHelper.Instance.Loading);
 		Run("frames 30", "key Return");
 		JToken challenge = null;

@@ -58,19 +58,6 @@ public sealed class SidekickJobsTests : StartedGame
 		Assert.Contains(ClientHandler.Instance.SidekickClient.CurrentSidekickShopData.PlayerSidekicks, s => s.SidekickId == "SK_ape_00");
 	}
 
-	/// <summary>A new player wins level 1 through its tutorial, has won the next ones on another device and starts again.</summary>
-	void ReachLevel(int highest)
-	{
-		Boot();
-		Until(() => Ready && Application.loadedLevelName == "GameMain");
-		Run("frames 30", "key Return");
-		Until(() => AdditiveUI.IsUIOpen("GameDebrief"));
-		for (int level = 2; level < highest; level++)
-			Assert.True((bool)Post("finishGame", new { Level = level, Ducks = 1, Score = 100 })["Success"]);
-		Boot();
-		Until(() => Ready && Application.loadedLevelName == HP.Scenes.WorldMap);
-	}
-
 	[Fact]
 	public void AtLevel6TheFreeSidekickTutorialLeadsToTheSidekickShop()
 	{
