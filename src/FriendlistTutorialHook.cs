@@ -173,22 +173,25 @@ public class FriendlistTutorialHook : MetaTutorialBaseHook, MetaTutorialBaseHook
 		}
 	}
 
-	private class ExplainState : MetaTutorialStateManager.State
+	internal class ExplainState : MetaTutorialStateManager.State
 	{
+		private readonly string m_tooltip;
+
 		/// <summary>
 		/// Starts at 1 so that the first mouse release ends the step. A press in the same frame as
 		/// Apply adds one, so the release of that press is not counted as dismissing the tooltip.
 		/// </summary>
 		private int m_clicks = 1;
 
-		public ExplainState()
+		public ExplainState(string tooltip = "MenuTutorial/Tutorial/FLExplain_Tooltip")
 		{
+			this.m_tooltip = tooltip;
 		}
 
 		public override void Apply()
 		{
 			base.Apply();
-			this.Basis.ShowTooltip("MenuTutorial/Tutorial/FLExplain_Tooltip");
+			this.Basis.ShowTooltip(this.m_tooltip);
 			// An empty array blocks all input; the tooltip is dismissed by any click.
 			TutorialUIHandler.Instance.Script.LockInput(new GameObject[0]);
 			if (Input.GetMouseButtonDown(0))
