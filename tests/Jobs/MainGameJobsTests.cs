@@ -19,10 +19,12 @@ public class MainGameJobsTests : StartedGame
 	private const string FirstChain = "tap 1 2 2 2 3 1";
 
 	// Level 1's tutorial as shown: its two forced chains, the tooltip of the new combo block,
-	// the combo block's tap, then two taps that close the last tooltips.
+	// the combo block's tap, then two taps that close the last tooltips; the enemy outlives it
+	// and falls to the quick-win key.
 	private static readonly string[] TutorialLevel1Chains = { FirstChain, "frames 200", "tap 1 1 2 1 3 1 4 2 5 2 6 3", "frames 120", "touch 100 100", "frames 30" };
 	private static readonly string[] TutorialLevel1Cleaner = { "tap 6 3", "frames 150", "touch 100 100", "frames 80", "touch 100 100", "frames 100" };
-	private static readonly string[] TutorialLevel1 = TutorialLevel1Chains.Concat(TutorialLevel1Cleaner).ToArray();
+	private static readonly string[] QuickWin = { "key Return", "frames 300" };
+	private static readonly string[] TutorialLevel1 = TutorialLevel1Chains.Concat(TutorialLevel1Cleaner).Concat(QuickWin).ToArray();
 
 	private static MainGameClient Game { get { return ClientHandler.Instance.MainGameClient; } }
 
@@ -76,6 +78,16 @@ public class MainGameJobsTests : StartedGame
 		Assert.Equal("MenuMain", Application.loadedLevelName);
 		Assert.True(AdditiveUI.IsUIOpen("MenuShop"));
 		Assert.Equal(2, Game.LevelToLoad);
+
+		// Level 3 lost: after a cheat hit, chains until the enemy's next hit would kill bring the offer; it is declined.
+		Run("click ButtonPlay", "frames 200");
+		Run(QuickWin);
+		Run("click ButtonRight", "frames 200", "click ButtonPlay", "frames 200", "key I");
+		ChainOf(3);
+		ChainOf(3);
+		Assert.Contains("Title: Out of moves", Run("show"));
+		Assert.Contains("Header: Level 3 lost", Run("click ButtonCancel", "frames 300", "show"));
+		Assert.False(Game.CurrentDebriefData.Won);
 	}
 
 	private static int Energy { get { return ClientHandler.Instance.Currency.CurrentCurrency.PlayEnergyData.PlayEnergy; } }
@@ -101,7 +113,7 @@ public class MainGameJobsTests : StartedGame
 		Assert.Equal(energy - 1, Energy);
 		Assert.Equal("GameMain", Application.loadedLevelName);
 		Assert.Equal(1, CoreGameplay.Instance.LevelDataProvider.LevelIndex);
-		Assert.Equal(200, CombatHandler.Instance.Enemies.Current.MaxHitPoints); // level 1's enemy
+		Assert.Equal(500, CombatHandler.Instance.Enemies.Current.MaxHitPoints); // level 1's enemy
 		Assert.Contains("EnemyCount: 1/1", Run("show"));
 	}
 
@@ -162,7 +174,7 @@ public class MainGameJobsTests : StartedGame
 		Assert.True(enemy.HitPoints < hp);
 
 		// Chains of eight and ten, played on level 1 again, spawn darts and a deathstar.
-		Run(TutorialLevel1Cleaner.Skip(2).ToArray());
+		Run(TutorialLevel1Cleaner.Skip(2).Concat(QuickWin).ToArray());
 		Run("click ButtonLeft", "frames 200", "touch 208 90", "frames 60", "click ButtonPlay", "frames 200");
 		CombatHandler.Instance.Enemies.Current.HitPoints = 10000;
 		CoreGameplay.Instance.Logic.Events.SelectionVisualFlushEvent += (b, source, i, n) => cleared++;
@@ -300,9 +312,16 @@ public class MainGameJobsTests : StartedGame
 		Assert.Contains("FirstPlug_Tooltip", Run(TutorialLevel1Chains[2], TutorialLevel1Chains[3], "show"));
 		Assert.Contains("FirstComboblock_Tooltip", Run("touch 100 100", "frames 30", "show"));
 		Assert.Contains("AfterComboblock_Tooltip", Run(TutorialLevel1Cleaner[0], TutorialLevel1Cleaner[1], "show"));
-		// The debrief's tutorial leaves only its world-map button open (its tooltip queues behind one still shown).
+		// The enemy outlives the tutorial; chains played after it win the level. The debrief's tutorial
+		// shows its tooltip and leaves only its world-map button open.
 		Run(TutorialLevel1Cleaner.Skip(2).ToArray());
+		Assert.False(CoreGameplay.Instance.Logic.Events.GameFinished);
+		ChainOf(6);
+		ChainOf(6);
+		string debrief = Run("frames 300", "show");
 		Assert.True(AdditiveUI.IsUIOpen("GameDebrief"));
+		Assert.Contains("Debrief_Tooltip", debrief);
+		Assert.DoesNotContain("FinishGame_Tooltip", debrief);
 		Assert.True(TutorialUIHandler.Instance.Script.InputLocked);
 		Assert.True(HPTutorialFramework.Instance.IsSolved(GameMainTutorialHandler.MaingameGameplayTutorialKey));
 
