@@ -76,6 +76,14 @@ public static class GameMainScenes
 		return EngineHost.CreatePrefab(() => new GameObject(name));
 	}
 
+	/// <summary>
+	/// A coloured block's prefab: blank art drawn by a 2D Toolkit sprite.
+	/// </summary>
+	private static GameObject Sprite(string name)
+	{
+		return EngineHost.CreatePrefab(() => new GameObject(name).AddComponent<tk2dSprite>().gameObject);
+	}
+
 	private static GameObject Child(GameObject parent, string name)
 	{
 		GameObject child = new GameObject(name);
@@ -129,11 +137,11 @@ public static class GameMainScenes
 		dummy.QualityOfTheItems = new Items.Quality[0];
 
 		VisualDataProvider visual = Add<VisualDataProvider>(game);
-		visual.BlockRed = Blank("BlockRed");
-		visual.BlockGreen = Blank("BlockGreen");
-		visual.BlockBlue = Blank("BlockBlue");
-		visual.BlockPurple = Blank("BlockPurple");
-		visual.BlockYellow = Blank("BlockYellow");
+		visual.BlockRed = Sprite("BlockRed");
+		visual.BlockGreen = Sprite("BlockGreen");
+		visual.BlockBlue = Sprite("BlockBlue");
+		visual.BlockPurple = Sprite("BlockPurple");
+		visual.BlockYellow = Sprite("BlockYellow");
 		visual.BlockBurn = Blank("BlockBurn");
 		visual.BlockKiller = EngineHost.CreatePrefab(() =>
 		{

@@ -108,5 +108,24 @@ public class MainGameJobs2Tests : StartedGame
 		Run("tap 1 4 2 4 3 3 4 3", "frames 200");
 		Assert.Equal(1, used);
 		Assert.DoesNotContain(GridFinder.AllBlocks(), b => b.Color != null && b.Color.Color == BlockColor.ColorTypes.Green);
+		// Blocks falling in bring green reward bubbles, each taken off by a missile.
+		int bubbles = 0;
+		ItemsHandler.Instance.Events.ColorKillerMissleLaunchEvent += b => bubbles++;
+		StringWriter log = new StringWriter();
+		TextWriter console = Console.Out;
+		Console.SetOut(log);
+		try
+		{
+			// a bubble comes at random: the seed makes it come
+			UnityEngine.Random.seed = 1;
+			Run("tap 0 2 1 2 2 3 2 2 2 1", "frames 200", "tap 1 0 2 0 3 0 3 1 3 2", "frames 200");
+		}
+		finally
+		{
+			Console.SetOut(console);
+		}
+		Assert.True(bubbles > 0);
+		Assert.DoesNotContain("Exception", log.ToString());
+		Assert.DoesNotContain(GridFinder.AllBlocks(), b => b.Color != null && b.Color.Color == BlockColor.ColorTypes.Green);
 	}
 }
