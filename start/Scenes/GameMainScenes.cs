@@ -224,8 +224,8 @@ public static class GameMainScenes
 		EngineHost.SetPrivateField(new GameObject("ItemOffer").AddComponent<ItemOffer>(), "m_shopItemsAtlas", EngineHost.CreatePrefab(() => new GameObject("ShopItemsAtlas").AddComponent<UIAtlas>().gameObject).GetComponent<UIAtlas>());
 		new GameObject("Cheats").AddComponent<GameMainCheatHandler>();
 		new GameObject("Challenges").AddComponent<ChallengeHandler>();
-		// Played from the world map, the scene holds the HUD.
-		if (ClientHandler.Instance != null && ClientHandler.Instance.MainGameClient.LevelToLoad != 0)
+		// Played from the world map, the scene holds the HUD; a simulator's game loads its own where it wants one.
+		if (ClientHandler.Instance != null && ClientHandler.Instance.MainGameClient.LevelToLoad != 0 && GameRepeaterSimulator.Instance == null)
 			MenuScenes.BuildGameUI();
 	}
 

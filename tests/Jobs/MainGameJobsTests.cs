@@ -374,6 +374,7 @@ public class MainGameJobsTests : StartedGame
 		Assert.NotNull(GameRepeaterSimulator.Instance);
 		Assert.Equal(1f, Time.timeScale);
 		Assert.Contains("EnemyCount: 1/1", Run("show"));
+		Assert.Single(UnityEngine.Object.FindObjectsOfType<MainUI>());
 		Assert.Equal(0, ScoreHandler.Instance.Score);
 	}
 
