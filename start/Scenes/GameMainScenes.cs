@@ -76,6 +76,14 @@ public static class GameMainScenes
 		return EngineHost.CreatePrefab(() => new GameObject(name));
 	}
 
+	/// <summary>
+	/// A coloured block's prefab: blank art drawn by a 2D Toolkit sprite.
+	/// </summary>
+	private static GameObject Sprite(string name)
+	{
+		return EngineHost.CreatePrefab(() => new GameObject(name).AddComponent<tk2dSprite>().gameObject);
+	}
+
 	private static GameObject Child(GameObject parent, string name)
 	{
 		GameObject child = new GameObject(name);
@@ -129,11 +137,11 @@ public static class GameMainScenes
 		dummy.QualityOfTheItems = new Items.Quality[0];
 
 		VisualDataProvider visual = Add<VisualDataProvider>(game);
-		visual.BlockRed = Blank("BlockRed");
-		visual.BlockGreen = Blank("BlockGreen");
-		visual.BlockBlue = Blank("BlockBlue");
-		visual.BlockPurple = Blank("BlockPurple");
-		visual.BlockYellow = Blank("BlockYellow");
+		visual.BlockRed = Sprite("BlockRed");
+		visual.BlockGreen = Sprite("BlockGreen");
+		visual.BlockBlue = Sprite("BlockBlue");
+		visual.BlockPurple = Sprite("BlockPurple");
+		visual.BlockYellow = Sprite("BlockYellow");
 		visual.BlockBurn = Blank("BlockBurn");
 		visual.BlockKiller = EngineHost.CreatePrefab(() =>
 		{
@@ -216,8 +224,8 @@ public static class GameMainScenes
 		EngineHost.SetPrivateField(new GameObject("ItemOffer").AddComponent<ItemOffer>(), "m_shopItemsAtlas", EngineHost.CreatePrefab(() => new GameObject("ShopItemsAtlas").AddComponent<UIAtlas>().gameObject).GetComponent<UIAtlas>());
 		new GameObject("Cheats").AddComponent<GameMainCheatHandler>();
 		new GameObject("Challenges").AddComponent<ChallengeHandler>();
-		// Played from the world map, the scene holds the HUD.
-		if (ClientHandler.Instance != null && ClientHandler.Instance.MainGameClient.LevelToLoad != 0)
+		// Played from the world map, the scene holds the HUD; a simulator's game loads its own where it wants one.
+		if (ClientHandler.Instance != null && ClientHandler.Instance.MainGameClient.LevelToLoad != 0 && GameRepeaterSimulator.Instance == null)
 			MenuScenes.BuildGameUI();
 	}
 
