@@ -117,6 +117,7 @@ public class Grid
 		{
 			Initialized = true;
 			m_checkChains = true;
+			layElements();
 			CoreGameplay.Instance.Logic.Events.NotifyGridInitialized();
 		}
 		ResortBlocker.Update();
@@ -128,6 +129,37 @@ public class Grid
 		{
 			m_checkChains = false;
 			recolorWithoutChain();
+		}
+	}
+
+	/// <summary>
+	/// The level's elements, laid with their own classes once every other script has subscribed to the
+	/// flushes they change: 'i' ice, 'p' plating, 'b' a burn block, 'k' a killer block. Their cells got
+	/// a random block in Start, as no colour's initial is lower case.
+	/// </summary>
+	private void layElements()
+	{
+		string[] board = CoreGameplay.Instance.LevelDataProvider.Board;
+		for (int x = 0; board != null && x < Columns; x++)
+		{
+			for (int y = 0; y < Rows; y++)
+			{
+				switch (board[Rows - 1 - y][x])
+				{
+					case 'i':
+						IceGridElement.Create(m_containers[x, y]);
+						break;
+					case 'p':
+						PlatingGridElement.Create(m_containers[x, y]);
+						break;
+					case 'b':
+						m_containers[x, y].Block.Behaviour = new BurnBehaviour();
+						break;
+					case 'k':
+						m_containers[x, y].Block.Behaviour = new KillerBlockBehaviour();
+						break;
+				}
+			}
 		}
 	}
 

@@ -5,7 +5,7 @@ public class LevelDataProvider {
   public int LevelIndex { get; set; }
   public string LevelToLoad { get; set; }
   public string[] BlockNames { get; set; }
-  /// <summary>The level's designed cells, top row first: a colour's initial, or '.' for a random cell; null when all are random.</summary>
+  /// <summary>The level's designed cells, top row first: a colour's initial, '.' for a random cell, or an element's marker on a random block ('i' ice, 'p' plating, 'b' burn block, 'k' killer block); null when all are random.</summary>
   public string[] Board { get; set; }
   public int[] ScoreGoal { get; set; }
   public int Rows { get; set; }

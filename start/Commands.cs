@@ -121,7 +121,8 @@ public static class Commands
 		output.WriteLine("  buttons: " + string.Join(", ", buttons.Where(b => b.gameObject.activeInHierarchy).Select(b => b.name).Distinct()));
 	}
 
-	/// <summary>The board as the player sees it, top row first: each cell's colour initial, '*' after a block that isn't a plain coloured one, '.' for an empty cell.</summary>
+	/// <summary>The board as the player sees it, top row first: each cell's colour initial, then 'b' after a burn block, 'k' after a killer block,
+	/// '*' after another block that isn't a plain coloured one ('.' for an empty cell), then 'i' for ice, 'p' for plating, 'f' for a burned field on it.</summary>
 	static void ShowBoard(TextWriter output)
 	{
 		if(CoreGameplay.Instance == null || !CoreGameplay.Instance.Grid.Initialized)
@@ -133,7 +134,9 @@ public static class Commands
 			for(int x = 0; x < level.Columns; x++)
 			{
 				Block block = CoreGameplay.Instance.Grid.GetBlock(x, y);
-				cells.Add(block == null || block.Color == null ? "." : block.Color.Color.ToString().Substring(0, 1) + (block.Behaviour is ColoredBlockBehaviour ? "" : "*"));
+				GridElementContainer container = CoreGameplay.Instance.Grid.GetContainer(x, y);
+				cells.Add((block == null || block.Color == null ? "." : block.Color.Color.ToString().Substring(0, 1) + (block.Behaviour is ColoredBlockBehaviour ? "" : block.Behaviour is BurnBehaviour ? "b" : block.Behaviour is KillerBlockBehaviour ? "k" : "*"))
+					+ (container.ContainsGridElement(typeof(IceGridElement)) ? "i" : "") + (container.ContainsGridElement(typeof(PlatingGridElement)) ? "p" : "") + (container.ContainsGridElement(typeof(BurnGridElement)) ? "f" : ""));
 			}
 			output.WriteLine("  row " + y + ": " + string.Join(" ", cells));
 		}

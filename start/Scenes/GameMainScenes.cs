@@ -134,10 +134,10 @@ public static class GameMainScenes
 		visual.BlockBlue = Blank("BlockBlue");
 		visual.BlockPurple = Blank("BlockPurple");
 		visual.BlockYellow = Blank("BlockYellow");
-		visual.BlockBurn = Blank("BlockBurn");
+		visual.BlockBurn = EngineHost.CreatePrefab(() => { GameObject burn = new GameObject("BlockBurn"); Child(burn, "Visual"); return burn; });
 		visual.BlockKiller = EngineHost.CreatePrefab(() =>
 		{
-			GameObject killer = new GameObject("BlockKiller");
+			GameObject killer = Animated("BlockKiller", 0.5f, "KillerBlockSpreadAnimation", "KillerblockIdleAnimation", "KillerblockKillAnimation");
 			GameObject overlay = Child(Child(killer, "Visual"), "Block");
 			overlay.AddComponent<tk2dSprite>();
 			overlay.SetActive(false);
@@ -152,7 +152,7 @@ public static class GameMainScenes
 		visual.BlockJokerLegend = Blank("BlockJokerLegend");
 		visual.GridBackground = Blank("GridBackground");
 		visual.GridPlating = Blank("GridPlating");
-		visual.GridBurn = Blank("GridBurn");
+		visual.GridBurn = EngineHost.CreatePrefab(() => { GameObject burn = new GameObject("GridBurn"); Animated("Visual", 0.5f, "PollutedCellSpreadingAnimation", "PollutedCellWavesAnimation", "PollutedCellKillAnimation").transform.parent = burn.transform; return burn; });
 		visual.GridIce = Blank("GridIce");
 		visual.GridCritCommon = Blank("GridCritCommon");
 		visual.GridCritRare = Blank("GridCritRare");
@@ -208,6 +208,12 @@ public static class GameMainScenes
 		GameObject feedback = new GameObject("FeedbackEffects");
 		feedback.AddComponent<SharkDiveEffectHandler>();
 		feedback.AddComponent<DeathstarSharkEffect>();
+		// The board elements' effects: ice and plating breaking, the burn block's hit on the avatar.
+		IceDestroyEffectHandler iceBreak = feedback.AddComponent<IceDestroyEffectHandler>();
+		iceBreak.KillAnimation = "IceKillAnimation";
+		iceBreak.IceKillPrefab = Animated("IceKill", 0.5f, iceBreak.KillAnimation);
+		feedback.AddComponent<PlatingDestoyEffectHandler>().PlatingKillPrefab = Blank("PlatingKill");
+		feedback.AddComponent<BurnAvatarDamageEffect>().BurnDamageEffect = Child(feedback, "BurnDamage");
 		new GameObject("Sound").AddComponent<MainGameSoundHandler>();
 		GameObject startText = new GameObject("StartFadeText");
 		startText.AddComponent<tk2dTextMesh>();
