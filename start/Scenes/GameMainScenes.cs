@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using PathologicalGames;
 using UnityEngine;
 
@@ -230,8 +231,9 @@ public static class GameMainScenes
 		EngineHost.SetPrivateField(new GameObject("ItemOffer").AddComponent<ItemOffer>(), "m_shopItemsAtlas", EngineHost.CreatePrefab(() => new GameObject("ShopItemsAtlas").AddComponent<UIAtlas>().gameObject).GetComponent<UIAtlas>());
 		new GameObject("Cheats").AddComponent<GameMainCheatHandler>();
 		new GameObject("Challenges").AddComponent<ChallengeHandler>();
-		// Played from the world map, the scene holds the HUD; a simulator's game loads its own where it wants one.
-		if (ClientHandler.Instance != null && ClientHandler.Instance.MainGameClient.LevelToLoad != 0 && GameRepeaterSimulator.Instance == null)
+		// Played from the world map, the scene holds the HUD, except where the manual simulator (key Comma) loads its own.
+		bool simulatorLoadsHUD = GameRepeaterSimulator.Instance != null && (bool)typeof(GameRepeaterSimulator).GetField("m_playForYourself", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(GameRepeaterSimulator.Instance);
+		if (ClientHandler.Instance != null && ClientHandler.Instance.MainGameClient.LevelToLoad != 0 && !simulatorLoadsHUD)
 			MenuScenes.BuildGameUI();
 	}
 

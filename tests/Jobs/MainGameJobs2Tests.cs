@@ -45,6 +45,8 @@ public class MainGameJobs2Tests : StartedGame
 				if (EngineHost.RunUntil(() => log.ToString().Contains("Games: 2") || CoreGameplay.Instance.CustomTime.Logic.TimeScale == 0, 3000))
 					Run("touch 100 100");
 			Assert.True(log.ToString().Contains("Games: 2 Wins: "), log.ToString() + Run("show"));
+			// its games keep the HUD, whose splash-time hook frees the input the last enemy's fall locked
+			Assert.Single(UnityEngine.Object.FindObjectsOfType<UIActivateSplastime>());
 		}
 		finally
 		{
