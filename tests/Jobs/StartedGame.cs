@@ -24,6 +24,8 @@ public abstract class StartedGame : IDisposable
 	protected StartedGame()
 	{
 		data = root;
+		// the same random draws (boards, offers, hires) each run, so a test takes the same path every time
+		UnityEngine.Random.seed = 1;
 	}
 
 	/// <summary>The program starts on this device against the server (called again, it is the next run); debug as with --debug.</summary>
