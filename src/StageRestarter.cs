@@ -36,7 +36,7 @@ public class StageRestarter
 		}
 	}
 
-	private void HandleRestartForTutorial()
+	public void HandleRestartForTutorial()
 	{
 		if (PlayerHasEnergy)
 		{

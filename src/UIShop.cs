@@ -31,16 +31,9 @@ public class UIShop : AdditiveUI
         Close(this, false);
     }
 
-    // The play step: starts the chosen level as StageRestarter does, or without energy opens its dialog.
+    // The play step: StageRestarter's energy branch starts the chosen level, or without energy opens its dialog.
     public void Play()
     {
-        if (ClientHandler.Instance.Currency.CurrentCurrency.PlayEnergyData.CurrentEnergy <= 0)
-        {
-            SoundManager.Instance.PlaySFXFromResources("Sounds/SFX/General/UI_Button_Disabled");
-            AdditiveUI.Open("MenuPlayenergy");
-            return;
-        }
-        Galvomex.LoadSceneHelper.Instance.PreLoadDelegate += ClientHandler.Instance.MainGameClient.PrepareMainGame;
-        Galvomex.LoadSceneHelper.Load("GameMain");
+        new StageRestarter().HandleRestartForTutorial();
     }
 }

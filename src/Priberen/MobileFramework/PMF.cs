@@ -143,9 +143,10 @@ namespace Priberen.MobileFramework
 			m_instance = this;
 			m_customLogin = PMFCredStore.CustomLogin;
 			// A stored guest login's user is the active one from the start, before it logs in again.
-			if (!m_customLogin && PMFCredStore.GuestToken != null)
+			PMFRequestAccountAuthentication guest = CurrentLoginStateAuthenticationData;
+			if (!m_customLogin && guest != null)
 			{
-				ActiveUser = new PMFUser(PMFCredStore.GuestToken.Split('x')[0]);
+				ActiveUser = new PMFUser(guest.AuthenticationInfo["User"]);
 			}
 			DontDestroyOnLoad(gameObject);
 			if (OnPMFCreation != null)
