@@ -12,6 +12,11 @@ public abstract class GameRequest<TData, TResponse>
 {
 	public event Action<bool, TResponse> ResponseReceived;
 
+	/// <summary>
+	/// The server's error code for the last answer (0 when it succeeded or was queued offline).
+	/// </summary>
+	public int Error { get; private set; }
+
 	protected void Send(string action, TData data, Func<TResponse, ResponseMessageList> messages)
 	{
 		if (OnlineRequestSwitch.UseOnlineRequest)
@@ -22,6 +27,7 @@ public abstract class GameRequest<TData, TResponse>
 				{
 					ClientHandler.Instance.UpdateMessages(messages(response.Data));
 				}
+				Error = response.Error;
 				NotifyResponse(response.Success, response.Data);
 			}, data);
 			request.Send();
@@ -30,6 +36,7 @@ public abstract class GameRequest<TData, TResponse>
 		{
 			OfflineDataCache.Instance.AddRequest(action, data);
 			new GameDataSync();
+			Error = 0;
 			NotifyResponse(true, null);
 		}
 	}

@@ -124,6 +124,18 @@ public class MainGameClient
 
 		if (!success)
 		{
+			// A refused game is not loaded; too few coins for the chosen slots are told as every unaffordable trade.
+			foreach (IGrouping<string, ShopClientData.SlotData> paid in slots.GroupBy(s => s.Currency))
+			{
+				int missing = paid.Sum(s => s.Price) - client.Currency.GetCurrencyAmount(paid.Key);
+				if (BeginGameRequest.Instance.Error == (int)ErrorCode.TRADE_CURRENCY_INSUFFICIENT && missing > 0)
+				{
+					client.LastMissingCurrencyAmount = missing;
+					ClientErrorHandler.Instance.NotifyUnaffordableTrade(paid.First().ItemTrade);
+					break;
+				}
+			}
+			Galvomex.LoadSceneHelper.Instance.CancelLoad();
 			yield break;
 		}
 

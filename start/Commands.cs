@@ -47,6 +47,11 @@ public static class Commands
 	{
 		// the newest of that name: a popup's button before the screen's under it
 		GameObject button = UnityEngine.Object.FindObjectsOfType<GameObject>().LastOrDefault(g => g.name == name && g.activeInHierarchy);
+		// `click NAME TEXT`: of several of that name, the one whose parent holds a label with that text (a list's cell)
+		int space = name.IndexOf(' ');
+		if(button == null && space > 0)
+			button = UnityEngine.Object.FindObjectsOfType<GameObject>().LastOrDefault(g => g.name == name.Substring(0, space) && g.activeInHierarchy && g.transform.parent != null
+				&& g.transform.parent.GetComponentsInChildren<UILabel>().Any(label => label.text == name.Substring(space + 1)));
 		if(button == null)
 		{
 			// else a button the scripts draw with the immediate-mode GUI (OnGUI), found by its text

@@ -33,6 +33,7 @@ namespace Galvomex
 		private List<string> m_loadedScenes = new List<string>();
 		private Queue<IEnumerator> m_queue = new Queue<IEnumerator>();
 		private GameObject m_loadingScreen;
+		private bool m_cancelled;
 
 		public event Action<State> StateChanged;
 		public event Action<string> SceneLoaded;
@@ -78,6 +79,14 @@ namespace Galvomex
 				helper.StartCoroutine(helper.RunQueue());
 		}
 
+		/// <summary>
+		/// A PreLoadDelegate step calls it to stop the load: the scene is not loaded and the player stays where it began.
+		/// </summary>
+		public void CancelLoad()
+		{
+			m_cancelled = true;
+		}
+
 		private void OnDestroy()
 		{
 			if (m_instance == this)
@@ -112,6 +121,7 @@ namespace Galvomex
 				yield return new WaitForSeconds(fadeOutTime);
 
 			SetState(State.UnloadScenes);
+			List<string> before = new List<string>(m_loadedScenes);
 			if (!additive)
 				m_loadedScenes.Clear();
 
@@ -122,6 +132,7 @@ namespace Galvomex
 			{
 				Delegate[] middleware = PreLoadDelegate.GetInvocationList();
 				PreLoadDelegate = null;
+				m_cancelled = false;
 				foreach (Func<IEnumerator> step in middleware)
 					yield return StartCoroutine(step());
 				// A critical error the middleware raised (a failed login) goes to the error scene instead.
@@ -129,6 +140,12 @@ namespace Galvomex
 				if (errors != null && !errors.HandleSoft && errors.CurrentError != null)
 				{
 					errors.HandleFatalError();
+					yield break;
+				}
+				if (m_cancelled)
+				{
+					m_loadedScenes = before;
+					Done(null);
 					yield break;
 				}
 			}
@@ -156,6 +173,14 @@ namespace Galvomex
 				yield return new WaitForSeconds(fadeInTime);
 
 			SetState(State.Destroy);
+			Done(loaded);
+		}
+
+		/// <summary>
+		/// The loading screen goes and the load's handlers run (also for a cancelled load, so what waited for it opens).
+		/// </summary>
+		private void Done(Action loaded)
+		{
 			if (m_loadingScreen != null)
 				Destroy(m_loadingScreen);
 			m_loadingScreen = null;

@@ -13,12 +13,23 @@ public sealed class ItemJobsTests : StartedGame
 		WorldMap();
 		for (int level = 1; level <= 20; level++)
 			Assert.True((bool)Post("finishGame", new { Level = level, Ducks = 1, Score = 100 })["Success"]);
+		// MoreGreen and Dodge bought for a game on another device leave fewer coins than the four boosters cost
+		Assert.True((bool)Post("beginGame", new { Level = 1, SelectedSlots = new[] { 2, 3 } })["Success"]);
 		WorldMap();
 		Until(() => Application.loadedLevelName == HP.Scenes.WorldMap);
-		int coins = ClientHandler.Instance.Currency.CurrentCurrency.SoftCurrency;
-		string shown = Run("frames 30", "touch 1072 630", "frames 60", "click ButtonBooster2", "frames 10", "click ButtonBooster3", "frames 10", "show");
+		ResponseCurrencyData currency = ClientHandler.Instance.Currency.CurrentCurrency;
+		int coins = currency.SoftCurrency, energy = currency.PlayEnergyData.CurrentEnergy;
+		// each of the four boosters is affordable alone, not all together: the server refuses the game, the coin shop opens
+		string shown = Run("frames 30", "touch 1072 630", "frames 60", "click ButtonBooster0", "click ButtonBooster1", "click ButtonBooster2", "frames 10", "click ButtonBooster3", "frames 10", "show");
 		Assert.Contains("Dodge", shown);
-		Run("click ButtonPlay", "frames 300");
+		Run("click ButtonPlay");
+		Until(() => AdditiveUI.IsUIOpen(HP.Scenes.RealMoneyShop));
+		Assert.Equal(HP.Scenes.WorldMap, Application.loadedLevelName);
+		Assert.Contains(HP.Scenes.Shop, Galvomex.LoadSceneHelper.Instance.LoadedScenes);
+		Assert.Equal(150 + 200 + 250 + 300 - coins, ClientHandler.Instance.LastMissingCurrencyAmount);
+		Assert.Equal(new[] { coins, energy }, new[] { currency.SoftCurrency, currency.PlayEnergyData.CurrentEnergy });
+		// Joker and ColorKiller deselected, Play starts the level and charges the other two
+		Run("click ButtonClose", "frames 30", "click ButtonBooster0", "click ButtonBooster1", "click ButtonPlay", "frames 300");
 		Assert.Equal(20, CoreGameplay.Instance.LevelDataProvider.LevelIndex);
 		Assert.Equal(coins - 550, ClientHandler.Instance.Currency.CurrentCurrency.SoftCurrency);
 		Assert.Equal(new[] { Items.Type.MoreGreen, Items.Type.Dodge }, CoreGameplay.Instance.AvatarDataProvider.ActiveItems);

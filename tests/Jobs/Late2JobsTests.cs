@@ -35,15 +35,22 @@ public sealed class Late2JobsTests : StartedGame
 		Assert.Null(shop.ActiveSidekickType);
 
 		Run("click ButtonClose", "frames 10");
-		Assert.Contains("Label: Equip", ClickSidekickCell(hired));
+		Assert.Contains("Label: Equip", Run("click Button " + hired, "frames 10", "show"));
 		Run("click ButtonConfirm");
 		Until(() => ClientHandler.Instance.SidekickClient.CurrentSidekickShopData.ActiveSidekickType == hired);
 		Assert.Equal(hired, (string)Post("loginGame", new { DirectoryChecksums = new { } })["Data"]["getSidekickShopData"]["ActiveSidekick"]);
 
 		Assert.Contains("Header: Level 5", Run("key Escape", "frames 10", "touch 1072 90", "frames 30", "show"));
+		HPTutorialFramework.IgnoreTutorials = false;
 		Run("click ButtonPlay");
 		Until(() => Application.loadedLevelName == "GameMain" && !Galvomex.LoadSceneHelper.Instance.Loading);
 		Assert.Equal(hired, ClientHandler.Instance.MainGameClient.ActiveSidekick.SidekickId);
+		// it strikes: level 5's tutorial chains bring it down to the bottom row
+		Assert.Equal(new[] { Sidekicks.GetType(hired) }, CoreGameplay.Instance.AvatarDataProvider.SidekickTexture);
+		int attacks = 0;
+		SidekicksHandler.Instance.Events.SideKickStartsAttackEvent += sidekick => attacks++;
+		Run("frames 100", "tap 1 4 2 4 3 3 4 3", "frames 200", "tap 0 2 1 2 2 3 2 2 2 1", "frames 200", "tap 1 0 2 0 3 0 3 1 3 2", "frames 200");
+		Assert.Equal(1, attacks);
 	}
 
 	[Fact]

@@ -29,10 +29,12 @@ public sealed class MetaJobs2Tests : StartedGame
 		Assert.Contains("Label: Hire for free", Run("click ButtonSidekickShop", "frames 30", "show"));
 		Run("click ButtonClose", "frames 30");
 		Run("touch 208 90", "frames 30", "click ButtonPlay");
+		// the level's beginGame found no session: the game logged in again and the level starts at the next Play
+		Until(() => PMF.Instance.ActiveSession.Token != "" && !Galvomex.LoadSceneHelper.Instance.Loading);
+		Assert.Equal(HP.Scenes.WorldMap, Application.loadedLevelName);
+		Run("click ButtonPlay");
 		Until(() => Application.loadedLevelName == "GameMain" && !Galvomex.LoadSceneHelper.Instance.Loading);
 		Assert.Contains("EnemyAttack: :av:1", Run("frames 10", "show"));
-		// the level's beginGame found no session: the game logged in again
-		Assert.NotEmpty(PMF.Instance.ActiveSession.Token);
 	}
 
 	[Fact]

@@ -194,7 +194,7 @@ public sealed class MetaJobsTests : StartedGame
 		Assert.Equal(2, owned.Length); // the hired one and the level-3 cage's
 		// the sidekick is offered to equip
 		Run("click ButtonClose", "frames 10");
-		Assert.Contains("Label: Equip", ClickSidekickCell(owned.Single(s => s.SidekickId != "SK_ape_00").SidekickId));
+		Assert.Contains("Label: Equip", Run("click Button " + owned.Single(s => s.SidekickId != "SK_ape_00").SidekickId, "frames 10", "show"));
 	}
 
 	[Fact]

@@ -62,13 +62,6 @@ public abstract class StartedGame : IDisposable
 			return JObject.Parse(http.PostAsync(PMF.ServerAddress, new StringContent(JsonConvert.SerializeObject(new { Action = action, Session = PMF.Instance.ActiveSession.Token, Data = body }))).Result.Content.ReadAsStringAsync().Result);
 	}
 
-	/// <summary>The player taps that sidekick's cell in the sidekick shop (the cells share their names, so `click` reaches only the last); returns what shows then.</summary>
-	protected static string ClickSidekickCell(string id)
-	{
-		UnityEngine.Object.FindObjectsOfType<UISidekickItem>().Single(cell => cell.transform.Find("Name").GetComponent<UILabel>().text == id).transform.Find("Button").GetComponent<UIButton>().Click();
-		return Run("frames 10", "show");
-	}
-
 	/// <summary>Logged in and ready, as WorldMapPreLoader leaves the client.</summary>
 	protected static bool Ready { get { return ClientHandler.Instance != null && ClientHandler.Instance.AvailableToUse && UnityEngine.Object.FindObjectOfType<WorldMapPreLoader>() == null; } }
 
