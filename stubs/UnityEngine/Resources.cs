@@ -119,20 +119,29 @@ namespace UnityEngine
 		public Dictionary<string, string> headers { get { return new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } }; } }
 	}
 
-	/// <summary>Real HTTP GET/POST (and file://) on a background task; isDone turns true when the answer is in.</summary>
+	/// <summary>Real HTTP GET/POST (and file://) on a background task; isDone turns true at the start of the first frame after the answer is in.</summary>
 	public class WWW : IDisposable
 	{
 		static readonly HttpClient client = new HttpClient();
-		static readonly List<Task> inFlight = new List<Task>();
+		static readonly List<WWW> inFlight = new List<WWW>();
+		/// <summary>The longest a frame waits for the answers under way (a server that keeps still).</summary>
+		const int Patience = 5000;
 
-		/// <summary>A frame lasts a time step: while requests are under way, it waits up to that long for them.</summary>
+		/// <summary>
+		/// As in the engine, an answer shows between frames, never in the frame that sent its request: each frame
+		/// first waits (up to Patience) for the requests under way and hands on the answers that are in, so a
+		/// request sent in one frame is answered at the start of the next however busy the machine is.
+		/// </summary>
 		internal static void AwaitFrame()
 		{
-			Task[] tasks;
-			lock (inFlight) { inFlight.RemoveAll(x => x.IsCompleted); tasks = inFlight.ToArray(); }
-			if (tasks.Length > 0) Task.WaitAll(tasks, (int)(EngineHost.Step * 1000));
+			if (inFlight.Count == 0) return;
+			var requests = inFlight.ToArray();
+			Task.WaitAll(requests.Select(r => r.fetch).ToArray(), Patience);
+			foreach (var r in requests)
+				if (r.fetch.IsCompleted) { r.done = true; inFlight.Remove(r); }
 		}
-		volatile bool done;
+		Task fetch;
+		bool done;
 		string err;
 		byte[] data;
 		public string url { get; private set; }
@@ -143,8 +152,8 @@ namespace UnityEngine
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
 			this.url = url;
-			var task = Task.Run(() => Fetch(postData, headers));
-			lock (inFlight) inFlight.Add(task);
+			fetch = Task.Run(() => Fetch(postData, headers));
+			inFlight.Add(this);
 		}
 
 		async Task Fetch(byte[] postData, Dictionary<string, string> headers)
@@ -165,7 +174,7 @@ namespace UnityEngine
 				}
 			}
 			catch (Exception e) { err = e.InnerException != null ? e.InnerException.Message : e.Message; }
-			finally { if (data == null) data = new byte[0]; done = true; }
+			finally { if (data == null) data = new byte[0]; }
 		}
 
 		public bool isDone { get { return done; } }
