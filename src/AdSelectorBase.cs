@@ -190,8 +190,8 @@ public abstract class AdSelectorBase
 }
 
 /// <summary>
-/// Provider slots keep the order of data.ProviderPriority; a name that is missing, unsupported or
-/// of the wrong interface leaves its slot null.
+/// Providers keep the order of data.ProviderPriority; a name that is missing, unsupported or
+/// of the wrong interface gets no slot.
 /// </summary>
 public abstract class AdSelectorBase<T> : AdSelectorBase where T : class, IBaseAdProvider
 {
@@ -203,8 +203,6 @@ public abstract class AdSelectorBase<T> : AdSelectorBase where T : class, IBaseA
 	{
 		get
 		{
-			// Can return null when the slot at the current index could not be filled in
-			// Initialize.
 			return this.HasAnyProvider ? this.providers[this.currentProviderIndex] : null;
 		}
 	}
@@ -231,7 +229,6 @@ public abstract class AdSelectorBase<T> : AdSelectorBase where T : class, IBaseA
 	{
 		this.data = data;
 		Debug.Log(data.ToString());
-		// One slot per configured name, including names that fail to resolve.
 		this.providers = new T[data.ProviderPriority.Length];
 
 		for(int i = 0; i < this.providers.Length; i++)
@@ -264,6 +261,7 @@ public abstract class AdSelectorBase<T> : AdSelectorBase where T : class, IBaseA
 				Debug.LogError(string.Format("Provider not found: {0}", providerName));
 			}
 		}
+		this.providers = this.providers.Where(o => o != null).ToArray();
 	}
 
 	#endregion
