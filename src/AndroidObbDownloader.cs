@@ -156,6 +156,7 @@ public class AndroidObbDownloader : MonoBehaviour
                 if (Application.loadedLevel == obbScene)
                 {
                     Log(string.Format("could not load level... current level idx: {0} prev level idx: {1} -- re-downloading obb!", Application.loadedLevel, obbScene));
+                    downloadStarted = false;
                     RetrieveObb(true);
                 }
             }
