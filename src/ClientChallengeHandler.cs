@@ -135,7 +135,8 @@ public class ClientChallengeHandler {
                 m_metrics.Clear();
                 m_challengeUpdatePending = true;
                 InternChallengeData = null;
-                // This subscribes again on every call, and nothing in the shown code unsubscribes.
+                // Removing first keeps a single subscription across repeated calls.
+                FinishGameRequest.Instance.ResponseReceived -= UpdateChallengeData;
                 FinishGameRequest.Instance.ResponseReceived += UpdateChallengeData;
                 FinishGameRequest.Instance.SetChallengeProgress(data);
         }
