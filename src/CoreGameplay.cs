@@ -174,8 +174,8 @@ public class CoreGameplay : MonoBehaviour
 			m_fBoardHeight = BoardHeight[0];
 			m_fBoardY = BoardY[0];
 			// Scales blocks for boards beyond 6 rows by 7 columns, e.g. 8 rows gives 6/8 = 0.75
-			// when that is the larger factor.
-			m_fBlockScale = BlockScale[0] * Mathf.Max(6f/LevelDataProvider.Rows, 7f/LevelDataProvider.Columns);
+			// when that is the smaller factor.
+			m_fBlockScale = BlockScale[0] * Mathf.Min(6f/LevelDataProvider.Rows, 7f/LevelDataProvider.Columns);
 			m_fBlockInputRadius = BlockInputRadius[0];
 			m_fBoardWidthScale = BoardWidthScale[0];
 		}
@@ -183,7 +183,7 @@ public class CoreGameplay : MonoBehaviour
 		{
 			m_fBoardHeight = BoardHeight[1];
 			m_fBoardY = BoardY[1];
-			m_fBlockScale = BlockScale[1] * Mathf.Max(6f/LevelDataProvider.Rows, 7f/LevelDataProvider.Columns);
+			m_fBlockScale = BlockScale[1] * Mathf.Min(6f/LevelDataProvider.Rows, 7f/LevelDataProvider.Columns);
 			m_fBlockInputRadius = BlockInputRadius[1];
 			 m_fBoardWidthScale = BoardWidthScale[1];
 		}
