@@ -24,7 +24,7 @@ public class CritElementEffect : MonoBehaviour
 
     private void GridInitializedEvent()
     {
-        // Looked up by name once the grid exists; if none is found the pulse stays off.
+        // Looked up by name once the grid exists, and again by Update while none is found.
         m_element = GameObject.Find(CriticalDamage.GridElementName);
         if (m_element != null)
         {
@@ -42,6 +42,11 @@ public class CritElementEffect : MonoBehaviour
     {
         if (m_element == null)
         {
+            // The element may come after the grid, or replace a destroyed one; look it up again.
+            if (GameObject.Find(CriticalDamage.GridElementName) != null)
+            {
+                GridInitializedEvent();
+            }
             return;
         }
 
