@@ -16,6 +16,7 @@ public class CriticalDamage : GameItem
     public static CriticalDamage Create(Items.Quality quality)
     {
         CriticalDamage ret = new CriticalDamage();
+        ret.Quality = quality;
 
         // hard code for now
         if (quality == Items.Quality.Common)
