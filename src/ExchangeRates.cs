@@ -97,12 +97,12 @@ public static class ExchangeRates
         }
 
         /// <summary>
-        /// The argument is compared as given against the upper-cased name, so a lower-case source
-        /// currency gets the inverted rate. Example: stored rate 4 read the other way gives 0.25.
+        /// The argument is upper-cased before it is compared with the upper-cased name, so case does
+        /// not matter. Example: stored rate 4 read the other way gives 0.25.
         /// </summary>
         public double GetRate(string currencyFrom)
         {
-            if (currencyFrom == CurrencyFrom)
+            if (currencyFrom.ToUpper() == CurrencyFrom)
                 return Rate;
             else
                 return 1 / Rate;
