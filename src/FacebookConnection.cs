@@ -230,9 +230,9 @@ public class FacebookConnection
 
                 PMF.Instance.ActiveSession = new PMFSession( response.Session, false );
                 
-                // The callback is never called on success here, so the caller of Add hears only
-                // about failures on this path.
+                // The caller of Add hears of success once the new session is in place.
                 UnityEngine.Debug.Log ("Successfully logged in");
+                callback( true );
             }, fbLogin);
 		loginRequest.Send();
     }
