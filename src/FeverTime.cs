@@ -266,7 +266,7 @@ public class FeverTime
 		
 		public float m_fEndTime = CoreGameplay.Instance.ItemBalancing.FeverTimeFeverTime;
 		
-		private float m_fLockStart;
+		private float m_fLockStart = CoreGameplay.Instance.CustomTime.Logic.Time;
 		
 		public FeverState()
 		{
