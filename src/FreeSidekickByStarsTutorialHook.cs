@@ -52,6 +52,7 @@ public class FreeSidekickByStarsTutorialHook : MetaTutorialBaseHook
 			Basis.UnshowTooltip();
 			TutorialUIHandler.Instance.Get((script) =>
 			{
+				script.OnUIEvent -= onUIEvent;
 				script.UnlockInput();
 			});
 			Basis.Solve();
