@@ -116,6 +116,7 @@ public class FriendSidekickTutorialHook : MetaTutorialBaseHook, MetaTutorialBase
 				Handler.SetState(new MetaTutorialStateManager.State(), Basis);
 				Basis.UnshowTooltip();
 				Basis.Solve();
+				Handler.Finished(Basis);
 			}
 		}
 
