@@ -79,7 +79,7 @@ namespace Galvomex
 			List<Action> callbacks;
 
 			if(executeCallbacks.TryGetValue(type, out callbacks))
-				foreach(var o in executeCallbacks[type])
+				foreach(var o in executeCallbacks[type].ToArray())
 					if(o != null)
 						o();
 		}
@@ -99,10 +99,9 @@ namespace Galvomex
 		}
 		private void Awake()
 		{
-			// Awake ignores the returned enumerator, so an override of OnAwake runs only up to its
-			// first yield, and only if it has no yield before its work.
+			// Awake runs OnAwake as a coroutine, so an override may yield.
 			if(enabled)
-				OnAwake();
+				StartCoroutine(OnAwake());
 		}
 		private void Start()
 		{
