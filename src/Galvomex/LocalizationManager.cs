@@ -127,6 +127,11 @@ namespace Galvomex
 				}
 			}
        	
+			if (key != null && value != null && m_htTextTable.ContainsKey(key) == false)
+			{
+				m_htTextTable.Add(key, value);
+			}
+			
 			stringReader.Close();
 			return true;
 		}
