@@ -586,8 +586,8 @@ public class GameMainCheatHandler : MonoBehaviour
             return;
         }
 
-        // Handlers are added on every call and never removed, so each repeated round adds one more
-        // EndGame and one more UnlockNextLevel subscription to these shared requests.
+        // Each handler removes itself when its answer arrives, so every round holds one EndGame and
+        // one UnlockNextLevel subscription on these shared requests, and none is left after the chain.
         BeginGameRequest.Instance.ResponseReceived += EndGame;
         BeginGameRequest.Instance.SetLevel(m_levelToUnlock);
         BeginGameRequest.Instance.Send();
@@ -595,6 +595,7 @@ public class GameMainCheatHandler : MonoBehaviour
 
     private void EndGame(bool wasSuccessful, BeginGameRequestResponse data)
     {
+        BeginGameRequest.Instance.ResponseReceived -= EndGame;
         if (!wasSuccessful)
         {
             return;
@@ -615,7 +616,7 @@ public class GameMainCheatHandler : MonoBehaviour
 
     private void UnlockNextLevel(bool wasSuccessful, FinishGameRequestResponse data)
     {
-
+        FinishGameRequest.Instance.ResponseReceived -= UnlockNextLevel;
         // Runs whether or not the finish request succeeded, then moves on to the next level.
         ScoreHandler.Instance.AddScore(m_levelToUnlock);
 
