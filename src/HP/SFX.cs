@@ -38,7 +38,7 @@ namespace HP
         {
 	        const string Subfolder = "General/";
 	        public const string EventDailyChallengeWon = Path + Subfolder + "Event_Daily_Challenge_Won";
-	        public const string EventGetReward = Path + Subfolder + "Event_Get:Reward";
+	        public const string EventGetReward = Path + Subfolder + "Event_Get_Reward";
 	        public const string EventTournamentOver= Path + Subfolder + "Event_Tournament_Over";
 	        public const string EventTournamentWon = Path + Subfolder + "Event_Tournament_Won";
 	        public const string MessageAcceptItem = Path + Subfolder + "Message_Accept_Item";
