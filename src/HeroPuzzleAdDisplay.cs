@@ -49,6 +49,7 @@ public class HeroPuzzleAdDisplay : AdDisplay
     public static void ShowAdStartingGame()
     {
         var ad = Get(BeginGameAd);
+        BeginGameRequest.Instance.ResponseReceived -= ad.HandleBeginGameResponse;
         BeginGameRequest.Instance.ResponseReceived += ad.HandleBeginGameResponse;
         ShowAd(BeginGameAd);
     }
