@@ -179,6 +179,10 @@ public class MoreMoveOfferHandler : IUpdateInjection
 							Info.Used = true;
 							CombatHandler.Instance.UnlockInput();
 						}
+						else
+						{
+							CombatHandler.Instance.Enemies.Current.StartAttack(CoreGameplay.Instance.ItemBalancing.MoreMoveExtraTimeAfterPopup);
+						}
 						
 						Handler.CurrentState = new FinishOfferHandlerState();
 						}, "MoreMoves");
