@@ -117,10 +117,10 @@ public class RequestHandler
 		requestData.Text = friend.UserId.ToString();
 
 		var request = new PMFNetRequest<PMFRequestTextData, ResponseMessageList>(SendGiftRequest, (PMFNetResponse<ResponseMessageList, PMFRequestTextData> response)=>{
+			// After a successful send or a cooldown answer (132), the flag stays false; after another
+			// failure, the friend can receive a gift again.
+			m_connectionHandler.GetRelation(friend).CanReceiveGift = !response.Success && response.Error != 132;
 			if(response.Success){
-				// After a successful send, the friend can receive a gift again; after a failure,
-				// the flag stays false.
-				m_connectionHandler.GetRelation(friend).CanReceiveGift = true;
 				ClientHandler.Instance.UpdateMessages(response.Data);
 			}else if(response.Error == 132){
 				string headerText = "popup/gifts/actioncooldown/header";
