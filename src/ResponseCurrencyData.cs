@@ -47,8 +47,8 @@ public class ResponseCurrencyData : PMFNetResponseData
             return true;
         }
 
-        // If exactly one side lacks experience data, the following comparisons dereference null.
-        if (ExperienceData == null && other.ExperienceData == null)
+        // If either side lacks experience data, the following comparisons are skipped.
+        if (ExperienceData == null || other.ExperienceData == null)
         {
             Debug.Log("<color=red>Warning: </color>Experience wasn't send from the server!");
         }
