@@ -45,10 +45,11 @@ public class ShareDataHolder
 
     public static InternData.ShareInfo Get(string key)
     {
-        if (!Data.Shares.ContainsKey(key))
+        InternData data = Data;
+        if (!data.Shares.ContainsKey(key))
         {
-            Data.Shares.Add(key, new InternData.ShareInfo());
+            data.Shares.Add(key, new InternData.ShareInfo());
         }
-        return Data.Shares[key];
+        return data.Shares[key];
     }
 }
