@@ -48,7 +48,12 @@ public class SplashTime
 		CoreGameplay.Instance.Logic.Events.SelectionFlushEvent += SelectionFlushEvent;
 
 		
-		m_state = new QueueSplashState(this);
+		SplashState previousState = m_state;
+		SplashState queueState = new QueueSplashState(this);
+		if (m_state == previousState)
+		{
+			m_state = queueState;
+		}
 	}
 	
 	private void SelectionFlushEvent(List<Block> selection)
