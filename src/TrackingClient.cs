@@ -59,9 +59,11 @@ public class TrackingClient : IUpdateInjection
 		{
 			OnTrackedEvent(evt, properties);
 		}
-
-		// Set after every send, whether or not a listener was attached.
-		TracksMissed = true;
+		else
+		{
+			// Set only when no listener was attached.
+			TracksMissed = true;
+		}
 	}
 
 	public void Update()
