@@ -150,6 +150,12 @@ public class UISpinner : MonoBehaviour
 
 		m_bOpened = false;
 		UpdateColliders();
+
+		this.CancelInvoke( "UpdateClipping" );
+		UIPanel panel = m_scrollContainer.GetComponent<UIPanel>();
+		Vector4 region = panel.baseClipRegion;
+		region.w = 72;
+		panel.baseClipRegion = region;
 	}
 
 	public void Toggle()
@@ -239,7 +245,7 @@ public class UISpinner : MonoBehaviour
 		}
 		else
 			// remove or clear redundant ones
-			if ( m_arrScrollViewButtons.Length > buttonNames.Length )
+			if ( m_arrScrollViewButtons.Length >= buttonNames.Length )
 		{
 			// Surplus buttons are only deactivated, not destroyed, so a later longer list can
 			// reuse them.
