@@ -29,8 +29,8 @@ public class UnityAnimationPlay {
 		}
 
 		ani.Stop ();
-		// Play() runs the default clip; the named clip only supplies the wait length.
-		ani.Play ();
+		// Plays the named clip; its length also supplies the wait length.
+		ani.Play (clip);
 
 		script.StartCoroutine (waitforAnimationEnd (animationClip.length, ani, () => {
 			ani.Stop ();
