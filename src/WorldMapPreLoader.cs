@@ -75,7 +75,7 @@ public class WorldMapPreLoader : MonoBehaviour
 		yield return StartCoroutine( LoadAtlasBundles( ) );
 
         // A failed online init request or an offline cache without session or user id stops
-        // preparation without cleanup, so this component is not destroyed.
+        // preparation early, so this component is not destroyed.
         if (OnlineRequestSwitch.UseOnlineRequest)
         {
             if (!initResponse.Success)
@@ -85,6 +85,7 @@ public class WorldMapPreLoader : MonoBehaviour
         }
         else if (string.IsNullOrEmpty(GameData.Instance.Session) || GameData.Instance.LoginData.UserId == 0)
         {
+            SyncServer<GameSyncRequestResponse>.Unlock();
             yield break;
         }
 
