@@ -131,12 +131,15 @@ public class WorldmapFXController : MonoBehaviour
         if (tileFxToAnimate.HeroSkyMaterial == null) return;
 
         WorldmapTileFX lastTileFx = GetLastTileFx(tileFxToAnimate);
+        if (lastTileFx == null) return;
         LerpSkies(lastTileFx, tileFxToAnimate, blendValue);
     }
 
     private void HandleCloudsFx(WorldmapTileFX tileFxToAnimate, float blendValue)
     {
-        LerpClouds(GetLastTileFx(tileFxToAnimate), tileFxToAnimate, blendValue);
+        WorldmapTileFX lastTileFx = GetLastTileFx(tileFxToAnimate);
+        if (lastTileFx == null) return;
+        LerpClouds(lastTileFx, tileFxToAnimate, blendValue);
     }
 
     private void HandleParticleFx(int currentArea)
