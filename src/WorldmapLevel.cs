@@ -170,7 +170,7 @@ public class WorldmapLevel : WorldmapInputPoint
 	{
 		Object anim = Resources.Load("MenuWorldmap/FX/FX_Worldmap_LevelUnlock");
 		GameObject go = Instantiate(anim as GameObject, m_trUnlockAnimationAnchor.position, m_trUnlockAnimationAnchor.rotation) as GameObject;
-		m_trUnlockAnimationAnchor.parent = go.transform;
+		go.transform.parent = m_trUnlockAnimationAnchor;
 		
 		SoundManager.Instance.PlaySFXFromResources("Sounds/SFX/Worldmap/Unlock_Level");
 		// Wait until animation is done
