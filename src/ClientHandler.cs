@@ -390,7 +390,8 @@ public class ClientHandler : MonoBehaviour {
 
         public void LoadSavegame()
         {
-                // Subscribes for every call; calling twice handles each response twice.
+                // Removing first keeps a single subscription across repeated calls.
+                FinishGameRequest.Instance.ResponseReceived -= UpdateProgressData;
                 FinishGameRequest.Instance.ResponseReceived += UpdateProgressData;
         }
 
