@@ -64,6 +64,8 @@ public sealed class ItemJobsTests : StartedGame
 				Assert.Equal(coins - 350, ClientHandler.Instance.Currency.CurrentCurrency.SoftCurrency);
 				Assert.NotNull(ItemsHandler.Instance.GetActive(typeof(CriticalDamage)));
 				Assert.NotNull(GameObject.Find(CriticalDamage.GridElementName));
+				// the offer's quality shows on the tile
+				Assert.Contains(GridFinder.AllGridContainer().SelectMany(c => c.Elements), e => e.GridVisual.Prefab == CoreGameplay.Instance.VisualProvider.GridCritLegend);
 			}
 			else
 			{

@@ -237,6 +237,29 @@ public class MainGameJobsTests : StartedGame
 		Assert.True(Game.CurrentDebriefData.Won);
 	}
 
+	[Fact]
+	public void Job4_AFeverBegunWhileTheInputIsLockedLastsItsTimeAfterTheLock()
+	{
+		PlayLevel3();
+		for (int combo = 0; combo < 6; combo++)
+			ChainOf(3);
+		// another lock (a strike, an offer) is taken in the chain that brings the fever and held over its start
+		BlockSelection selection = CoreGameplay.Instance.Logic.BlockSelection;
+		GameStateHandler.Instance.FeverTime.DontFinishFever = false;
+		bool locked = false;
+		CoreGameplay.Instance.Logic.Events.SelectionVisualFlushEvent += (b, source, i, n) => { if (!locked) selection.Lock = locked = true; };
+		float started = 0, ended = 0;
+		GameStateHandler.Instance.Events.FeverTimeStarted += () => started = CoreGameplay.Instance.CustomTime.Logic.Time;
+		GameStateHandler.Instance.Events.FeverTimeEnded += () => ended = CoreGameplay.Instance.CustomTime.Logic.Time;
+		ChainOf(3);
+		Assert.True(started > 0);
+		selection.Lock = false;
+		float unlocked = CoreGameplay.Instance.CustomTime.Logic.Time;
+		Assert.True(EngineHost.RunUntil(() => { GameStateHandler.Instance.FeverTime.DontFinishFever = false; return ended > 0; }, 600));
+		// the fever's own time after the lock, not its maximum
+		Assert.True(ended - unlocked < CoreGameplay.Instance.ItemBalancing.FeverTimeFeverTime + 1);
+	}
+
 	private static int Coins { get { return ClientHandler.Instance.Currency.CurrentCurrency.SoftCurrency; } }
 
 	[Fact]
@@ -260,6 +283,18 @@ public class MainGameJobsTests : StartedGame
 		Assert.True(AdditiveUI.IsUIOpen("MenuRealmoneyShop"));
 		Assert.Equal(0, CombatHandler.Instance.GlobalStunned);
 		Assert.False(CoreGameplay.Instance.Logic.Events.GameFinished);
+	}
+
+	[Fact]
+	public void Job7_ExtraMovesTheServerRefusesLetTheHeldHitLand()
+	{
+		Assert.Contains("Get 3 more moves?", Run("key I", FirstChain, "frames 200", "show"));
+		// meanwhile a game on another device spends the coins
+		while ((bool)Post("trade", new { Text = "MoreMoves" })["Success"]) { }
+		Run("click ButtonConfirm", "frames 300");
+		Assert.Equal(0, CombatHandler.Instance.GlobalStunned);
+		Assert.True(CoreGameplay.Instance.Logic.Events.GameFinished);
+		Assert.False(Game.CurrentDebriefData.Won);
 	}
 
 	// The program started again on the same device: the same data folder, the same server.

@@ -105,6 +105,14 @@ public class WorldmapTests : IDisposable
 		Assert.True(HPTutorialFramework.Instance.IsSolved("Free_Sidekick_Tutorial"));
 		Assert.False(TutorialUIHandler.Instance.Script.InputLocked);
 		Assert.Null(GameObject.Find("FreeSidekick_Tooltip(Clone)"));
+		// the shop opened again frees no input: a later tutorial's lock holds
+		EventDelegate.Execute(GameObject.Find("ButtonClose").GetComponent<UIButton>().onClick);
+		EngineHost.RunFrames(30);
+		EventDelegate.Execute(GameObject.Find("ButtonSidekickShop").GetComponent<UIButton>().onClick);
+		EngineHost.RunFrames(30);
+		TutorialUIHandler.Instance.Script.LockInput();
+		Assert.True(TutorialUIHandler.Instance.Script.InputLocked);
+		TutorialUIHandler.Instance.Script.UnlockInput();
 
 		LoadSceneHelper.Load("MenuMain");
 		Assert.True(EngineHost.RunUntil(() => !LoadSceneHelper.Instance.Loading, 300));

@@ -36,6 +36,24 @@ public class MetaGameTests
 	}
 
 	[Fact]
+	public void EachFinishedGameUpdatesTheChallengeOnce()
+	{
+		using (MetaSession session = new MetaSession())
+		{
+			int changed = 0;
+			session.Client.Challenge.OnChallengeChanged += challenge => changed++;
+			for (int game = 1; game <= 2; game++)
+			{
+				// as ChallengeHandler sends the won game's points
+				session.Client.Challenge.NotifyMetric("PointsAchieved", 500);
+				session.Client.Challenge.SendMetrics();
+				session.Play(1, 3, 500);
+				Assert.Equal(game, changed);
+			}
+		}
+	}
+
+	[Fact]
 	public void SidekickHiredForFreeWithALevelUpReward()
 	{
 		using (MetaSession session = new MetaSession())

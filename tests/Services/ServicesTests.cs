@@ -19,14 +19,15 @@ public class ServicesTests
 	/// Ads set up as the world map's preloader does after the login, then level 1 played; gives the
 	/// number of "no ad" answers of the interstitial selector.
 	/// </summary>
-	static int NoAdAnswersAtLevelStart(bool payingUser)
+	static int NoAdAnswersAtLevelStart(bool payingUser, int preloaderRuns = 1)
 	{
 		using (MetaSession session = new MetaSession())
 		{
 			session.Login.getUserInfo.PayingUser = payingUser;
 			session.Client.User.Prepare(session.Login.getUserInfo);
 			Ads.Initialize(InterstitialsFrom("fyber", "admob"));
-			HeroPuzzleAdDisplay.ShowAdStartingGame();
+			for (int run = 0; run < preloaderRuns; run++)
+				HeroPuzzleAdDisplay.ShowAdStartingGame();
 			int noAd = 0;
 			Ads.GetSelector(AdTypes.Interstitial).NoAdAvailable += () => noAd++;
 			try
@@ -47,6 +48,8 @@ public class ServicesTests
 	{
 		// none preloaded to show, and the one preloaded for the next level start finds none
 		Assert.Equal(2, NoAdAnswersAtLevelStart(false));
+		// the preloader runs again at a new login; the level start still asks once
+		Assert.Equal(2, NoAdAnswersAtLevelStart(false, 2));
 	}
 
 	[Fact]
