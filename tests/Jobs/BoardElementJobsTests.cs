@@ -40,7 +40,7 @@ public sealed class BoardElementJobsTests : StartedGame
 	}
 
 	[Fact]
-	public void Job10_Level10sIceHoldsItsCellUntilAFlushBesideItBreaksIt()
+	public void Level10sIceHoldsItsCellUntilAFlushBesideItBreaksIt()
 	{
 		PlayLevel(10);
 		Assert.Contains("Ice_Tooltip", Run("show"));
@@ -61,7 +61,7 @@ public sealed class BoardElementJobsTests : StartedGame
 	}
 
 	[Fact]
-	public void Job10_Level20sPlatingTakesTheChainsDamageAndBreaks()
+	public void Level20sPlatingTakesTheChainsDamageAndBreaks()
 	{
 		PlayLevel(20);
 		Assert.Contains("Plating_Tooltip", Run("show"));
@@ -74,7 +74,7 @@ public sealed class BoardElementJobsTests : StartedGame
 	}
 
 	[Fact]
-	public void Job10_Level30sKillerBlockTakesANeighbourAfterAChainThatClearsNoneOfItsNeighbours()
+	public void Level30sKillerBlockTakesANeighbourAfterAChainThatClearsNoneOfItsNeighbours()
 	{
 		PlayLevel(30);
 		Assert.Contains("Killer_Tooltip", Run("show"));
@@ -86,7 +86,7 @@ public sealed class BoardElementJobsTests : StartedGame
 	}
 
 	[Fact]
-	public void Job10_Level40sBurnBlockHurtsTheAvatarAfterAChainAndSpreads()
+	public void Level40sBurnBlockHurtsTheAvatarAfterAChainAndSpreads()
 	{
 		PlayLevel(40);
 		Assert.Contains("Burn_Tooltip", Run("show"));

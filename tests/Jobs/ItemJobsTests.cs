@@ -8,7 +8,7 @@ using Xunit;
 public sealed class ItemJobsTests : StartedGame
 {
 	[Fact]
-	public void Job5_MoreGreenAndDodgeBoughtInLevel20sInfoBox()
+	public void MoreGreenAndDodgeBoughtInLevel20sInfoBox()
 	{
 		WorldMap();
 		for (int level = 1; level <= 20; level++)
@@ -39,7 +39,7 @@ public sealed class ItemJobsTests : StartedGame
 	}
 
 	[Fact]
-	public void Job5_ThePaidOfferAtALevelsStart_CriticalDamageAndStartItems()
+	public void ThePaidOfferAtALevelsStart_CriticalDamageAndStartItems()
 	{
 		WorldMap();
 		for (int level = 1; level <= 20; level++)
@@ -79,7 +79,7 @@ public sealed class ItemJobsTests : StartedGame
 	}
 
 	[Fact]
-	public void Job5_TheFreeOffersOfLevels7And9_SidekickPowerupAndRespawn()
+	public void TheFreeOffersOfLevels7And9_SidekickPowerupAndRespawn()
 	{
 		WorldMap();
 		for (int level = 1; level <= 6; level++)

@@ -29,7 +29,7 @@ public class MainGameJobsTests : StartedGame
 	private static MainGameClient Game { get { return ClientHandler.Instance.MainGameClient; } }
 
 	[Fact]
-	public void Job2_ChainOfNeighboursFlushesRefillsAndHitsTheEnemyWhoStrikesBack()
+	public void ChainOfNeighboursFlushesRefillsAndHitsTheEnemyWhoStrikesBack()
 	{
 		Grid grid = CoreGameplay.Instance.Grid;
 		Enemy enemy = CombatHandler.Instance.Enemies.Current;
@@ -51,7 +51,7 @@ public class MainGameJobsTests : StartedGame
 	}
 
 	[Fact]
-	public void Job9_LossAndWinSendTheResult_TheDebriefReplaysOrLeadsToTheNextLevel()
+	public void LossAndWinSendTheResult_TheDebriefReplaysOrLeadsToTheNextLevel()
 	{
 		// Lost: a cheat hit leaves one hit point, the extra moves are declined, the enemy's next hit kills.
 		int coins = ClientHandler.Instance.Currency.CurrentCurrency.SoftCurrency;
@@ -106,7 +106,7 @@ public class MainGameJobsTests : StartedGame
 	}
 
 	[Fact]
-	public void Job1_AnOpenLevelStartsFromItsInfoBoxOnTheWorldMap()
+	public void AnOpenLevelStartsFromItsInfoBoxOnTheWorldMap()
 	{
 		Run(TutorialLevel1);
 		Run("click ButtonLeft", "frames 200", "touch 208 90", "frames 60");
@@ -121,7 +121,7 @@ public class MainGameJobsTests : StartedGame
 	}
 
 	[Fact]
-	public void Job8_PauseResumeRestartAndLeaveForTheWorldMap()
+	public void PauseResumeRestartAndLeaveForTheWorldMap()
 	{
 		PlayLevel1FromTheWorldMap();
 		CoreGameplay game = CoreGameplay.Instance;
@@ -161,7 +161,7 @@ public class MainGameJobsTests : StartedGame
 	}
 
 	[Fact]
-	public void Job3_LongChainsSpawnComboBlocksThatOneTapSetsOff()
+	public void LongChainsSpawnComboBlocksThatOneTapSetsOff()
 	{
 		// The tutorial's chain of six spawns a cleaner; its tap clears the blocks around it.
 		Run(TutorialLevel1Chains);
@@ -206,7 +206,7 @@ public class MainGameJobsTests : StartedGame
 	}
 
 	[Fact]
-	public void Job4_CombosBringFeverTime_SplashTimeFollowsTheLastEnemy()
+	public void CombosBringFeverTime_SplashTimeFollowsTheLastEnemy()
 	{
 		PlayLevel3();
 		FeverTime fever = GameStateHandler.Instance.FeverTime;
@@ -238,7 +238,7 @@ public class MainGameJobsTests : StartedGame
 	}
 
 	[Fact]
-	public void Job4_AFeverBegunWhileTheInputIsLockedLastsItsTimeAfterTheLock()
+	public void AFeverBegunWhileTheInputIsLockedLastsItsTimeAfterTheLock()
 	{
 		PlayLevel3();
 		for (int combo = 0; combo < 6; combo++)
@@ -263,7 +263,7 @@ public class MainGameJobsTests : StartedGame
 	private static int Coins { get { return ClientHandler.Instance.Currency.CurrentCurrency.SoftCurrency; } }
 
 	[Fact]
-	public void Job7_ExtraMovesBeforeALethalHitAreBought_TooFewCoinsOpenTheShop()
+	public void ExtraMovesBeforeALethalHitAreBought_TooFewCoinsOpenTheShop()
 	{
 		int price = ClientHandler.Instance.Store.MoreMovesTrade.Price, bought = 0;
 		// Twice: a cheat hit leaves one hit point, the enemy's next hit brings the offer, it is bought, the level restarted.
@@ -286,7 +286,7 @@ public class MainGameJobsTests : StartedGame
 	}
 
 	[Fact]
-	public void Job7_ExtraMovesTheServerRefusesLetTheHeldHitLand()
+	public void ExtraMovesTheServerRefusesLetTheHeldHitLand()
 	{
 		Assert.Contains("Get 3 more moves?", Run("key I", FirstChain, "frames 200", "show"));
 		// meanwhile a game on another device spends the coins
@@ -309,7 +309,7 @@ public class MainGameJobsTests : StartedGame
 	}
 
 	[Fact]
-	public void Job5_ItemsFromTheInfoBoxAndTheOfferAtTheStartComeIntoTheGame_TheJokerMatchesAnyColour()
+	public void ItemsFromTheInfoBoxAndTheOfferAtTheStartComeIntoTheGame_TheJokerMatchesAnyColour()
 	{
 		Run(TutorialLevel1);
 		for (int level = 2; level <= 3; level++)
@@ -342,7 +342,7 @@ public class MainGameJobsTests : StartedGame
 	}
 
 	[Fact]
-	public void Job10_TheTutorialsOfLevels1And2AndOfTheDebrief()
+	public void TheTutorialsOfLevels1And2AndOfTheDebrief()
 	{
 		// Level 1: forced chains, the enemy's and the avatar's damage, the first combo block, then the debrief's.
 		Assert.Contains("FirstBubble_Tooltip", Run("show"));
@@ -382,7 +382,7 @@ public class MainGameJobsTests : StartedGame
 	}
 
 	[Fact]
-	public void Job11_TheSimulatorPlaysByItself_CheatKeysActOnTheGame()
+	public void TheSimulatorPlaysByItself_CheatKeysActOnTheGame()
 	{
 		PlayLevel1FromTheWorldMap();
 		Enemy enemy = CombatHandler.Instance.Enemies.Current;
@@ -417,7 +417,7 @@ public class MainGameJobsTests : StartedGame
 	}
 
 	[Fact]
-	public void Job6_TheSidekickOfLevel5sTutorialAttacksFromTheBottomRow()
+	public void TheSidekickOfLevel5sTutorialAttacksFromTheBottomRow()
 	{
 		Run(TutorialLevel1);
 		for (int level = 2; level <= 4; level++)

@@ -8,12 +8,12 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Late jobs of the meta game played from the start: the start's scenes and commands, the server stand-in in-process.
+/// The area gate's unlock and the challenge, played from the start: the start's scenes and commands, the server stand-in in-process.
 /// </summary>
-public sealed class LateJobsTests : StartedGame
+public sealed class AreaUnlockAndChallengeJobsTests : StartedGame
 {
 	[Fact]
-	public void Job9_TheLockedLevelBehindTheFirstAreaGateOffersTheUnlockTrade()
+	public void TheLockedLevelBehindTheFirstAreaGateOffersTheUnlockTrade()
 	{
 		WorldMap();
 		// levels 1..20 won with one duck each (20 experience, the gate to level 21 asks 45)
@@ -38,7 +38,7 @@ public sealed class LateJobsTests : StartedGame
 	}
 
 	[Fact]
-	public void Job7_AtLevel8TheChallengeIsExplained_ThenAWonLevelMovesItsProgress()
+	public void AtLevel8TheChallengeIsExplained_ThenAWonLevelMovesItsProgress()
 	{
 		// a new guest at level 8 until the server's random challenge tracks the points a quick win makes
 		int guest = 0;

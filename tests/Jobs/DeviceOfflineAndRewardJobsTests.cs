@@ -8,9 +8,9 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// More of the meta game's jobs played from the start: its scenes and typed commands, the server stand-in in-process.
+/// The device (obb, debug tools, locale, sound), the offline cache and the reward popup, played from the start: its scenes and typed commands, the server stand-in in-process.
 /// </summary>
-public sealed class MetaJobs2Tests : StartedGame
+public sealed class DeviceOfflineAndRewardJobsTests : StartedGame
 {
 	[Fact]
 	public void AnAndroidDeviceLoadsItsObbFirst_TheDebugToolsThrowALevelUpKillTheSessionAndShowHP()

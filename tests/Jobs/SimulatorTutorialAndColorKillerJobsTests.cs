@@ -5,11 +5,11 @@ using Priberen.MobileFramework;
 using UnityEngine;
 using Xunit;
 
-// More of the main game's jobs as a player does them: a new guest started as the program starts,
+// The simulator, the tutorials of levels 3 and 5 and the ColorKiller as a player meets them: a new guest started as the program starts,
 // played with the start's typed commands against the server stand-in.
-public class MainGameJobs2Tests : StartedGame
+public class SimulatorTutorialAndColorKillerJobsTests : StartedGame
 {
-	public MainGameJobs2Tests()
+	public SimulatorTutorialAndColorKillerJobsTests()
 	{
 		Boot();
 		Run("frames 200");
@@ -23,7 +23,7 @@ public class MainGameJobs2Tests : StartedGame
 	}
 
 	[Fact]
-	public void Job11_TheHealTapPattern_TheSimulatorsGamesEndAndItPrintsItsLog()
+	public void TheHealTapPattern_TheSimulatorsGamesEndAndItPrintsItsLog()
 	{
 		ReplayLevel1();
 		Avatar avatar = CombatHandler.Instance.Avatar;
@@ -59,7 +59,7 @@ public class MainGameJobs2Tests : StartedGame
 	private static readonly string[] NextLevel = { "click ButtonRight", "frames 200", "click ButtonPlay", "frames 300" };
 
 	[Fact]
-	public void Job10_Job6_TheTutorialsOfLevels3And5_TheSidekickTheirChainsBringDownAttacks()
+	public void TheTutorialsOfLevels3And5_TheSidekickTheirChainsBringDownAttacks()
 	{
 		// Level 1 and 2 won at once with the quick-win key (their tutorials: the other jobs test).
 		Run("key Return", "frames 300");
@@ -89,7 +89,7 @@ public class MainGameJobs2Tests : StartedGame
 	}
 
 	[Fact]
-	public void Job5_AColorKillerBoughtInLevel5sInfoBoxTakesGreenOffTheBoard()
+	public void AColorKillerBoughtInLevel5sInfoBoxTakesGreenOffTheBoard()
 	{
 		Run("key Return", "frames 300");
 		Run(NextLevel);

@@ -9,9 +9,9 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Late joins played from the start: its scenes and typed commands, the server stand-in in-process.
+/// Equipping a sidekick and the Facebook connect, played from the start: its scenes and typed commands, the server stand-in in-process.
 /// </summary>
-public sealed class Late2JobsTests : StartedGame
+public sealed class SidekickEquipAndFacebookJobsTests : StartedGame
 {
 	[Fact]
 	public void AnEquippedSidekickIsSentToTheServerAndJoinsTheNextLevel()
