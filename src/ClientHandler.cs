@@ -467,7 +467,7 @@ public class ClientHandler : MonoBehaviour {
                 {
                         // Error 132 is handled as success. The id is remembered after any
                         // response, even a failure.
-                        if(!response.Success && response.Error == 132 && successCallback != null) {
+                        if(!response.Success && response.Error == (int)ErrorCode.ACTION_COOLDOWN && successCallback != null) {
                                 InvitedPlayer.Add(accountID);
                                 successCallback(true);
                                 return;

@@ -101,7 +101,7 @@ public class CurrencyHandler
                         }
                         ClientHandler.Instance.UpdateMessages(response.Data.getMessages);
                     }
-                    else if (response.Error == 128) // unaffordable
+                    else if (response.Error == (int)ErrorCode.TRADE_CURRENCY_INSUFFICIENT) // unaffordable
                     {
                         NotifyUnaffordableTrade(tradeID);
                         if (callback != null)

@@ -75,7 +75,7 @@ public class RequestHandler
 		var request = new PMFNetRequest<PMFRequestTextData, ResponseMessageList>(MakeRequestRequest, (PMFNetResponse<ResponseMessageList, PMFRequestTextData> response)=>{
 			if(response.Success){
 				ClientHandler.Instance.UpdateMessages(response.Data);				
-			}else if(response.Error == 132){
+			}else if(response.Error == (int)ErrorCode.ACTION_COOLDOWN){
 				string headerText = "popup/gifts/actioncooldown/header";
 				string messageText = "popup/gifts/actioncooldown/text";
 				string confirmText = "popup/gifts/actioncooldown/button";
@@ -117,12 +117,12 @@ public class RequestHandler
 		requestData.Text = friend.UserId.ToString();
 
 		var request = new PMFNetRequest<PMFRequestTextData, ResponseMessageList>(SendGiftRequest, (PMFNetResponse<ResponseMessageList, PMFRequestTextData> response)=>{
-			// After a successful send or a cooldown answer (132), the flag stays false; after another
+			// After a successful send or a cooldown answer, the flag stays false; after another
 			// failure, the friend can receive a gift again.
-			m_connectionHandler.GetRelation(friend).CanReceiveGift = !response.Success && response.Error != 132;
+			m_connectionHandler.GetRelation(friend).CanReceiveGift = !response.Success && response.Error != (int)ErrorCode.ACTION_COOLDOWN;
 			if(response.Success){
 				ClientHandler.Instance.UpdateMessages(response.Data);
-			}else if(response.Error == 132){
+			}else if(response.Error == (int)ErrorCode.ACTION_COOLDOWN){
 				string headerText = "popup/gifts/actioncooldown/header";
 				string messageText = "popup/gifts/actioncooldown/text";
 				string confirmText = "popup/gifts/actioncooldown/button";

@@ -87,7 +87,7 @@ public class StoreClient
                           BuyPlayEnergyRequest,
                           (response) =>
                           {
-                              if (response.Error == 128)
+                              if (response.Error == (int)ErrorCode.TRADE_CURRENCY_INSUFFICIENT)
                               {
                                   NotifyUnaffordableTrade(ClientHandler.Instance.Currency.GetBufferedTrade("FillPlayEnergy"));
                               }

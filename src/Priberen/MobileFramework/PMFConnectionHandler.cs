@@ -90,7 +90,7 @@ namespace Priberen.MobileFramework
                 {
                     // Error 41 counts as a successful disconnect: the local entry is still
                     // removed, but no client data is refreshed because the reply carries none.
-                    if (!response.Success && response.Error != 41)
+                    if (!response.Success && response.Error != (int)ErrorCode.ACCOUNT_NOT_CONNECTED)
                     {
                         if (callback != null)
                         {
