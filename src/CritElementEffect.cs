@@ -43,10 +43,7 @@ public class CritElementEffect : MonoBehaviour
         if (m_element == null)
         {
             // The element may come after the grid, or replace a destroyed one; look it up again.
-            if (GameObject.Find(CriticalDamage.GridElementName) != null)
-            {
-                GridInitializedEvent();
-            }
+            GridInitializedEvent();
             return;
         }
 
