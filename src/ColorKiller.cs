@@ -108,8 +108,8 @@ public class ColorKiller : GameItem
         // be updated
         ItemsHandler.Instance.Events.NotifyColorKillerMunitionChange(m_munitionUsed, m_maxMunition);
 
-        // Because HasMunition uses <=, the item stays active for MaxMunition+1 matches. Example:
-        // max 10 deactivates on the 11th.
+        // The match that uses the last munition deactivates the item. Example: max 10 deactivates
+        // on the 10th.
         if (!HasMunition()) 
         {
             m_deactivated = true;
@@ -257,6 +257,6 @@ public class ColorKiller : GameItem
 
     public bool HasMunition()
     {
-        return m_munitionUsed <= m_maxMunition;
+        return m_munitionUsed < m_maxMunition;
     }
 }

@@ -119,15 +119,19 @@ public class SimulatorTutorialAndColorKillerJobsTests : StartedGame
 		try
 		{
 			// a bubble comes at random: the seed makes it come
-			UnityEngine.Random.seed = 1;
-			Run("tap 0 2 1 2 2 3 2 2 2 1", "frames 200", "tap 1 0 2 0 3 0 3 1 3 2", "frames 200");
+			UnityEngine.Random.seed = 2;
+			Run("tap 0 2 1 2 2 3 2 2 2 1", "frames 200");
+			Assert.True(bubbles > 0);
+			Assert.DoesNotContain(GridFinder.AllBlocks(), b => b.Color != null && b.Color.Color == BlockColor.ColorTypes.Green);
+			// the chain that uses its last munition ends it: green spawns again
+			Run("tap 1 0 2 0 3 0 3 1 3 2", "frames 200");
 		}
 		finally
 		{
 			Console.SetOut(console);
 		}
-		Assert.True(bubbles > 0);
 		Assert.DoesNotContain("Exception", log.ToString());
-		Assert.DoesNotContain(GridFinder.AllBlocks(), b => b.Color != null && b.Color.Color == BlockColor.ColorTypes.Green);
+		Assert.Equal(((ColorKiller)ItemsHandler.Instance.GetActive(typeof(ColorKiller))).MaxMunition, used);
+		Assert.Contains(CoreGameplay.Instance.Grid.AvailableBlockColors, c => c.Color == BlockColor.ColorTypes.Green);
 	}
 }
