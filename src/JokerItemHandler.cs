@@ -26,12 +26,11 @@ public class JokerItemHandler : GameItem
     {
         base.Start();
 
-        // Placement may use up a use here, before the balanced count is loaded; that count then
-        // overwrites the decrement.
+        m_numberOfUsesLeft = CoreGameplay.Instance.ItemBalancing.GetNumberOfJokerUses(m_quality);
+
+        // The balanced count is loaded first, so a placement here uses up one of its uses.
         if (CoreGameplay.Instance.Grid.Initialized)
             GameBoardInitalized();
-
-        m_numberOfUsesLeft = CoreGameplay.Instance.ItemBalancing.GetNumberOfJokerUses(m_quality);
         
         CoreGameplay.Instance.Logic.Events.GridResortedEvent += GridResortedEvent;
     }

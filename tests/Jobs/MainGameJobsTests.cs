@@ -339,6 +339,8 @@ public class MainGameJobsTests : StartedGame
 		CoreGameplay.Instance.Logic.Events.SelectionFlushEvent += s => flushed = s.Count == 3 && CoreGameplay.Instance.Logic.BlockSelection.CurrentFlushInformation.BlocksFlushed;
 		Run("tap " + (x - 1) + " " + y + " " + x + " " + y + " " + (x + 1) + " " + y, "frames 100");
 		Assert.True(flushed);
+		// the common joker has one use: the one placed at the offer
+		Assert.Null(BlockWith<Joker>());
 	}
 
 	[Fact]
