@@ -20,8 +20,8 @@ public class ClientChallengeHandler {
         /// </summary>
         List<ChallengeHandler> m_toCallBack = new List<ChallengeHandler>();
         /// <summary>
-        /// True from sending a request until a challenge arrives, so ShouldGetChallenge does not
-        /// fire a second request meanwhile.
+        /// True from sending a request until a challenge arrives or the request fails, so
+        /// ShouldGetChallenge does not fire a second request meanwhile.
         /// </summary>
         bool m_challengeUpdatePending = false;
         string m_lastUpdateMessageId;
@@ -142,12 +142,13 @@ public class ClientChallengeHandler {
         }
 
         /// <summary>
-        /// Failed responses leave the update flag pending, which blocks ShouldGetChallenge until a
-        /// forced fetch.
+        /// A failed response clears the update flag, so ShouldGetChallenge lets the next fetch go.
         /// </summary>
         void UpdateChallengeData(bool wasSuccessful, FinishGameRequestResponse data) {
-                if(!wasSuccessful)
+                if(!wasSuccessful) {
+                        m_challengeUpdatePending = false;
                         return;
+                }
 
                 if (OnlineRequestSwitch.UseOnlineRequest)
                 {
@@ -180,6 +181,9 @@ public class ClientChallengeHandler {
                                     if(response.Success) {
                                             HandleSuccessfulGetChallengeResponse(response.Data.getChallenge);
                                             ClientHandler.Instance.UpdateMessages(response.Data.getMessages);
+                                    }
+                                    else {
+                                            m_challengeUpdatePending = false;
                                     }
                             }, null);
                         pmfRequest.Send();

@@ -54,6 +54,35 @@ public class MetaGameTests
 	}
 
 	[Fact]
+	public void AFinishedGameOrAChallengeFetchLostToTheNetworkLeavesTheNextFetchFree()
+	{
+		using (MetaSession session = new MetaSession())
+		{
+			ClientChallengeHandler challenge = session.Client.Challenge;
+			MainGameClient game = session.Client.MainGameClient;
+			game.LevelToLoad = 1;
+			var begin = game.PrepareMainGame();
+			MetaSession.Wait(() => !begin.MoveNext());
+
+			string failed = null;
+			PMF.Instance.OnNetworkError += action => failed = action;
+			session.Server.Stop();
+			challenge.NotifyMetric("PointsAchieved", 500);
+			challenge.SendMetrics();
+			game.SendDebriefData(MetaSession.Debrief(1, 3, 500), null);
+			MetaSession.Wait(() => failed == FinishGameRequest.FinishGameAction);
+			challenge.GetChallenge();
+			MetaSession.Wait(() => failed == ClientChallengeHandler.GetChallengeRequest);
+
+			PMF.ServerAddress = "http://127.0.0.1:" + session.Server.Start(0) + "/";
+			int changed = 0;
+			challenge.OnChallengeChanged += c => changed++;
+			challenge.GetChallenge();
+			MetaSession.Wait(() => changed == 1);
+		}
+	}
+
+	[Fact]
 	public void SidekickHiredForFreeWithALevelUpReward()
 	{
 		using (MetaSession session = new MetaSession())
