@@ -17,7 +17,7 @@ namespace HP
 	        public const string DuckAddToLevel = Path + Subfolder + "Duck_Add_To_Level";
 	        public const string DuckRise = Path + Subfolder + "Duck_Rise";
 	        public const string DuckSwim = Path + Subfolder + "Duck_Swim";
-            public const string EventKnockOut = Path + Subfolder + "Duck_Swim";
+            public const string EventKnockOut = Path + Subfolder + "Event_Knock_Out";
 	        public const string EventNewHighscore = Path + Subfolder + "Event_New_Highscore";
         }
 
